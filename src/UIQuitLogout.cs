@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UIQuitLogout : MonoBehaviour
+{
+    void OnEnable()
+    {
+        // The logout variant removes itself when opened from the login screen.
+        if (Global.gameStatus == GameStatus.Login)
+            Destroy(gameObject);
+    }
+}
