@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Analytics;
 
 /// <summary>
 /// This test scene cycles the island id and building levels, then rebuilds the island from the

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Analytics;
-using Logic;
 
 // 游戏中一些硬代码处理
 public class HardCode

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJson;
 using LitJson;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Server;
 using System.Linq;
 using System.Text;
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Text.RegularExpressions;
+using LitJson;
 
 /// <summary>
 /// Lazily created singleton holding the store catalogue: diamond packs by pay type, other lists by

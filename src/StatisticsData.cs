@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Holoville.HOTween;
-using fastJSON;
 using LitJson;
 using UnityEngine.UI;
 

@@ -3,8 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using LitJson;
 using UMeng;
-using ProtoBuf;
-using Protocol;
 
 public class UIFriendsTencent : MonoBehaviour
 {

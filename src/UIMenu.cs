@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using Renderers;
 using UnityEngine.UI;
 using Lean;
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of Facebook app request.
+/// </summary>
+public enum FBRequestType
+{
+    SendSpins,
+    Recall,
+    Invite,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The pages of the rate panel.
+/// </summary>
+public enum RateType
+{
+    Rate,
+    Thank,
+    Reward,
+}

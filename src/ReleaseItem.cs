@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Called by a VirtualList when it no longer shows the row content at index.
+/// </summary>
+public delegate void ReleaseItem(Transform item, int index);

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a shop entry is listed or kept hidden.
+/// </summary>
+public enum propShowType
+{
+    show,
+    hiden,
+}

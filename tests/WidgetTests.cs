@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class WidgetTests
+{
+	public WidgetTests()
+	{
+		EngineHost.Reset();
+	}
+
+	[Fact]
+	public void MultiKeyDictionaryIndexerAddsWhileContainsKeyDoesNot()
+	{
+		MultiKeyDictionary<string, int, string> dict = new MultiKeyDictionary<string, int, string>();
+		Assert.False(dict.ContainsKey("a", 1));
+		Assert.Empty(dict);
+		dict["a"][1] = "one";
+		Assert.True(dict.ContainsKey("a", 1));
+		Assert.False(dict.ContainsKey("a", 2));
+		Assert.Empty(dict["b"]);
+		Assert.Equal(2, dict.Count);
+	}
+
+	[Fact]
+	public void DungeonHpBarFollowsRemainingHp()
+	{
+		GameObject go = new GameObject("HP");
+		DungeonHpManager hp = go.AddComponent<DungeonHpManager>();
+		hp.hpObj = new GameObject("Bar", typeof(RectTransform));
+		hp.hpObj.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 20);
+		hp.Hp = new GameObject("Hp").AddComponent<Text>();
+		hp.percentTXT = new GameObject("Percent").AddComponent<Text>();
+		hp.totalHp = 1000;
+		hp.remainHp = 250;
+		hp.percent = 25;
+		hp.UpdateLength();
+		Assert.Equal(new Vector2(50, 20), hp.hpObj.GetComponent<RectTransform>().sizeDelta);
+		Assert.Equal("250/1000", hp.Hp.text);
+		Assert.Equal("25%", hp.percentTXT.text);
+		// The full width is kept from the first call, so the bar can grow again.
+		hp.remainHp = 1000;
+		hp.UpdateLength();
+		Assert.Equal(200, hp.hpObj.GetComponent<RectTransform>().sizeDelta.x);
+	}
+
+	[Fact]
+	public void TabGroupSelectsOnClickAndFiresOnChangedOnce()
+	{
+		GameObject go = new GameObject("Tabs");
+		TabGroup tabs = go.AddComponent<TabGroup>();
+		tabs.buttons = new Button[2];
+		for (int i = 0; i < 2; i++)
+		{
+			tabs.buttons[i] = new GameObject("Tab" + i).AddComponent<Button>();
+			tabs.buttons[i].transform.SetParent(go.transform);
+		}
+		List<int> changes = new List<int>();
+		tabs.onChanged = changes.Add;
+		EngineHost.Frame();
+		EventSystem.HostClick(tabs.buttons[1].gameObject);
+		EventSystem.HostClick(tabs.buttons[1].gameObject);
+		Assert.Equal(1, tabs.selectedIndex);
+		Assert.False(tabs.buttons[1].interactable);
+		Assert.True(tabs.buttons[0].interactable);
+		tabs.selectedIndex = 5;
+		Assert.Equal(new[] { 1, -1 }, changes);
+	}
+}
