@@ -183,19 +183,21 @@ public class GameHost
 		if (!t.gameObject.activeInHierarchy)
 			return;
 		sb.Append(new string(' ', depth * 2)).Append(t.name);
-		if (t.GetComponent<Button>() != null)
+		// TryGetComponent looks only at what is there: GetComponent would add to a placeholder.
+		Button button;
+		if (t.TryGetComponent(out button))
 			sb.Append(" [button]");
-		Toggle toggle = t.GetComponent<Toggle>();
-		if (toggle != null)
+		Toggle toggle;
+		if (t.TryGetComponent(out toggle))
 			sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
-		Slider slider = t.GetComponent<Slider>();
-		if (slider != null)
+		Slider slider;
+		if (t.TryGetComponent(out slider))
 			sb.Append(" [slider ").Append(slider.value.ToString("0.##")).Append("]");
-		InputField input = t.GetComponent<InputField>();
-		if (input != null)
+		InputField input;
+		if (t.TryGetComponent(out input))
 			sb.Append(" [input \"").Append(input.text).Append("\"]");
-		Text text = t.GetComponent<Text>();
-		if (text != null && !string.IsNullOrEmpty(text.text))
+		Text text;
+		if (t.TryGetComponent(out text) && !string.IsNullOrEmpty(text.text))
 			sb.Append(": \"").Append(text.text.Replace("\n", "\\n")).Append("\"");
 		sb.Append('\n');
 		for (int i = 0; i < t.childCount; i++)
@@ -227,11 +229,12 @@ public class GameHost
 	{
 		string[] parts = arg.Split(new[] { ' ' }, 2);
 		GameObject go = Find(parts[0]);
-		InputField input = go != null ? go.GetComponent<InputField>() : null;
-		if (input == null)
+		InputField input = null;
+		if (go == null || !go.TryGetComponent(out input))
 			return "no input field at " + parts[0];
+		input.ActivateInputField();
 		input.text = parts.Length > 1 ? parts[1] : "";
-		input.onEndEdit.Invoke(input.text);
+		input.DeactivateInputField();
 		Wait(0.2f);
 		return "typed into " + PathOf(go.transform);
 	}
@@ -240,8 +243,8 @@ public class GameHost
 	{
 		string[] parts = arg.Split(' ');
 		GameObject go = Find(parts[0]);
-		Slider slider = go != null ? go.GetComponent<Slider>() : null;
-		if (slider == null)
+		Slider slider = null;
+		if (go == null || !go.TryGetComponent(out slider))
 			return "no slider at " + parts[0];
 		slider.value = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
 		Wait(0.2f);
