@@ -23,6 +23,7 @@ public class GameHost
 	public void Start(string settingsPath)
 	{
 		EngineHost.Reset();
+		Global.Reset();
 		Config.Load(settingsPath);
 		string baseDir = Path.GetDirectoryName(Path.GetFullPath(settingsPath));
 		dataFolder = Path.GetFullPath(Path.Combine(baseDir, Config.DataFolder));
@@ -32,7 +33,7 @@ public class GameHost
 		if (string.IsNullOrEmpty(Config.ServerUrl))
 		{
 			string seed = Config.Setting("serverSeed", "seed.json");
-			server = new GameServer(Path.Combine(baseDir, seed), Config.UserDataKey);
+			server = new GameServer(Path.Combine(baseDir, seed));
 			Config.ServerUrl = server.Start();
 		}
 		Uri serverUri = new Uri(Config.ServerUrl);

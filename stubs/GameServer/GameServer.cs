@@ -67,9 +67,9 @@ public partial class GameServer
 
     // Reads the seed, then deep-merges every "<seed name>.*.json" beside it (e.g. seed.map.json), so each
     // area can bring its own seed data in a file of its own.
-    public GameServer(string seedPath, string userDataKey)
+    // The key that signs the login form is the server's own: the seed's config.userDataKey unless one is given.
+    public GameServer(string seedPath, string userDataKey = null)
     {
-        UserDataKey = userDataKey;
         State = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
         string dir = Path.GetDirectoryName(Path.GetFullPath(seedPath));
         string[] extra = Directory.GetFiles(dir, Path.GetFileNameWithoutExtension(seedPath) + ".*.json");
@@ -79,6 +79,7 @@ public partial class GameServer
         if (State["players"] == null) State["players"] = new JsonObject();
         if (State["static"] == null) State["static"] = new JsonObject();
         if (State["config"] == null) State["config"] = new JsonObject();
+        UserDataKey = userDataKey ?? GetString(State["config"], "userDataKey", "local-user-data-key");
 
         foreach (MethodInfo m in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
