@@ -27,7 +27,9 @@ public class GameHost
 		Config.Load(settingsPath);
 		string baseDir = Path.GetDirectoryName(Path.GetFullPath(settingsPath));
 		dataFolder = Path.GetFullPath(Path.Combine(baseDir, Config.DataFolder));
-		Directory.CreateDirectory(dataFolder);
+		// The data folder stands for the project folder Unity runs in (the working directory, with Assets/).
+		Directory.CreateDirectory(Path.Combine(dataFolder, "Assets"));
+		Environment.CurrentDirectory = dataFolder;
 		EngineHost.DataPath = dataFolder;
 		PlayerPrefs.ReloadFromDisk();
 		if (string.IsNullOrEmpty(Config.ServerUrl))
@@ -307,7 +309,10 @@ public class GameHost
 		System.Type type = typeof(GameBoot).Assembly.GetType(name);
 		if (type != null && typeof(Component).IsAssignableFrom(type))
 		{
-			new GameObject(name).AddComponent(type);
+			// The scene holding the script is not there: a placeholder stands for it (with its view, Scenes/TYPE.json, if any).
+			GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/" + name));
+			go.name = name;
+			go.AddComponent(type);
 			Wait(0.5f);
 			return "added " + name;
 		}
@@ -318,15 +323,24 @@ public class GameHost
 		if (type == null)
 			return "no type " + name.Substring(0, dot);
 		string[] args = parts.Skip(1).ToArray();
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static)
-			.FirstOrDefault(m => m.Name == name.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+		string member = name.Substring(dot + 1);
+		Func<MethodInfo, bool> fits = m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length;
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(fits);
+		PropertyInfo property = type.GetProperty(member, BindingFlags.Public | BindingFlags.Static);
+		if (method == null && property != null)
+			method = property.GetGetMethod();
+		// An instance method runs on the type's static Instance (the singleton its callers use).
+		object target = null;
+		PropertyInfo instance = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static);
+		if (method == null && instance != null && (target = instance.GetValue(null)) != null)
+			method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(fits);
 		if (method == null)
 			return "no static method " + name;
 		ParameterInfo[] ps = method.GetParameters();
 		object[] values = new object[ps.Length];
 		for (int i = 0; i < ps.Length; i++)
 			values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-		object result = method.Invoke(null, values);
+		object result = method.Invoke(target, values);
 		if (result is IEnumerator)
 			CoroutineProxy.Start((IEnumerator)result);
 		Wait(0.5f);

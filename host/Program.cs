@@ -11,12 +11,13 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string settings = Environment.GetEnvironmentVariable("GAME_SETTINGS") ?? Path.Combine(AppContext.BaseDirectory, "settings.json");
+		string commands = args.Length > 0 ? Path.GetFullPath(args[0]) : null;
 		GameHost host = new GameHost();
 		host.Start(settings);
 		Console.WriteLine("server: " + Config.ServerUrl);
 		host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f);
 		Console.WriteLine("gameStatus: " + Global.gameStatus);
-		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		TextReader input = commands != null ? new StreamReader(commands) : Console.In;
 		string line;
 		while (!Application.quitRequested && (line = input.ReadLine()) != null)
 		{

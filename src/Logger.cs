@@ -6,7 +6,7 @@ using System;
 /// <summary>
 /// An on-screen log viewer that survives scene loads. Messages fill each Text in textList up to
 /// 10000 characters and then move on to the next one. Once the last Text is full, further logs are
-/// dropped.
+/// dropped until Clear.
 /// </summary>
 public class Logger : MonoBehaviour
 {
@@ -167,6 +167,7 @@ public class Logger : MonoBehaviour
         {
             textList[i].text = string.Empty;
         }
+        textListIndex = 0;
     }
 
     public void OnShow()

@@ -563,7 +563,7 @@ public class TencentDelegate : MonoBehaviour
         if (Application.platform != RuntimePlatform.Android || (File.Exists(path) && iconVersion.Equals(Utils.GetFullVersion())))
             return;
 
-        UserPrefs.GetString("WheelRewarded", Utils.GetFullVersion());
+        UserPrefs.SetString("TencentShareIconVersion", Utils.GetFullVersion());
         var imgData = GetLocalImgData(type);
         if (null == imgData)
             return;

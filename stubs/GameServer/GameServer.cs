@@ -175,7 +175,7 @@ public partial class GameServer
             string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/');
             byte[] body;
             string type = "application/json";
-            if (path.StartsWith("avatar/"))
+            if (path.StartsWith("avatar/") || path.StartsWith("qqapp/"))
             {
                 lock (Sync) Log.Add(path);
                 body = BlankPng();

@@ -211,6 +211,34 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
+        // An array field: the children of an existing descendant named after the field (a prefab view makes them), else empty.
+        static Array Elements(GameObject go, string name, Type et)
+        {
+            Transform holder = FindExisting(go.m_transform, name);
+            List<object> items = new List<object>();
+            if (holder != null && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)))
+                foreach (Transform c in holder.children)
+                {
+                    object v = et == typeof(GameObject) ? c.m_go : (object)c.m_go.FindComponent(et);
+                    if (v != null) items.Add(v);
+                }
+            Array a = Array.CreateInstance(et, items.Count);
+            for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+            return a;
+        }
+
+        static Transform FindExisting(Transform t, string name)
+        {
+            foreach (Transform c in t.children)
+            {
+                if (c.destroyed) continue;
+                if (c.m_go.m_name == name) return c;
+                Transform found = FindExisting(c, name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
         // Fills the empty serialized reference fields of a component just added to a placeholder.
         internal static void Fill(Component c)
         {
@@ -227,7 +255,7 @@ namespace UnityEngine
                         Type ft = f.FieldType;
                         object cur = f.GetValue(c);
                         if (ft == typeof(string)) { if (cur == null) f.SetValue(c, ""); continue; }
-                        if (ft.IsArray) { if (cur == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                        if (ft.IsArray) { if (cur == null) f.SetValue(c, Elements(go, f.Name, ft.GetElementType())); continue; }
                         if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (cur == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                         if (!typeof(Object).IsAssignableFrom(ft)) continue;
                         if (cur is Object && (Object)cur) continue;
