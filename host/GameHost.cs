@@ -315,10 +315,20 @@ public class GameHost
 		if (dot < 0)
 			return "no type " + name;
 		type = typeof(GameBoot).Assembly.GetType(name.Substring(0, dot));
+		object target = null;
+		int dot2 = name.LastIndexOf('.', dot - 1);
+		if (type == null && dot2 > 0)
+		{
+			// TYPE.MEMBER.METHOD: a method of the object a public static field or property holds.
+			System.Type owner = typeof(GameBoot).Assembly.GetType(name.Substring(0, dot2));
+			MemberInfo member = owner == null ? null : owner.GetMember(name.Substring(dot2 + 1, dot - dot2 - 1), BindingFlags.Public | BindingFlags.Static).FirstOrDefault();
+			target = member is FieldInfo ? ((FieldInfo)member).GetValue(null) : member is PropertyInfo ? ((PropertyInfo)member).GetValue(null) : null;
+			type = target == null ? null : target.GetType();
+		}
 		if (type == null)
 			return "no type " + name.Substring(0, dot);
 		string[] args = parts.Skip(1).ToArray();
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static)
+		MethodInfo method = type.GetMethods(BindingFlags.Public | (target == null ? BindingFlags.Static : BindingFlags.Instance))
 			.FirstOrDefault(m => m.Name == name.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
 		if (method == null)
 			return "no static method " + name;
@@ -326,7 +336,7 @@ public class GameHost
 		object[] values = new object[ps.Length];
 		for (int i = 0; i < ps.Length; i++)
 			values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-		object result = method.Invoke(null, values);
+		object result = method.Invoke(target, values);
 		if (result is IEnumerator)
 			CoroutineProxy.Start((IEnumerator)result);
 		Wait(0.5f);
@@ -339,6 +349,17 @@ public class GameHost
 			return Enum.Parse(type, s, true);
 		if (s == "null")
 			return null;
+		if (type == typeof(LitJson.JsonData))
+			return LitJson.JsonMapper.ToObject(s);
+		if (type == typeof(Hashtable))
+		{
+			// A JSON object without spaces, e.g. {"hurt":100,"hurtType":1}; ints stay ints, the rest are strings.
+			Hashtable table = new Hashtable();
+			LitJson.JsonData json = LitJson.JsonMapper.ToObject(s);
+			foreach (string key in json.Keys)
+				table[key] = json[key].IsInt ? (object)(int)json[key] : json[key].IsString ? (string)json[key] : json[key].ToJson();
+			return table;
+		}
 		return System.Convert.ChangeType(s, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

@@ -82,8 +82,8 @@ public class UIDungeonRules : MonoBehaviour
     {     
         int i = 0;
 
-        // These two lists stay paired by position: a tip index and the row showing it.
-        List<int> haveTimeCountItem = new List<int>();
+        // These two lists stay paired by position: a text key and the row showing it.
+        List<string> haveTimeCountItem = new List<string>();
         List<GameObject> haveTimeCountObj = new List<GameObject>();
 
         GameObject go = detailTittlePool.Retrive();
@@ -101,7 +101,7 @@ public class UIDungeonRules : MonoBehaviour
             if (Language.GetText(string.Format("UI.Dungeon.Rules.tip{0}", i)).Contains("{4}"))
             {
                 haveTimeCountObj.Add(go);
-                haveTimeCountItem.Add(i);
+                haveTimeCountItem.Add("UI.Dungeon.Rules.tip" + i);
             }
             go.transform.SetParent(list.transform);
             go.transform.localScale = Vector3.one;
@@ -132,7 +132,7 @@ public class UIDungeonRules : MonoBehaviour
             if (Language.GetText(string.Format("UI.Dungeon.Rules.rewardtip{0}", i)).Contains("{4}"))
             {
                 haveTimeCountObj.Add(go);
-                haveTimeCountItem.Add(i);
+                haveTimeCountItem.Add("UI.Dungeon.Rules.rewardtip" + i);
             }
             go.transform.SetParent(list.transform);
             go.transform.localScale = Vector3.one;
@@ -150,8 +150,7 @@ public class UIDungeonRules : MonoBehaviour
         {
             for (int j = 0; j < haveTimeCountItem.Count; j++)//update time remain
             {
-                int index = haveTimeCountItem[j];
-                haveTimeCountObj[j].transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText(string.Format("UI.Dungeon.Rules.tip{0}", index)), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
+                haveTimeCountObj[j].transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText(haveTimeCountItem[j]), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
                 DungeonData.dataBase.expireTime / (3600f), DungeonSceneManager.mInstance.timeRemain);
             }
             yield return new WaitForSeconds(1f);

@@ -51,7 +51,7 @@ public class UIDungeonUnlock : MonoBehaviour
         info.isCleanList = true;
         EventCenter.Invoke("CloseWindow", info);
 
-        StartCoroutine(popup.Hide(false));
+        StartCoroutine(popup.Hide(true));
     }
 
     void OnDestroy()
