@@ -320,19 +320,28 @@ public class GameHost
 		if (dot < 0)
 			return "no type " + name;
 		type = typeof(GameBoot).Assembly.GetType(name.Substring(0, dot));
+		object target = null;
+		int dot2 = name.LastIndexOf('.', dot - 1);
+		if (type == null && dot2 > 0)
+		{
+			// TYPE.MEMBER.METHOD: a method of the object a public static field or property holds.
+			System.Type owner = typeof(GameBoot).Assembly.GetType(name.Substring(0, dot2));
+			MemberInfo holder = owner == null ? null : owner.GetMember(name.Substring(dot2 + 1, dot - dot2 - 1), BindingFlags.Public | BindingFlags.Static).FirstOrDefault();
+			target = holder is FieldInfo ? ((FieldInfo)holder).GetValue(null) : holder is PropertyInfo ? ((PropertyInfo)holder).GetValue(null) : null;
+			type = target == null ? null : target.GetType();
+		}
 		if (type == null)
 			return "no type " + name.Substring(0, dot);
 		string[] args = parts.Skip(1).ToArray();
 		string member = name.Substring(dot + 1);
 		Func<MethodInfo, bool> fits = m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length;
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(fits);
+		MethodInfo method = type.GetMethods(BindingFlags.Public | (target == null ? BindingFlags.Static : BindingFlags.Instance)).FirstOrDefault(fits);
 		PropertyInfo property = type.GetProperty(member, BindingFlags.Public | BindingFlags.Static);
-		if (method == null && property != null)
+		if (method == null && target == null && property != null)
 			method = property.GetGetMethod();
 		// An instance method runs on the type's static Instance (the singleton its callers use).
-		object target = null;
 		PropertyInfo instance = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static);
-		if (method == null && instance != null && (target = instance.GetValue(null)) != null)
+		if (method == null && target == null && instance != null && (target = instance.GetValue(null)) != null)
 			method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(fits);
 		if (method == null)
 			return "no static method " + name;
@@ -353,6 +362,17 @@ public class GameHost
 			return Enum.Parse(type, s, true);
 		if (s == "null")
 			return null;
+		if (type == typeof(LitJson.JsonData))
+			return LitJson.JsonMapper.ToObject(s);
+		if (type == typeof(Hashtable))
+		{
+			// A JSON object without spaces, e.g. {"hurt":100,"hurtType":1}; ints stay ints, the rest are strings.
+			Hashtable table = new Hashtable();
+			LitJson.JsonData json = LitJson.JsonMapper.ToObject(s);
+			foreach (string key in json.Keys)
+				table[key] = json[key].IsInt ? (object)(int)json[key] : json[key].IsString ? (string)json[key] : json[key].ToJson();
+			return table;
+		}
 		return System.Convert.ChangeType(s, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 }
