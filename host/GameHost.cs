@@ -216,7 +216,8 @@ public class GameHost
 			// A world object: the pointer rests over it, so a raycast through the pointer hits it.
 			Camera camera = Camera.main;
 			Vector3 screen = camera != null ? camera.WorldToScreenPoint(collider.bounds.center) : Vector3.zero;
-			EngineHost.SetMousePosition(screen);
+			EngineHost.RestPointer(collider, screen);
+			Wait(Time.deltaTime);
 			EngineHost.MouseButton(0, true);
 			Wait(Time.deltaTime);
 			EngineHost.MouseButton(0, false);

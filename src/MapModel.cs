@@ -475,13 +475,13 @@ public class MapModel
 
 			CollectFishController.instance.fishCount = Global.userData.fishCount;
 
+			CollectFishController.instance.MinCollectCount = JsonUtils.GetInt(json, "minFish");
+
 			CollectFishController.instance.fishCollect = JsonUtils.GetInt(json, "collectFish");
 
 			CollectFishController.instance.indicatorTime = JsonUtils.GetFloat(json, "indicatorTime");
 
 			CollectFishController.instance.recoverTime = JsonUtils.GetFloat(json, "recoverTime");
-
-			CollectFishController.instance.MinCollectCount = JsonUtils.GetInt(json, "minFish");
 
 			CollectFishController.instance.FishCountTextViewUpdate();
 			

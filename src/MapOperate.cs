@@ -62,13 +62,16 @@ public class MapOperate : MonoBehaviour
 	}
 
 	/// <summary>
-	/// No map input is handled while the game is busy or the ship guide is running.
+	/// No map input is handled while the game is busy, the ship guide is running or the map may not
+	/// move (panel open, transition).
 	/// </summary>
 	void Update()
 	{
 		if (Global.busy)
 			return;
 		if (MapShipGuide.isGuiding)
+			return;
+		if (!MapModel.Instance.canMove)
 			return;
 		MapSlide();
 	}

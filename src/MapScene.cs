@@ -395,7 +395,7 @@ public class MapScene : MonoBehaviour
             }
         }
 
-        if (toMapType == ToMapType.fromLogin)
+        if (toMapType != ToMapType.FindNewIsland)
         {
             #region 将gangkou放到指定岛屿上，并处理gangkou的等级
             while (gangkou == null)

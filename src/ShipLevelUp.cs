@@ -185,6 +185,7 @@ public class ShipLevelUp : MonoBehaviour
     {
         if (isBuying)
         {
+            isBuying = false;
             Status(false);
             MapModel.Instance.canMove = true;
             return;

@@ -438,7 +438,7 @@ public class UI_Map : MonoBehaviour {
 		int times = 6;
 		int numTemp = CollectFishController.instance.fishCollect / times;
 		for(int i = 0; i < times; i ++){
-			GameObject fish = Instantiate(rectEndPosition.gameObject) as GameObject;
+			GameObject fish = Instantiate(FishPrototype) as GameObject;
 			fish.transform.SetParent(FishCollect.transform.parent, false);
 			RectTransform rect =fish.GetComponent<RectTransform>();
 			rect.position = FishPrototype.GetComponent<RectTransform>().position;

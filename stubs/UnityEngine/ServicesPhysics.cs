@@ -149,6 +149,9 @@ namespace UnityEngine
                 if (c.Intersect(origin, dir, maxDistance, out hit)) hits.Add(hit);
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            Collider p = pointerCollider;
+            if (p != null && p.enabled && p.gameObject.activeInHierarchy && (layerMask & (1 << p.gameObject.layer)) != 0 && !hits.Exists(h => h.m_Collider == p))
+                hits.Insert(0, new RaycastHit { m_Collider = p, m_Point = p.transform.position });
             return hits;
         }
 

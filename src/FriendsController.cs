@@ -1,0 +1,22 @@
+/// <summary>
+/// The friends of the signed-in player (stand-in until the friends' own controller is in).
+/// </summary>
+public class FriendsController
+{
+    static FriendsController instance;
+
+    public bool canInviteFriends;
+
+    public static FriendsController GetInstance()
+    {
+        if (instance == null)
+        {
+            instance = new FriendsController();
+        }
+        return instance;
+    }
+
+    public void Route()
+    {
+    }
+}

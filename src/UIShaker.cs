@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Shakes the map's fish counter while enabled.
+/// </summary>
+public class UIShaker : MonoBehaviour
+{
+}

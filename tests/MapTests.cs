@@ -1,0 +1,304 @@
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+public class MapTests
+{
+	// A fresh sign-in; the map's statics from an earlier test are cleared as a new session has them.
+	static TestGame Start()
+	{
+		typeof(MapModel).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		MapModel.Value_NeedMapShipGuide = false;
+		MapShipGuide.needInit = true;
+		MapShipGuide.isGuiding = false;
+		MapShipGuide.canRaycast = true;
+		ShipLevelUp.isBuying = false;
+		return new TestGame();
+	}
+
+	// What the menu's Map item does.
+	static void Open(TestGame game)
+	{
+		CoroutineProxy.Start(UI_Map.Initialize());
+		game.host.Wait(0.5f);
+		UI_Map.Instance.Show();
+		game.host.Wait(3f);
+	}
+
+	static string TapShip(TestGame game, int island)
+	{
+		Transform chuan = game.host.Find("isLandRoot/" + island + "/ShipPosition").transform.GetChild(0).Find("Chuan");
+		string r = game.Do("click " + GameHost.PathOf(chuan));
+		game.host.Wait(1f);
+		return r;
+	}
+
+	static JsonObject MapState(TestGame game)
+	{
+		return game.Player["map"].AsObject();
+	}
+
+	[Fact]
+	public void OpenRequestsMapDataBuildsIslandsAndShowsFishCounter()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			Assert.Equal(CameraStatus.Map, Global.camera.status);
+			Assert.Contains("static/mapConfig.json", game.host.server.Log);
+			Assert.Contains("bigMap/getData", game.host.server.Log);
+			Assert.Contains("bigMap/getFish", game.host.server.Log);
+			Assert.Equal(new[] { 1, 0, 0, 0, 0 }, System.Array.ConvertAll(MapModel.Instance.IslandInfos, i => i.CurrentlLevel));
+			Assert.Equal(2000, MapModel.Instance.IslandInfos[0].Ships[0].Money);
+			string map = game.Do("show DaDiTu(Clone)");
+			Assert.Contains("isLandRoot", map);
+			Assert.Contains("ShipPosition", map);
+			Assert.Contains("Chuan", map);
+			string ui = game.Do("show UI_Map(Clone)/UI/TotalFishUI");
+			Assert.Contains("\"500\"", ui);
+			Assert.Contains("\"/day\"", ui);
+			Assert.Equal(Utils.FormatNum(CollectFishController.instance.fishCollect), UI_Map.Instance.FishCollect.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(MapModel.Instance.canMove);
+			Assert.True(MapModel.Instance.CanLevelUpShips() > 0);
+		}
+	}
+
+	[Fact]
+	public void FailedMapDataSendsThePlayerBackToTheIsland()
+	{
+		using (TestGame game = Start())
+		{
+			game.host.server.Add("bigMap/getData", r => GameServer.Fail(-500));
+			Open(game);
+			game.host.Wait(1.5f);
+			Assert.Null(UI_Map.Instance);
+			Assert.Equal(CameraStatus.Island, Global.camera.status);
+			Assert.False(Global.locked);
+		}
+	}
+
+	[Fact]
+	public void DragTurnsTheMapIslandByIslandAndShowsFriendsPastTheOwnIsland()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			Assert.Equal(1, MapModel.Instance.CurrentIslandNum);
+			game.Do("drag 0 500 0 0");
+			game.host.Wait(2f);
+			Assert.Equal(2, MapModel.Instance.CurrentIslandNum);
+			game.Do("drag 0 900 0 0");
+			game.host.Wait(2f);
+			Assert.Equal(4, MapModel.Instance.CurrentIslandNum);
+			Assert.Contains("\"Mira\"", game.Do("show FriendForMap(Clone)"));
+			Assert.Contains("4", game.Do("show isLandRoot"));
+			game.Do("drag 0 0 0 900");
+			game.host.Wait(2f);
+			Assert.Equal(1, MapModel.Instance.CurrentIslandNum);
+
+			MapModel.Instance.canMove = false;
+			float before = MapModel.Instance.Rotation;
+			game.Do("drag 0 900 0 0");
+			Assert.Equal(before, MapModel.Instance.Rotation);
+		}
+	}
+
+	[Fact]
+	public void RotationIsClampedAndGivesTheIslandNumber()
+	{
+		using (TestGame game = Start())
+		{
+			MapModel model = MapModel.Instance;
+			model.Rotation = -1f;
+			Assert.Equal(MapModel.minRotation, model.Rotation);
+			model.Rotation = 10f;
+			Assert.Equal(MapModel.maxRotation, model.Rotation);
+			model.Rotation = 0.1f;
+			Assert.Equal(4, model.GetCurrentIslandNumber());
+			model.Rotation = 0.02f;
+			Assert.Equal(1, model.GetCurrentIslandNumber());
+			model.Rotation = 1f;
+			Assert.Equal(5, model.GetCurrentIslandNumber());
+		}
+	}
+
+	[Fact]
+	public void FlingDistanceFollowsTheSpeed()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			game.Do("drag 0 300 0 0");
+			game.host.Wait(2f);
+			Assert.Equal(2, MapModel.Instance.CurrentIslandNum);
+			game.Do("drag 0 1500 0 0");
+			game.host.Wait(2f);
+			Assert.Equal(5, MapModel.Instance.CurrentIslandNum);
+		}
+	}
+
+	[Fact]
+	public void TapOnAShipOpensTheUpgradePanelAndATapElsewhereClosesIt()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			TapShip(game, 2);
+			Assert.Equal(2, MapModel.Instance.CurrentIslandNum);
+			Assert.False(MapModel.Instance.canMove);
+			string panel = game.Do("show ShipLevelUp(Clone)/shipLevels");
+			Assert.Contains("\"4,000\"", panel);
+			Assert.Contains("\"10,000\"", panel);
+			Assert.Contains("\"20,000\"", panel);
+			Assert.Contains("\"2,400\"", panel);
+			Assert.True(ShipLevelUp.instance.Status());
+
+			TapShip(game, 2);
+			Assert.False(ShipLevelUp.instance.Status());
+			Assert.True(MapModel.Instance.canMove);
+
+			Global.islandData.islandId = 1;
+			TapShip(game, 2);
+			Assert.Contains("Unlocks when you reach island 2.", game.Do("show"));
+		}
+	}
+
+	[Fact]
+	public void BuyLevelOneThenLevelTwo()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			TapShip(game, 2);
+			game.Do("click ShipLevelUp(Clone)/button");
+			game.host.Wait(2f);
+			Assert.Equal(46000, Global.userData.money);
+			Assert.Equal(46000, GameServer.GetLong(game.Player, "money"));
+			Assert.Equal(1, MapModel.Instance.IslandInfos[1].CurrentlLevel);
+			Assert.Equal(1, (int)MapState(game)["levels"]["2"]);
+			Assert.False(ShipLevelUp.isBuying);
+			Assert.False(ShipLevelUp.instance.Status());
+			Assert.Equal(2, CollectFishController.instance.indicatorTime);
+
+			TapShip(game, 2);
+			game.Do("click ShipLevelUp(Clone)/button");
+			game.host.Wait(2f);
+			Assert.Equal(36000, Global.userData.money);
+			Assert.Equal(2, MapModel.Instance.IslandInfos[1].CurrentlLevel);
+			Assert.Equal(2, game.host.Find("isLandRoot/2/ShipPosition").GetComponentInChildren<MapGangkou>().level);
+			Assert.Contains("\"2,900\"", game.Do("show UI_Map(Clone)/UI/TotalFishUI"));
+		}
+	}
+
+	[Fact]
+	public void RefusedOrUnaffordablePurchaseLeavesMoneyAndLevel()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			Global.userData.money = 100;
+			TapShip(game, 2);
+			game.Do("click ShipLevelUp(Clone)/button");
+			Assert.Contains("UIQuickPayment", game.Do("show"));
+			Assert.Equal(-3900, ShortCutManager.quickPayMoeny);
+			Assert.DoesNotContain("bigMap/buy", game.host.server.Log);
+			Assert.False(ShipLevelUp.isBuying);
+
+			Global.userData.money = 50000;
+			game.Player["money"] = 100;
+			game.host.Wait(1f);
+			TapShip(game, 2);
+			game.Do("click ShipLevelUp(Clone)/button");
+			game.host.Wait(1f);
+			Assert.Contains("bigMap/buy", game.host.server.Log);
+			Assert.Equal(50000, Global.userData.money);
+			Assert.Equal(100, GameServer.GetLong(game.Player, "money"));
+			Assert.Equal(0, MapModel.Instance.IslandInfos[1].CurrentlLevel);
+			Assert.Null(MapState(game)["levels"]["2"]);
+			Assert.Contains(Language.GetText("UI.NetworkError"), game.Do("show"));
+			Assert.False(ShipLevelUp.isBuying);
+		}
+	}
+
+	[Fact]
+	public void FishAccruePerIndicatorTimeAndTheCollectButtonTakesThem()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			int start = CollectFishController.instance.fishCollect;
+			game.host.Wait(6f);
+			Assert.Equal(start + 3, CollectFishController.instance.fishCollect);
+
+			CollectFishController.instance.fishCollect = 2;
+			game.Do("click UI_Map(Clone)/FishCollect");
+			Assert.DoesNotContain("bigMap/calFish", game.host.server.Log);
+
+			CollectFishController.instance.fishCollect = 5;
+			Assert.True(UI_Map.Instance.FishCollect.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
+			game.Do("click UI_Map(Clone)/FishCollect");
+			game.host.Wait(0.3f);
+			Assert.Equal(5, Global.userData.fishCount);
+			Assert.Equal(5, (int)game.Player["fish"]);
+			Assert.True(game.host.WaitUntil(() => CollectFishController.instance.fishCollect == 0, 1f));
+			Assert.True(game.host.WaitUntil(() => CollectFishController.instance.fishCollect == 1, 2.5f));
+		}
+	}
+
+	[Fact]
+	public void BackReleasesTheMapAndShowsTheIsland()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			game.Do("click UI_Map(Clone)/Back_FromMapToIsland");
+			game.host.Wait(2f);
+			Assert.Null(UI_Map.Instance);
+			Assert.Null(MapScene.Instance);
+			Assert.Equal(CameraStatus.Island, Global.camera.status);
+			Assert.StartsWith("not found", game.Do("show DaDiTu(Clone)"));
+
+			Open(game);
+			game.Do("key Escape");
+			game.host.Wait(2f);
+			Assert.Null(UI_Map.Instance);
+		}
+	}
+
+	[Fact]
+	public void BuyMoneyOpensTheShop()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			UI_Map.Instance.clickDelegate(Utils.Hash("type", "mainUIEvt", "targetName", "BuyMoney", "param", ""));
+			Assert.Contains("UIShop", game.Do("show"));
+		}
+	}
+
+	[Fact]
+	public void ShipTutorialLeadsToIslandOneItsShipAndTheFishCollect()
+	{
+		using (TestGame game = Start())
+		{
+			MapState(game)["levels"] = new JsonObject();
+			MapState(game)["collectFish"] = 5;
+			Open(game);
+			Assert.Equal(MapShipGuideStatus.SeaArea, MapShipGuide.Instance.CurrentMapShipGuideStatus);
+			Assert.Equal(1, MapModel.Instance.CurrentIslandNum);
+			Assert.True(CollectFishController.instance.CanCollect());
+			TapShip(game, 1);
+			Assert.Equal(MapShipGuideStatus.UIShip, MapShipGuide.Instance.CurrentMapShipGuideStatus);
+			game.Do("click ShipLevelUp(Clone)/button");
+			game.host.Wait(2f);
+			Assert.Equal(MapShipGuideStatus.FishCollect, MapShipGuide.Instance.CurrentMapShipGuideStatus);
+			Assert.Contains("Tap a fishing boat", game.Do("show MapGuide(Clone)"));
+			game.Do("click UI_Map(Clone)/FishCollect");
+			game.host.Wait(1f);
+			Assert.Null(MapShipGuide.Instance);
+			Assert.False(MapShipGuide.isGuiding);
+			Assert.True(MapShipGuide.canRaycast);
+			Assert.Equal(1, (int)MapState(game)["levels"]["1"]);
+		}
+	}
+}
