@@ -1,11 +1,13 @@
 /// <summary>
-/// The friends of the signed-in player. For now only the Tencent side's messages.
+/// The friends of the signed-in player (stand-in until the friends' own controller is in).
 /// </summary>
 public class FriendsController
 {
     static FriendsController instance;
 
     public TencentFriend TencentFriend = new TencentFriend();
+
+    public bool canInviteFriends;
 
     public static FriendsController GetInstance()
     {
@@ -14,5 +16,9 @@ public class FriendsController
             instance = new FriendsController();
         }
         return instance;
+    }
+
+    public void Route()
+    {
     }
 }
