@@ -90,6 +90,7 @@ public class GameBoot : MonoBehaviour
 		Debug.Log(string.Format("Player loaded: uid {0}, nick {1}, money {2}, diamonds {3}", Global.userData.uid, Global.userData.nick, Global.userData.money, Global.userData.diamond));
 
 		Global.gameStatus = GameStatus.Loading;
+		VirtualList.Initialize();
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);
@@ -101,6 +102,7 @@ public class GameBoot : MonoBehaviour
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");
 		Global.Reset();
+		Popup.Reset();
 		HTTP.token = "";
 		CoroutineProxy.StopAll();
 		StopAllCoroutines();

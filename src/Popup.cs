@@ -494,13 +494,13 @@ public class Popup : MonoBehaviour
 
 
     /// <summary>
-    /// Clears all shared static state; instances already tweening are left alone.
+    /// Clears the shared popup state and Global.isPopup; instances already tweening are left alone.
     /// </summary>
     public static void Reset()
     {
         currentPopup = null;
         popupHiding = false;
-        mActiveTimes = 0;
+        activeTimes = 0;
     }
 
     public IEnumerator ShowPanel()

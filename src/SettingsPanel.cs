@@ -223,6 +223,8 @@ public class SettingsPanel : MonoBehaviour {
     }
 
     public void OnMusicChange() {
+        // Awake setting the slider to the saved level is no change, so a muted player stays muted.
+        if (musicSlider.value == Settings.music) return;
         // Dragging the slider to exactly 0 counts as muting, and any value above 0 unmutes.
         Settings.musicOff = musicSlider.value == 0f;
         Settings.music = musicSlider.value;
@@ -230,6 +232,7 @@ public class SettingsPanel : MonoBehaviour {
     }
 
     public void OnSoundChange() {
+        if (soundSlider.value == Settings.sound) return;
         Settings.soundOff = soundSlider.value == 0f;
         Settings.sound = soundSlider.value;
         soundOff.SetActive(Settings.soundOff);

@@ -25,6 +25,7 @@ public class UIRatePanel : MonoBehaviour
     {
         uiRatePanel = this;
         popUp = GetComponent<Popup>();
+        transform.SetParent(CanvasSingleton.GetCanvas(), false);
     }
 
     /// <summary>
