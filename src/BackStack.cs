@@ -81,5 +81,7 @@ public class BackStack : MonoBehaviour
         BackInfo top = stack[stack.Count - 1];
         stack.RemoveAt(stack.Count - 1);
         if (top.close != null) top.close();
+        // The window uncovered by the back key opens again.
+        if (stack.Count > 0 && stack[stack.Count - 1].open != null) stack[stack.Count - 1].open();
     }
 }

@@ -91,6 +91,7 @@ public class GameBoot : MonoBehaviour
 
 		Global.gameStatus = GameStatus.Loading;
 		VirtualList.Initialize();
+		UIMenu.Initialize();
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);

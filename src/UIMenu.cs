@@ -77,8 +77,8 @@ public class UIMenu : MonoBehaviour
     public static GameObject ChangeNameBtn { get { return root.GetComponent<UIMenu> ().changeName; } }
 
     /// <summary>
-    /// Clears state from a previous session before creating the menu, so the statics never keep
-    /// pointing at a destroyed root. Because OnLogout removes the toggle listener first, calling
+    /// Clears state from a previous session and destroys its menu before creating the new one, so
+    /// the statics never keep pointing at a destroyed root. Because OnLogout removes the toggle listener first, calling
     /// Initialize twice still leaves only one registration.
     /// </summary>
     public static void Initialize()
@@ -97,6 +97,7 @@ public class UIMenu : MonoBehaviour
     /// </summary>
     static void OnLogout()
     {
+        if (root != null) Destroy(root);
         root = null;
         currentVisible = false;
         isShow = false;
