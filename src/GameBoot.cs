@@ -55,6 +55,7 @@ public class GameBoot : MonoBehaviour
 	IEnumerator Login()
 	{
 		Global.gameStatus = GameStatus.Login;
+		Popup.Reset();
 		int loginType = PlayerPrefs.GetInt("AutoLoginType", Config.IdentityLoginType);
 		bool waiting = true;
 		TencentUserData user = null;
@@ -103,7 +104,6 @@ public class GameBoot : MonoBehaviour
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");
 		Global.Reset();
-		Popup.Reset();
 		HTTP.token = "";
 		CoroutineProxy.StopAll();
 		StopAllCoroutines();

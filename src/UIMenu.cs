@@ -102,6 +102,7 @@ public class UIMenu : MonoBehaviour
         currentVisible = false;
         isShow = false;
         moving = false;
+        buttonVisible = false;
         EventCenter.RemoveListener("UIMenuButtonToggle", ToggleMenuBtn);
     }
 
