@@ -9,6 +9,10 @@ public class FriendsController
 
     public bool canInviteFriends;
 
+    public bool IsNoTiliTrigger;
+    public bool HasOpenedOnTrigger;
+    public bool canInviteFriendsNotice;
+
     public static FriendsController GetInstance()
     {
         if (instance == null)

@@ -55,6 +55,7 @@ public class GameBoot : MonoBehaviour
 	IEnumerator Login()
 	{
 		Global.gameStatus = GameStatus.Login;
+		Popup.Reset();
 		int loginType = PlayerPrefs.GetInt("AutoLoginType", Config.IdentityLoginType);
 		bool waiting = true;
 		TencentUserData user = null;
@@ -92,6 +93,7 @@ public class GameBoot : MonoBehaviour
 		Global.gameStatus = GameStatus.Loading;
 		yield return ActivityModule.Init();
 		VirtualList.Initialize();
+		UIMenu.Initialize();
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);

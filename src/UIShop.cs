@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class UIShop : MonoBehaviour
 {
+    public static void Show(int tab)
+    {
+        Debug.Log("UIShop: tab " + tab);
+    }
+
     public static void ShowSpinTab()
     {
         new GameObject("UIShop").transform.SetParent(CanvasSingleton.GetCanvas(), false);
