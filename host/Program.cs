@@ -16,6 +16,7 @@ public static class Program
 		host.Start(settings);
 		Console.WriteLine("server: " + Config.ServerUrl);
 		host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f);
+		host.Wait(2f);
 		Console.WriteLine("gameStatus: " + Global.gameStatus);
 		TextReader input = commands != null ? new StreamReader(commands) : Console.In;
 		string line;
