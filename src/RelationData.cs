@@ -76,6 +76,7 @@ public class RelationData
     public enum inviteStatus
     {
         notManage, //待处理
+        init = notManage,
         accept //已接受
     }
 }

@@ -1,0 +1,6 @@
+public enum RecallGiftBoxStatus
+{
+	CannotGet,
+	CanGet,
+	Got
+}
