@@ -38,6 +38,7 @@ public class ChatMsg
         this.requestID = requestID;
         this.senderID = senderID;
         this.status = status;
+        recordTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
     }
 }
 
@@ -51,11 +52,10 @@ public class GlobalChatMsg : ChatMsg
     public int star;
 
     /// <summary>
-    /// msg must be JSON, because it is parsed both for the base text and for sender info; a parse
-    /// failure throws out of the constructor. It is parsed twice.
+    /// msg must be the JSON envelope {nick, headUrl, vip, star, msg}; the base keeps its "msg" text.
     /// </summary>
     public GlobalChatMsg(int senderID, ulong requestID, string msg, YIM.ErrorCode status)
-        : base(senderID, requestID, JsonUtils.GetString(JsonMapper.ToObject(msg), "msg", String.Empty), status)
+        : base(senderID, requestID, msg, status)
     {
         var json = JsonMapper.ToObject(msg);
         nick = JsonUtils.GetString(json, "nick", String.Empty);

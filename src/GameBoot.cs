@@ -38,6 +38,7 @@ public class GameBoot : MonoBehaviour
 			tencent.AddComponent<TencentDelegate>();
 		}
 		EventCenter.AddListener("Logout", OnLogout);
+		EventCenter.AddListener("AddEnergy", o => Global.wheelData.energy = (int)((Hashtable)o)["energy"]);
 	}
 
 	void OnDestroy()
@@ -90,6 +91,16 @@ public class GameBoot : MonoBehaviour
 		Debug.Log(string.Format("Player loaded: uid {0}, nick {1}, money {2}, diamonds {3}", Global.userData.uid, Global.userData.nick, Global.userData.money, Global.userData.diamond));
 
 		Global.gameStatus = GameStatus.Loading;
+		VirtualList.Initialize();
+		MyFriendsModule.mInstance.SetChatRoomIDAndZone(JsonUtils.GetJson(json, "chatRoom"));
+		MyFriendsModule.mInstance.Initialize();
+		MyFriendsModule.mInstance.LoadSpinsData();
+		MyFriendsModule.mInstance.LoadRelationData();
+		UIChatTip.ReadTipStatus();
+		CoroutineProxy.Start(UIChatTip.Initialize());
+		(UIRecallFriends.friendsData = new RecallFriendsData()).GetFriendsData(data => { });
+		FriendsController.GetInstance().GetFriendsData(null);
+		UIMessage.LoadCount();
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);

@@ -381,7 +381,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
 
     private void OnSendSpins(bool isSucc){
         isFBComplete = true;
-        isFBSucc = true;
+        isFBSucc = isSucc;
     }
     private void OnSendSpinsCallback(string result,IEnumerable<string> to,string requestId){
         isFBComplete = true;
@@ -395,6 +395,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     public IEnumerator DisposeAll(){
         _spinStatusChange = false;
         isSendComplete = false;
+        puid = string.Empty;
         bool canSend = CanSend();
         if(canSend){
             yield return SendAll();
@@ -455,7 +456,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
         _haveGot+=count;
         TopTip.Show(string.Format(Language.GetText("UI.FreeSpins.ClaimSucc"),count));
 
-        EventCenter.Invoke("AddEnergy",Utils.Hash("energy",JsonUtils.GetInt(json,"tili",0)));
+        EventCenter.Invoke("AddEnergy",Utils.Hash("energy",JsonUtils.GetInt(json,"tili",Global.wheelData.energy)));
         _spinStatusChange = true;
     }
 
@@ -520,8 +521,8 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
                     puid = string.Format("{0},{1}",puid,uid);
                 }
             }
-            isSendComplete = true;
         }
+        isSendComplete = true;
     }
 
     private void OnSendAllSpinsCallback(string result,IEnumerable<string> to,string requestId){
@@ -729,7 +730,6 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     }
 
     private IEnumerator UseSpeaker(){
-        if(Global.userData.speaker <= 0) yield break;
         WWWForm form = new WWWForm();
         form.AddField("type","speaker");
         HTTPOperation operation = HTTP.Submit("props/use/",form);

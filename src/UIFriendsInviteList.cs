@@ -389,6 +389,7 @@ public class UIFriendsInviteList : MonoBehaviour
 
 		if (toIds.Count > 0) {
 			totalInviteNum = 0;
+			FacebookInvite(toIds);
 		}
 	}
 	

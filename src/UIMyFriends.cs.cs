@@ -269,7 +269,7 @@ public class UIMyFriends : MonoBehaviour
 		if(mInstance == null || !active || mInstance.type != type){
 			return;
 		}
-		// Type is unchanged here, so the setter returns early and nothing is redrawn.
+		mInstance.type = showType.none;
 		mInstance.type = type;
 	}
 	

@@ -218,10 +218,6 @@ public class UIMyFriendsSpins : MonoBehaviour {
 				list.Add(item);
 			}
 		}
-		// If the match count is unchanged the previous results are kept and not re-sorted.
-		if (siftFriends.Count > 0 && siftFriends.Count == list.Count) {
-			return;
-		}
 		list.Sort(new SortNick(key).Sort);
 		siftFriends = list;
 		vlist.itemCount = siftFriends.Count;

@@ -75,8 +75,8 @@ public class UIMyNewFriends : MonoBehaviour {
 		if (string.IsNullOrEmpty(inviteInput.text)) {
 			return;
 		}
-		// Convert.ToInt32 throws on text that is not a number or does not fit in an int.
-		var friendId = System.Convert.ToInt32(inviteInput.text);
+		int friendId;
+		int.TryParse(inviteInput.text, out friendId);
 		inviteInput.text = string.Empty;
 		// Adding oneself, an existing friend, or a non-positive id sends no request; only an
 		// existing friend shows a tip.

@@ -59,7 +59,7 @@ public class UINoFriendsToInvite : MonoBehaviour
 
 	private void ShowInternal(UnityEngine.Events.UnityAction onClose = null,bool inviteImmediate = false)
 	{
-
+		_onClose = onClose;
 		CoroutineProxy.Start (popup.Show ());
 
 		BackInfo info = new BackInfo(name);

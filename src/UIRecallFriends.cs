@@ -355,11 +355,10 @@ public class UIRecallFriends : MonoBehaviour {
 
 		currentFriends = data.friendsList;
 		string date = Read ();
-		// Friends whose uid appears in today's stored list are dropped. The test is a substring
-		// match on the joined string.
+		// Friends whose uid appears in today's stored list are dropped.
 		for (int i = 0; i < currentFriends.Count; i++) {
 			string uid = (string)((System.Collections.Hashtable)currentFriends[i])["uid"];
-			if(date.Contains(uid)){
+			if(System.Array.IndexOf(date.Split(','), uid) >= 0){
 				currentFriends.RemoveAt(i);
 				i--;
 			}
@@ -619,9 +618,10 @@ public class UIRecallFriends : MonoBehaviour {
 	void TencentRecall(Queue<string> to_uid, Queue<string> to_fuid) {
 		string[] strArray_uid = to_uid.Dequeue().Split(',');
 		string[] strArray_fuid = to_fuid.Dequeue().Split(',');
-		// Sends one batch, then calls itself from the callback until the queue is empty. isSucc is
-		// not checked, so every uid in the batch is reported as recalled.
+		// Sends one batch, then calls itself from the callback until the queue is empty; a failed
+		// batch stops the rest.
 		FriendsController.GetInstance().TencentFriend.RecallFriend(new System.Collections.Generic.List<string>(strArray_fuid), delegate(bool isSucc) {
+			if (!isSucc) return;
 			// 召回计数
 			int i = 0;
 			// 好友ID
@@ -710,11 +710,10 @@ public class UIRecallFriends : MonoBehaviour {
 		// If select-all was on, the window closes after the recall; otherwise it stays open.
 		IsShow = !isSelectedOn;
 		System.Collections.ArrayList ids = new System.Collections.ArrayList ();
-		// Recalled friends are removed from both parallel lists at the same index. The uid test is
-		// a substring match against the joined string.
+		// Recalled friends are removed from both parallel lists at the same index.
 		for (int i = 0; i < currentFriends.Count; i++) {
 			string uid = (string)((System.Collections.Hashtable)currentFriends[i])["uid"];
-			if(str_uids.Contains(uid)){
+			if(System.Array.IndexOf(str_uids.Split(','), uid) >= 0){
 				currentFriends.RemoveAt(i);
 				friendsSelectedList.RemoveAt(i);
 				i--;
@@ -754,7 +753,7 @@ public class UIRecallFriends : MonoBehaviour {
 			string uid_str = PlayerPrefs.GetString(Global.userData.uid + "RecallFriendsUIDs");
 			string[] strArry = GetStringArray(str_uids);
 			for (int i = 0; i < strArry.Length; i++) {
-				if(!uid_str.Contains(strArry[i])){
+				if(System.Array.IndexOf(uid_str.Split(','), strArry[i]) < 0){
 					uid_str += ",";
 					uid_str += strArry[i];
 				}

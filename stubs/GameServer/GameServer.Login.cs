@@ -10,7 +10,7 @@ public partial class GameServer
     static readonly string[] LoginFields = {
         "name", "cur_pic", "star", "vip", "vipStatus", "guide", "showGiftCode",
         "money", "diamond", "tili", "maxTili", "heart", "fish", "tongjiling", "speaker", "summon", "dungeongun",
-        "planet", "maxPlanet", "subscriberId", "buyNum", "isGuest",
+        "planet", "maxPlanet", "subscriberId", "buyNum", "isGuest", "chatRoom",
     };
 
     public static string Md5Hex(string s)

@@ -237,6 +237,9 @@ namespace UnityEngine
                         else if (typeof(Component).IsAssignableFrom(ft))
                         {
                             if (ft.IsAbstract || ft.IsInterface) continue;
+                            // A reference to a component an ancestor carries is a back-reference (e.g. a panel to its window).
+                            for (Transform up = go.m_transform.m_parent; up != null && v == null; up = up.m_parent) v = up.m_go.FindComponent(ft);
+                            if (v != null) { f.SetValue(c, v); continue; }
                             GameObject child = ChildNamed(go, f.Name);
                             v = child.FindComponent(ft) ?? child.AddComponent(ft);
                         }
