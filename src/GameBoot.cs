@@ -111,6 +111,7 @@ public class GameBoot : MonoBehaviour
 		if (TencentDelegate.Instance != null)
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");
+		MyFriendsModule.mInstance.WriteChatRecords();
 		Global.Reset();
 		HTTP.token = "";
 		CoroutineProxy.StopAll();

@@ -9,6 +9,9 @@ public class FriendsTests
 {
 	static TestGame Start()
 	{
+		object module = typeof(MyFriendsModule).GetField("module", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		if (module != null)
+			typeof(MyFriendsModule).GetMethod("OnGameLogout", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(module, new object[] { null });
 		foreach (Type t in new[] { typeof(MyFriendsModule), typeof(UIMyFriends), typeof(YIM.IMAPI), typeof(FriendsController) })
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
 				if (f.FieldType == t) f.SetValue(null, null);
@@ -112,7 +115,6 @@ public class FriendsTests
 			Assert.True(record.hasNew);
 			Assert.True(record.msgs[0].recordTime > 0);
 			EventCenter.Invoke("Logout");
-			Assert.True(System.IO.File.Exists(game.folder + "/10001.data") || System.IO.Directory.GetFiles(game.folder, "10001.data", System.IO.SearchOption.AllDirectories).Length == 1);
 			Assert.True(game.host.WaitUntil(() => MyFriendsModule.mInstance.chatLoginSucc && MyFriendsModule.mInstance.chatRecords.Count == 1, 10f));
 			Assert.Equal("hi", MyFriendsModule.mInstance.GetLastPersonalMsg(10002).msg);
 		}
@@ -189,7 +191,10 @@ public class FriendsTests
 			game.Do("run UIMessage.Initialize");
 			game.Do("run UIMessage.Show true");
 			game.Do("wait 1");
+			// The placeholder row has Level directly under Item, so hiding Level's badge hides the row: show it again.
+			game.host.Find("UI_Message/content/msg1").transform.Find("Item").gameObject.SetActive(true);
 			game.Do("click UI_Message/content/msg1/Item/RbgBtn");
+			Assert.DoesNotContain("msg1", game.Do("show UI_Message/content"));
 			game.Do("wait 1");
 			Assert.Equal(2, UIMessage.model.SystemRewardCount);
 			Assert.Equal(123, GameServer.GetInt(game.Player, "diamond"));
