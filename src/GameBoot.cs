@@ -38,6 +38,7 @@ public class GameBoot : MonoBehaviour
 			tencent.AddComponent<TencentDelegate>();
 		}
 		EventCenter.AddListener("Logout", OnLogout);
+		EventCenter.AddListener("AddEnergy", o => Global.wheelData.energy = (int)((Hashtable)o)["energy"]);
 	}
 
 	void OnDestroy()
@@ -93,7 +94,16 @@ public class GameBoot : MonoBehaviour
 		Global.gameStatus = GameStatus.Loading;
 		yield return ActivityModule.Init();
 		VirtualList.Initialize();
+		UIChatTip.ReadTipStatus();
+		(UIRecallFriends.friendsData = new RecallFriendsData()).GetFriendsData(data => { });
+		MyFriendsModule.mInstance.SetChatRoomIDAndZone(JsonUtils.GetJson(json, "chatRoom"));
+		MyFriendsModule.mInstance.Initialize();
+		MyFriendsModule.mInstance.LoadSpinsData();
+		MyFriendsModule.mInstance.LoadRelationData();
+		FriendsController.GetInstance().GetFriendsData(null);
+		UIMessage.LoadCount();
 		UIMenu.Initialize();
+		CoroutineProxy.Start(UIChatTip.Initialize());
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);
@@ -104,6 +114,7 @@ public class GameBoot : MonoBehaviour
 		if (TencentDelegate.Instance != null)
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");
+		MyFriendsModule.mInstance.WriteChatRecords();
 		Global.Reset();
 		HTTP.token = "";
 		CoroutineProxy.StopAll();
