@@ -196,6 +196,9 @@ public class GameHost
 		Slider slider;
 		if (t.TryGetComponent(out slider))
 			sb.Append(" [slider ").Append(slider.value.ToString("0.##")).Append("]");
+		Dropdown dropdown;
+		if (t.TryGetComponent(out dropdown))
+			sb.Append(" [dropdown ").Append(dropdown.value).Append("]");
 		InputField input;
 		if (t.TryGetComponent(out input))
 			sb.Append(" [input \"").Append(input.text).Append("\"]");
@@ -243,11 +246,19 @@ public class GameHost
 		return "typed into " + PathOf(go.transform);
 	}
 
+	/// <summary>Moves a slider to VALUE, or picks entry VALUE of a drop-down.</summary>
 	private string Slide(string arg)
 	{
 		string[] parts = arg.Split(' ');
 		GameObject go = Find(parts[0]);
 		Slider slider = null;
+		Dropdown dropdown = null;
+		if (go != null && go.TryGetComponent(out dropdown))
+		{
+			dropdown.value = int.Parse(parts[1]);
+			Wait(0.2f);
+			return "dropdown " + PathOf(go.transform) + " = " + dropdown.value;
+		}
 		if (go == null || !go.TryGetComponent(out slider))
 			return "no slider at " + parts[0];
 		slider.value = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
