@@ -90,6 +90,8 @@ public class GameBoot : MonoBehaviour
 		Debug.Log(string.Format("Player loaded: uid {0}, nick {1}, money {2}, diamonds {3}", Global.userData.uid, Global.userData.nick, Global.userData.money, Global.userData.diamond));
 
 		Global.gameStatus = GameStatus.Loading;
+		PaymentData.Init();
+		ShopController.RegisterListener();
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);

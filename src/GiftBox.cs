@@ -186,7 +186,6 @@ public class GiftBox : MonoBehaviour
 
         boxAnimation2.gameObject.SetActive(true);
         boxAnimation2.Play();
-        AudioPlayer.Play("NewIslandGiftBoxShowItem.mp3");
         audioList.Add(AudioPlayer.Play("NewIslandGiftBoxShowItem.mp3"));
         yield return new WaitForSeconds(0.3f);
 

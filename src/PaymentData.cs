@@ -420,9 +420,7 @@ public class PaymentData {
     /// </summary>
     static ShopListItem Despose4GetItem(long need, ShopListItem needItem, ShopListItem item, long itemNum) {
         if (needItem == null) { needItem = item; }
-        // The current best is scaled with the candidate's discount, not its own, so packs with
-        // different discounts compare unevenly.
-        long num = Mathf.RoundToInt(needItem.buyNum * (item.quickDis > 1 ? item.quickDis : (item.dis > 1 ? item.dis : 1)));
+        long num = Mathf.RoundToInt(needItem.buyNum * (needItem.quickDis > 1 ? needItem.quickDis : (needItem.dis > 1 ? needItem.dis : 1)));
         if (num < need && num < itemNum) {
             needItem = item;
         }

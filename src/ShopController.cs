@@ -52,6 +52,7 @@ public static class ShopController
     #region register listener for recharge
     public static void RegisterListener()
     {
+        EventCenter.RemoveListener("PaymentDelivery", Delivery);
         EventCenter.AddListener("PaymentDelivery", Delivery);
     }
     #endregion
@@ -75,7 +76,7 @@ public static class ShopController
     /// Spends in-game diamonds. Packages are exchanged straight away; other items go through a
     /// confirm window first.
     /// </summary>
-    public static void TradeGoods(string pid, System.Action close, ShopType type = ShopType.None)
+    public static void TradeGoods(string pid, System.Action close = null, ShopType type = ShopType.None)
     {
         ShopListItem itemInfo = PaymentData.GetItemByPid(pid);
         //如果商品价格大于玩家的钻石数量

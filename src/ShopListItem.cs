@@ -39,6 +39,7 @@ public class ShopListItem
         JsonData items = JsonUtils.GetJson(json, "buyItem");
         switch (buyType)
         {
+            case ShopType.Diamond:
             case ShopType.Money:
             case ShopType.Energy:
                 buyNum = JsonUtils.GetInt(json, "buyNum", 0);

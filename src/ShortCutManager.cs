@@ -72,6 +72,7 @@ public class ShortCutManager
             }
             else
             {
+                EventCenter.RemoveListener("CameraStatus", OnCameraChanged);
                 EventCenter.AddListener("CameraStatus", OnCameraChanged);
             }
         }

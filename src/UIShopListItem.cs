@@ -39,9 +39,8 @@ public class UIShopListItem : MonoBehaviour
     /// </summary>
     public void OnBtnCLick()
     {
-        // Non-diamond goods are paid in diamonds; price.text must parse as an integer here or
-        // Convert throws. Too few diamonds switches the shop to tab 3.
-        if (item.buyType != ShopType.Diamond && Global.userData.diamond < Convert.ToInt32(price.text))
+        // Non-diamond goods are paid in diamonds. Too few diamonds switches the shop to tab 3.
+        if (item.buyType != ShopType.Diamond && Global.userData.diamond < Convert.ToInt32(item.price))
         {
             UIShop.Show(3);
             return;

@@ -66,15 +66,17 @@ public class UIWantedBuy : MonoBehaviour
     }
 
     /// <summary>
-    /// Called after a purchase completes. With useImmediately set it starts the use request for the
-    /// stored uid, otherwise it closes and notifies the message UI.
+    /// Called after a purchase completes; acts only while the popup is open. With useImmediately
+    /// set it starts the use request for the stored uid, otherwise it closes and notifies the
+    /// message UI.
     /// </summary>
     public static void BuySucc()
     {
-        if (mInstance != null)
+        if (mInstance != null && mInstance.popup.visible)
         {
             if (useImmediately)
             {
+                useImmediately = false;
                 CoroutineProxy.Start(mInstance.UseWanted());
             }
             else
@@ -104,7 +106,8 @@ public class UIWantedBuy : MonoBehaviour
     private void SetPrice()
     {
         item = PaymentData.GetWanted();
-        priceText.text = PaymentData.FormatPrice(item.price);
+        if (item != null)
+            priceText.text = PaymentData.FormatPrice(item.price);
         diamond.SetActive(Global.platform == Platform.Tencent);
     }
 
@@ -194,6 +197,8 @@ public class UIWantedBuy : MonoBehaviour
         }
         else
         {
+            if (item == null)
+                SetPrice();
             loading.SetActive(false);
             buyButton.interactable = true;
         }

@@ -58,17 +58,17 @@ public class UIWantedError : MonoBehaviour
         GetComponentInChildren<Text>().text = content;
 
         transform.SetAsLastSibling();
-        // The popup closes itself after 2 seconds. If the back button closed it earlier, the
-        // callback still runs here, so it may run twice.
+        // The popup closes itself after 2 seconds; the callback runs once, here or on the back
+        // button.
         yield return new WaitForSeconds(2f);
 
         EventCenter.Invoke("CloseWindow", info);
         CoroutineProxy.Start(popUp.Hide(false));
-        if (callback != null)
+        if (action != null)
         {
-            callback();
+            action();
         }
-        callback = null;
+        action = null;
     }
 
     private void OnBtnBackHide()

@@ -152,12 +152,12 @@ public static class Utils
 
 	public static bool IsIPhone()
 	{
-		return false;
+		return Application.platform == RuntimePlatform.IPhonePlayer;
 	}
 
 	public static bool IsAndroid()
 	{
-		return false;
+		return Application.platform == RuntimePlatform.Android;
 	}
 
 	public static bool IsWebGL()

@@ -163,7 +163,8 @@ namespace UnityEngine
         // The last URL given to OpenURL.
         public static string lastOpenedURL { get; private set; }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+        // A desktop player; a test may set a phone to reach the store paths.
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
         public static bool isConsolePlatform { get { return false; } }
