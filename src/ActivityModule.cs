@@ -5,7 +5,14 @@ using System.Collections.Generic;
 /// </summary>
 public class ActivityModule
 {
+    public class ExtData
+    {
+        public int open;
+    }
+
+    public static ActivityModule mInstance = new ActivityModule();
     public static List<string> activities = new List<string>();
+    public Dictionary<string, ExtData> extDatas = new Dictionary<string, ExtData>();
 
     public static bool HaveActivity(string id)
     {

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -5,6 +6,11 @@ using UnityEngine;
 /// </summary>
 public class UIVIP : MonoBehaviour
 {
+    public static IEnumerator Show(object args, float delay)
+    {
+        yield break;
+    }
+
     public static void Hide()
     {
     }

@@ -287,4 +287,28 @@ public class ShopTests
 			Assert.True(GiftBox.Instance.TilipingRoot.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void ActivityButtonCountsDownOpensItsScreenAndReportsExpiry()
+	{
+		using (TestGame game = Start())
+		{
+			List<object> updates = new List<object>();
+			EventCenter.AddListener("ActivitiesUpdate", updates.Add);
+			ActButton button = Object.Instantiate(Resources.Load<GameObject>("Activity/ActButton"), CanvasSingleton.GetCanvas(), false).GetComponent<ActButton>();
+			button.name = "ActButton";
+			button.Init(new ActData { id = "discount", content = "Sale", needShowRemain = true, endTime = System.DateTime.Now.AddSeconds(3) });
+			game.Do("wait 1.5");
+			Assert.Contains("content: \"Sale\"", game.Do("show Canvas/ActButton"));
+			Assert.Matches("time: \"00:00:0[12]\"", game.Do("show Canvas/ActButton"));
+			game.Do("click Canvas/ActButton/Button");
+			game.Do("wait 1");
+			Assert.True(UIShop.active);
+			System.Threading.Thread.Sleep(3000);
+			game.Do("wait 1.5");
+			Assert.Single(updates);
+			Assert.Equal("discount", ((Hashtable)updates[0])["id"]);
+			EventCenter.RemoveListener("ActivitiesUpdate", updates.Add);
+		}
+	}
 }

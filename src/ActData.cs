@@ -1,0 +1,9 @@
+/// <summary>
+/// An activity with a floating button: done, permanent and shown flags.
+/// </summary>
+public class ActData : ActivityCenterDataBase
+{
+    public bool isDone;
+    public bool permanent;
+    public bool isShow = true;
+}
