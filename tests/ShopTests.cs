@@ -189,7 +189,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void QuickBuyOfASpeakerBuysItWithDiamonds()
+	public void QuickBuyOfASpeakerAndOfOneOfThreeOffersBuysWithDiamonds()
 	{
 		using (TestGame game = Start())
 		{
@@ -201,6 +201,18 @@ public class ShopTests
 			game.Do("wait 1");
 			Assert.Equal(6, Global.userData.speaker);
 			Assert.Equal(110, Global.userData.diamond);
+
+			game.Do("run QuickBuy3Props.BuyFish");
+			Assert.Contains("description: \"30 Fish\"", game.Do("show QuickBuy3Props(Clone)/items1"));
+			game.Do("click QuickBuy3Props(Clone)/items1/button");
+			game.Do("wait 1");
+			game.Do("click UITencentVerify(Clone)/buy");
+			game.Do("wait 1");
+			Assert.Equal(30, Global.userData.fishCount);
+			game.Do("run QuickBuy3Props.BuyHeart");
+			game.Do("click QuickBuy3Props(Clone)/more");
+			game.Do("wait 1");
+			Assert.True(UIShop.active);
 		}
 	}
 

@@ -211,6 +211,19 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
+        // The null slots of an array the class sized itself (e.g. new Item[3]) get components on children named field + index.
+        static void FillSlots(Array array, GameObject go, string name)
+        {
+            Type et = array.GetType().GetElementType();
+            if (!typeof(Component).IsAssignableFrom(et) || et.IsAbstract) return;
+            for (int i = 0; i < array.Length; i++)
+            {
+                if (array.GetValue(i) is Object o && o) continue;
+                GameObject child = ChildNamed(go, name + i);
+                array.SetValue(child.FindComponent(et) ?? child.AddComponent(et), i);
+            }
+        }
+
         // Fills the empty serialized reference fields of a component just added to a placeholder.
         internal static void Fill(Component c)
         {
@@ -227,7 +240,7 @@ namespace UnityEngine
                         Type ft = f.FieldType;
                         object cur = f.GetValue(c);
                         if (ft == typeof(string)) { if (cur == null) f.SetValue(c, ""); continue; }
-                        if (ft.IsArray) { if (cur == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                        if (ft.IsArray) { if (cur == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); else FillSlots((Array)cur, go, f.Name); continue; }
                         if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (cur == null) f.SetValue(c, Activator.CreateInstance(ft)); continue; }
                         if (!typeof(Object).IsAssignableFrom(ft)) continue;
                         if (cur is Object && (Object)cur) continue;
