@@ -225,6 +225,7 @@ public class ShopTests
 			game.Do("run ShortCutManager.QuickPayMoney");
 			Assert.Contains("content: \"5,000\"", game.Do("show UIQuickPayment(Clone)"));
 			Assert.Equal("money_50k", PaymentData.GetItemByMoney4QuickPay(62000).pid);
+			Assert.Equal("money_200k", PaymentData.GetItemByMoney4QuickPay(112000).pid);
 			Assert.Equal("money_10k", PaymentData.GetItemByMoney4QuickPay(58000).pid);
 			Global.userData.buyNum = 90;
 			Assert.Equal("tili_120", PaymentData.NeedItemByTili().pid);
@@ -262,6 +263,19 @@ public class ShopTests
 			Assert.Equal(1, Global.userData.wantedCount);
 			Assert.Equal(2, game.host.server.State["wanted"].AsArray().Count);
 			EventCenter.RemoveListener("OnWantedUse", used.Add);
+
+			int calls = 0;
+			UIWantedError.Show("No ticket", () => calls++);
+			game.Do("wait 0.5");
+			game.Do("key Escape");
+			game.Do("wait 2.5");
+			Assert.Equal(1, calls);
+
+			Global.isGuest = true;
+			game.Do("run UIShop.Show 2");
+			game.Do("click " + Shop + "/list/item0/btnBuy");
+			game.Do("wait 1");
+			Assert.Contains("connect [button]", game.Do("show UI_Wanted_ConnectFB(Clone)"));
 		}
 	}
 
