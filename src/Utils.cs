@@ -144,7 +144,7 @@ public static class Utils
 		Application.OpenURL(Config.FansPageUrl);
 	}
 
-	// The game runs as a desktop player: never the editor, a phone or a browser.
+	// The game runs as a desktop player: never the editor or a browser; a phone only when a test sets Application.platform.
 	public static bool IsUnityEditor()
 	{
 		return false;
