@@ -1,11 +1,11 @@
 using System;
-using UnityEngine;
 
 /// <summary>
-/// The day-change timer. For now only the device clock as a Unix time stamp in seconds.
+/// Local time stamps.
 /// </summary>
-public class NewDays : MonoBehaviour
+public static class NewDays
 {
+    /// <summary>Seconds since 1970-01-01 UTC.</summary>
     public static long LocalTimeStamp
     {
         get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }

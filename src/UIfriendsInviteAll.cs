@@ -1,12 +1,32 @@
+using System.Collections;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
-/// The "all friends invited" reward screen.
+/// Shown when every invite reward has been claimed.
 /// </summary>
 public class UIfriendsInviteAll : MonoBehaviour
 {
-	public static void Show(UnityAction onClose = null, bool immediate = false)
-	{
-	}
+    static UIfriendsInviteAll instance;
+    static GameAssetRequest request;
+
+    public Popup popup;
+
+    public static void Show(System.Action close = null, bool fromShop = true)
+    {
+        CoroutineProxy.Start(LoadAndShow(close));
+    }
+
+    static IEnumerator LoadAndShow(System.Action close)
+    {
+        if (instance == null)
+        {
+            request = GameAssets.LoadAsync<GameObject>("Friends/UIfriendsInviteAll");
+            yield return request;
+            instance = Instantiate(request.asset as GameObject).GetComponent<UIfriendsInviteAll>();
+        }
+        yield return instance.popup.Show(false);
+        BackInfo back = new BackInfo(instance.name);
+        back.close = () => { CoroutineProxy.Start(instance.popup.Hide(false)); if (close != null) close(); };
+        EventCenter.Invoke("WindowChange", back);
+    }
 }

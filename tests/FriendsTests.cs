@@ -157,7 +157,7 @@ public class FriendsTests
 			game.Do("click UI_Friends_InviteTencent/qqButton");
 			game.Do("wait 1");
 			Assert.Equal(1, FriendsController.GetInstance().InviteFriendsNum);
-			Assert.Equal(130, GameServer.GetInt(game.Player, "diamond"));
+			Assert.Equal(35, Global.wheelData.energy);
 		}
 	}
 

@@ -272,7 +272,8 @@ public class MapTests
 		{
 			Open(game);
 			UI_Map.Instance.clickDelegate(Utils.Hash("type", "mainUIEvt", "targetName", "BuyMoney", "param", ""));
-			Assert.Contains("UIShop", game.Do("show"));
+			game.host.Wait(1f);
+			Assert.Contains("UIShop(Clone)", game.Do("show"));
 		}
 	}
 

@@ -179,17 +179,22 @@ public partial class GameServer
         return new JsonObject { ["ret"] = 0, ["rewardTag"] = 1 };
     }
 
-    // sign = MD5(type + salt); ret 1 when today's invite rewards are all taken.
+    // sign = MD5(type + salt), type = the time stamp; the player's invite reward (properties) until today's limit, then ret 1.
     [Route("userinvite/sendReward")]
     JsonObject InviteReward(Request r)
     {
         if (r.Get("sign", "").ToLowerInvariant() != Md5Hex(r.Get("type", "") + GetString(State["config"], "inviteSalt", "SIGN_SALT_PLACEHOLDER")))
-            return Fail(-3, "bad sign");
+            return Fail(3, "bad sign");
         JsonObject inv = Invite(r);
         if (GetInt(inv, "limit") >= GetInt(inv, "max")) return Fail(1);
         inv["limit"] = GetInt(inv, "limit") + 1;
-        r.Player["diamond"] = GetInt(r.Player, "diamond") + GetInt(inv, "reward");
-        return new JsonObject { ["ret"] = 0, ["limit"] = GetInt(inv, "limit"), ["max"] = GetInt(inv, "max"), ["pet"] = 0, ["diamond"] = GetInt(r.Player, "diamond") };
+        JsonObject properties = new JsonObject();
+        foreach (var kv in inv["reward"]?.AsObject() ?? new JsonObject())
+        {
+            r.Player[kv.Key] = GetLong(r.Player, kv.Key) + GetLong(inv["reward"], kv.Key);
+            properties[kv.Key] = GetLong(r.Player, kv.Key);
+        }
+        return new JsonObject { ["ret"] = 0, ["limit"] = GetInt(inv, "limit"), ["max"] = GetInt(inv, "max"), ["pet"] = 0, ["properties"] = properties };
     }
 
     static readonly int[] RewardTypes = { 101, 102, 103, 104, 106, 1001 };
