@@ -38,12 +38,13 @@ public class GameBoot : MonoBehaviour
 			tencent.AddComponent<TencentDelegate>();
 		}
 		EventCenter.AddListener("Logout", OnLogout);
-		EventCenter.AddListener("AddEnergy", o => Global.wheelData.energy = (int)((Hashtable)o)["energy"]);
+		EventCenter.AddListener("AddEnergy", OnAddEnergy);
 	}
 
 	void OnDestroy()
 	{
 		EventCenter.RemoveListener("Logout", OnLogout);
+		EventCenter.RemoveListener("AddEnergy", OnAddEnergy);
 		if (Instance == this)
 			Instance = null;
 	}
@@ -109,6 +110,12 @@ public class GameBoot : MonoBehaviour
 		yield return null;
 		Global.gameStatus = GameStatus.Playing;
 		yield return Global.camera.Play(CameraStatus.Island);
+	}
+
+	/// <summary>"AddEnergy" carries the new energy total.</summary>
+	void OnAddEnergy(object o)
+	{
+		Global.wheelData.energy = (int)((Hashtable)o)["energy"];
 	}
 
 	void OnLogout(object o)
