@@ -298,10 +298,10 @@ public class ShopTests
 	{
 		using (TestGame game = Start())
 		{
-			CoroutineProxy.Start(GiftBox.Init());
+			game.Do("run GiftBox.Init");
 			game.Do("wait 1");
 			GiftBox.nextRewardJson = JsonMapper.ToObject("{\"money\":2500,\"tili\":10}");
-			CoroutineProxy.Start(GiftBox.Instance.OpenGiftBox());
+			game.Do("click GiftBox(Clone)/open");
 			game.Do("wait 3");
 			Assert.True(GiftBox.Instance.cannon.activeSelf);
 			game.Do("tap 10 10");

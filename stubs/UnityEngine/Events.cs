@@ -69,16 +69,21 @@ namespace UnityEngine.Events
         internal static MethodInfo FindMethod(Type type, string name, object[] args)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+            MethodInfo first = null;
             for (Type t = type; t != null; t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(flags | BindingFlags.DeclaredOnly))
                 {
                     if (m.Name != name || m.GetParameters().Length != args.Length)
                         continue;
-                    return m;
+                    // An overload whose parameters take the arguments as they are wins (StartCoroutine(string) over (IEnumerator)).
+                    if (Array.TrueForAll(m.GetParameters(), p => args[p.Position] == null || p.ParameterType.IsInstanceOfType(args[p.Position])))
+                        return m;
+                    if (first == null)
+                        first = m;
                 }
             }
-            return null;
+            return first;
         }
     }
 
