@@ -61,7 +61,10 @@ public class ShopTests
 	{
 		using (TestGame game = Start())
 		{
-			game.Do("run UIShop.Show 1");
+			game.Do("click UI_Menu/Foot/Button");
+			game.Do("wait 1");
+			game.Do("click UI_Menu/Container/Items/Shop");
+			game.Do("wait 2");
 			Assert.Contains("original: \"10,000\"", game.Do("show " + Shop + "/list/item0"));
 			Assert.Contains("flag: \"+50%\"", game.Do("show " + Shop + "/list/item2"));
 			game.Do("click " + Shop + "/tabItem");
