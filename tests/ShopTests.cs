@@ -61,7 +61,10 @@ public class ShopTests
 	{
 		using (TestGame game = Start())
 		{
-			game.Do("run UIShop.Show 1");
+			game.Do("click UI_Menu/Foot/Button");
+			game.Do("wait 1");
+			game.Do("click UI_Menu/Container/Items/Shop");
+			game.Do("wait 2");
 			Assert.Contains("original: \"10,000\"", game.Do("show " + Shop + "/list/item0"));
 			Assert.Contains("flag: \"+50%\"", game.Do("show " + Shop + "/list/item2"));
 			game.Do("click " + Shop + "/tabItem");
@@ -298,10 +301,10 @@ public class ShopTests
 	{
 		using (TestGame game = Start())
 		{
-			CoroutineProxy.Start(GiftBox.Init());
+			game.Do("run GiftBox.Init");
 			game.Do("wait 1");
 			GiftBox.nextRewardJson = JsonMapper.ToObject("{\"money\":2500,\"tili\":10}");
-			CoroutineProxy.Start(GiftBox.Instance.OpenGiftBox());
+			game.Do("click GiftBox(Clone)/open");
 			game.Do("wait 3");
 			Assert.True(GiftBox.Instance.cannon.activeSelf);
 			game.Do("tap 10 10");
