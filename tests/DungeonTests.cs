@@ -25,11 +25,18 @@ public class DungeonTests
 	}
 
 	[Fact]
-	public void EnterDungeonFillsTheDataAndShowsTheOwnBossHpBar()
+	public void MessageClaimEntersTheDungeonAndShowsTheOwnBossHpBar()
 	{
 		using (TestGame game = Start())
 		{
-			game.Do("run DungeonSceneManager.EnterDungeon 0");
+			game.Do("wait 2");
+			game.Player["messages"] = JsonNode.Parse("[{\"id\":5,\"type\":400,\"name\":\"Marina\",\"time\":\"14:00\",\"msg\":\"Help!\",\"wanted\":0,\"uid\":10002,\"star\":0,\"head\":\"head/2\"}]");
+			game.Do("click UI_Menu/Foot/Button");
+			game.Do("wait 1");
+			game.Do("click UI_Menu/Container/Items/News");
+			game.Do("wait 2");
+			game.Do("click UI_Message/content/msg5/Item/RbgBtn");
+			game.Do("wait 2");
 			Assert.Equal("d10001", DungeonData.dataBase.id);
 			Assert.Equal(10, DungeonData.dataBase.shellNum);
 			Assert.Equal(1, DungeonData.dataBase.summonConsume);
@@ -156,13 +163,18 @@ public class DungeonTests
 	}
 
 	[Fact]
-	public void UnlockNoticeShowsTheIslandAndTheBackKeySlidesItAway()
+	public void ActivityButtonShowsTheUnlockNoticeBelowTheIslandThenEntersTheDungeon()
 	{
 		using (TestGame game = Start())
 		{
 			List<object> updates = new List<object>();
 			EventCenter.AddListener("ActivitiesUpdate", updates.Add);
-			game.Do("run UIDungeonUnlock.Init");
+			ActButton button = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Activity/ActButton"), CanvasSingleton.GetCanvas(), false).GetComponent<ActButton>();
+			button.name = "ActButton";
+			button.Init(new ActData { id = "dungeon" });
+			game.Do("wait 2");
+			game.Do("click Canvas/ActButton/Button");
+			game.Do("wait 1");
 			Assert.Contains("The dungeon opens at island 4.", game.Do("show UI_DungeonUnlock(Clone)"));
 			Assert.Equal(false, ((Hashtable)updates[0])["notice"]);
 			Popup popup = game.host.Find("UI_DungeonUnlock(Clone)/popup").GetComponent<Popup>();
@@ -171,6 +183,11 @@ public class DungeonTests
 			game.Do("wait 1");
 			Assert.False(popup.visible);
 			Assert.True(popup.panel.localPosition.y > shown.y);
+
+			Global.islandData.islandId = 4;
+			game.Do("click Canvas/ActButton/Button");
+			game.Do("wait 2");
+			Assert.Contains("\"4200/5000\"", game.Do("show UI_DungeonBattle(Clone)/hpManager"));
 		}
 	}
 

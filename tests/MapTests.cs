@@ -1,27 +1,27 @@
-using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 
 public class MapTests
 {
-	// A fresh sign-in; the map's statics from an earlier test are cleared as a new session has them.
+	// A fresh sign-in: the game's own sign-out drops an earlier test's map model; the guide's and the panel's statics are cleared as a new process has them.
 	static TestGame Start()
 	{
-		typeof(MapModel).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		MapModel.Value_NeedMapShipGuide = false;
 		MapShipGuide.needInit = true;
 		MapShipGuide.isGuiding = false;
 		MapShipGuide.canRaycast = true;
 		ShipLevelUp.isBuying = false;
-		return new TestGame();
+		TestGame game = new TestGame();
+		EventCenter.Invoke("Logout");
+		Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+		game.Do("wait 2");
+		return game;
 	}
 
-	// What the menu's Map item does.
 	static void Open(TestGame game)
 	{
-		CoroutineProxy.Start(UI_Map.Initialize());
-		game.host.Wait(0.5f);
-		UI_Map.Instance.Show();
+		game.Do("click UI_Menu/Foot/Button");
+		game.host.Wait(1f);
+		game.Do("click UI_Menu/Container/Items/Map");
 		game.host.Wait(3f);
 	}
 
@@ -271,9 +271,10 @@ public class MapTests
 		using (TestGame game = Start())
 		{
 			Open(game);
-			UI_Map.Instance.clickDelegate(Utils.Hash("type", "mainUIEvt", "targetName", "BuyMoney", "param", ""));
+			game.Do("click UI_Map(Clone)/UI/BuyMoney");
 			game.host.Wait(1f);
-			Assert.Contains("UIShop(Clone)", game.Do("show"));
+			Assert.True(UIShop.active);
+			Assert.Contains("spin: ", game.Do("show Canvas/UIShop(Clone)/titles"));
 		}
 	}
 
