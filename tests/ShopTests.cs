@@ -124,7 +124,7 @@ public class ShopTests
 			Assert.Equal(1, GameServer.GetInt(Post(game, "paycenter/exchange", "pid", "diamond_60", "num", "1"), "ret"));
 			ShopController.VerifyTradeGoods("vip_30");
 			game.Do("wait 1");
-			Assert.Equal("UI.NetworkError", Tip());
+			Assert.Equal(Language.GetText("UI.NetworkError"), Tip());
 			Assert.Equal(120, Global.userData.diamond);
 			Assert.Equal(0, Global.userData.vip);
 		}
