@@ -77,7 +77,6 @@ public class FriendsController
 			GetRewardNum = JsonUtils.GetInt(json, "reward", 0);
 			inviteFriendsMaxNum = JsonUtils.GetInt(json, "max", 0);
 			InviteFriendsNum = JsonUtils.GetInt(json, "limit", 0);
-			EventCenter.Invoke("FriendsDataUpdate");
 			if (callback != null)
 				callback(FriendsData.notInvitedList);
 		});

@@ -2,11 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using LitJson;
 using UnityEngine;
 
 public class FriendsTests
 {
+	const string W = "UI_MyFriends(Clone)/", Rows = W + "spins/vlist/m_Content/";
+
 	static TestGame Start()
 	{
 		object module = typeof(MyFriendsModule).GetField("module", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -17,6 +18,7 @@ public class FriendsTests
 				if (f.FieldType == t) f.SetValue(null, null);
 		TestGame game = new TestGame();
 		game.host.WaitUntil(() => MyFriendsModule.mInstance.friends != null && MyFriendsModule.mInstance.relations != null && MyFriendsModule.mInstance.chatJoinRoomSucc, 5f);
+		game.Do("wait 2");
 		return game;
 	}
 
@@ -27,77 +29,82 @@ public class FriendsTests
 		return toasts;
 	}
 
-	static void Run(TestGame game, IEnumerator routine)
+	static void Do(TestGame game, params string[] commands)
 	{
-		bool done = false;
-		CoroutineProxy.Start(Wrap(routine, () => done = true));
-		Assert.True(game.host.WaitUntil(() => done, 5f));
+		foreach (string c in commands)
+			game.Do(c);
 	}
 
-	static IEnumerator Wrap(IEnumerator routine, Action done)
+	static void OpenFriends(TestGame game)
 	{
-		yield return routine;
-		done();
+		Do(game, "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/FreeSpins", "wait 1");
 	}
 
 	[Fact]
-	public void FreeSpinsClaimSendAndDisposeAll()
+	public void FreeSpinsRowsClaimSendDisposeAllAndSearch()
 	{
 		using (TestGame game = Start())
 		{
-			MyFriendsModule m = MyFriendsModule.mInstance;
-			Assert.Equal(4, m.friends.Count);
-			Assert.True(m.friends[0].canGet);
-			Assert.True(m.friends[10002].canGet);
-			Assert.True(m.friends[10003].canSend && !m.friends[10003].canGet);
-			Assert.False(m.friends[10004].canGet || m.friends[10004].canSend);
-			Run(game, m.Claim1Spin(10002));
+			OpenFriends(game);
+			string rows = game.Do("show " + Rows.TrimEnd('/'));
+			Assert.Contains("\"Free Spins\"", rows);
+			Assert.Equal(3, rows.Split("invite [button]").Length - 1);
+			Assert.Contains("hook", game.Do("show " + Rows + "3"));
+			Assert.Contains("send", game.Do("show " + Rows + "2"));
+			Do(game, "click " + Rows + "1/prefabFriend(Clone)/get", "wait 1", "click " + Rows + "2/prefabFriend(Clone)/get", "wait 1");
 			Assert.Equal(31, Global.wheelData.energy);
 			Assert.Equal(6, GameServer.GetInt(game.Player["friends"][0], "status"));
-			Run(game, m.Send1Spin(10003));
 			Assert.Equal(1, GameServer.GetInt(game.Player["friends"][1], "status"));
-			Run(game, m.DisposeAll());
+			Assert.Contains("socket", game.Do("show " + Rows + "2"));
+			Do(game, "click " + W + "despose/disposeAll", "wait 1");
 			Assert.Equal(2, GameServer.GetInt(game.Player, "free"));
 			Assert.Equal(32, Global.wheelData.energy);
-			Assert.True(m.spinStatusChange);
+			Do(game, "click " + W + "despose/search", "type " + W + "spins/searchFriend a", "wait 1", "type " + W + "spins/searchFriend b", "wait 1");
+			rows = game.Do("show " + Rows.TrimEnd('/'));
+			Assert.Contains("Bob", rows);
+			Assert.DoesNotContain("Anna", rows);
+			Do(game, "click " + W + "bg/close", "wait 1");
+			Assert.False(UIMyFriends.active);
 		}
 	}
 
 	[Fact]
-	public void DisposeAllIsRefusedAtTheDailyLimitAndAtFullEnergy()
+	public void ClaimIsRefusedAtFullEnergy()
 	{
 		using (TestGame game = Start())
 		{
 			List<string> toasts = Toasts();
 			Global.wheelData.energy = Global.wheelData.maxEnergy;
-			Run(game, MyFriendsModule.mInstance.DisposeAll());
-			Assert.Contains("Your spins are full.", toasts);
+			OpenFriends(game);
+			Do(game, "click " + Rows + "1/prefabFriend(Clone)/get", "click " + W + "despose/disposeAll", "wait 1");
+			Assert.Equal(2, toasts.FindAll(t => t == "Your spins are full.").Count);
 			Assert.Equal(1, GameServer.GetInt(game.Player, "free"));
 		}
 	}
 
 	[Fact]
-	public void RelationAddShowsEachRefusalAndRequestsAreAcceptedOrIgnored()
+	public void RequestsAcceptAddIgnoreAndDeleteThroughTheMenu()
 	{
 		using (TestGame game = Start())
 		{
-			MyFriendsModule m = MyFriendsModule.mInstance;
 			List<string> toasts = Toasts();
-			foreach (int uid in new[] { 10007, 10007, 10003, 10008, 99999 })
-				Run(game, m.Add(uid, FriendType.Search));
-			Assert.Equal(new[] { "UI.MyFriends.addSucc", "The friend request was already sent.", "You are already friends.",
-				"Please wait before sending another friend request.", "UI.MyFriends.addFail" },
-				toasts.ConvertAll(t => t.StartsWith("Friend request") ? "UI.MyFriends.addSucc" : t.StartsWith("Could") || t.Contains("fail") ? "UI.MyFriends.addFail" : t));
-			Assert.Equal(2, m.relationNotManaged);
-			Run(game, m.Accept(10005));
-			Assert.Equal(1, m.relationNotManaged);
-			Run(game, m.IgnoreAll());
-			Assert.Equal(0, m.relationNotManaged);
-			Assert.Equal(4, game.Player["friends"].AsArray().Count);
-			game.host.WaitUntil(() => m.friends.ContainsKey(10005), 3f);
-			Run(game, m.DeleteFriend(10005));
-			Assert.True(m.deleteSucc);
-			Assert.False(m.IsInList(10005));
+			string add = W + "newFriends/";
+			OpenFriends(game);
+			Do(game, "click " + W + "spins/addFriend", "wait 1", "click " + add + "vlist/m_Content/0/prefabRelationItem(Clone)/btn", "wait 1");
+			Assert.Contains("accept", game.Do("show " + add + "vlist/m_Content/0"));
+			foreach (string uid in new[] { "10007", "10007", "10003", "10008", "99999" })
+				Do(game, "type " + add + "inviteInput " + uid, "click " + add + "add", "wait 0.5");
+			Assert.Equal(new[] { "Friend request sent!", "The friend request was already sent.", "You are already friends.",
+				"Please wait before sending another friend request." }, toasts.GetRange(0, 4).ToArray());
+			Assert.Equal(5, toasts.Count);
+			Do(game, "click " + add + "ignoreAll", "wait 1", "click " + W + "ignore/ok", "wait 1");
+			Assert.Equal(0, MyFriendsModule.mInstance.relationNotManaged);
+			Assert.Single(game.Player["requests"].AsArray());
+			Do(game, "click " + W + "title/back", "wait 1", "click " + Rows + "2/prefabFriend(Clone)/head", "wait 1", "click " + W + "moreOption/button", "wait 1");
+			string dialog = game.host.Find("prefabDelete(Clone)") != null && game.host.Find("prefabDelete(Clone)").activeInHierarchy ? "prefabDelete(Clone)/" : W + "prefabDelete/";
+			Do(game, "click " + dialog + "ok", "wait 1");
+			Assert.False(MyFriendsModule.mInstance.IsInList(10003));
+			Assert.DoesNotContain("Bob", game.Do("show " + Rows.TrimEnd('/')));
 		}
 	}
 
@@ -106,14 +113,17 @@ public class FriendsTests
 	{
 		using (TestGame game = Start())
 		{
-			Assert.True(MyFriendsModule.mInstance.SendMessagePrivate(10002, "hello"));
-			game.Do("run YIM.IMAPI.Receive 10002 hi");
-			game.host.WaitUntil(() => MyFriendsModule.mInstance.chatRecords[0].msgs.Count == 2, 3f);
+			OpenFriends(game);
+			Do(game, "click " + Rows + "1/prefabFriend(Clone)/chat", "type " + W + "foot4Chat/chatInput hello", "click " + W + "foot4Chat/enter", "wait 0.5",
+				"run YIM.IMAPI.Receive 10002 hi", "wait 1");
+			string chat = game.Do("show " + W + "chatContent/vlist/m_Content");
+			Assert.Contains("\"hello\"", chat);
+			Assert.Contains("\"hi\"", chat);
 			PersonalChatRecord record = MyFriendsModule.mInstance.chatRecords[0];
-			Assert.Equal(new[] { "hello", "hi" }, record.msgs.ConvertAll(c => c.msg));
 			Assert.Equal(YIM.ErrorCode.Success, record.msgs[0].status);
-			Assert.True(record.hasNew);
 			Assert.True(record.msgs[0].recordTime > 0);
+			Do(game, "click " + W + "title/back", "click " + W + "tab/buttons/chats", "wait 1");
+			Assert.Contains("msg: \"hi\"", game.Do("show " + W + "privateChatList"));
 			EventCenter.Invoke("Logout");
 			Assert.True(game.host.WaitUntil(() => MyFriendsModule.mInstance.chatLoginSucc && MyFriendsModule.mInstance.chatRecords.Count == 1, 10f));
 			Assert.Equal("hi", MyFriendsModule.mInstance.GetLastPersonalMsg(10002).msg);
@@ -121,43 +131,63 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void WorldChatSpendsTheLastSpeakerAndKeepsOddTextAsItIs()
+	public void WorldChatSpendsSpeakersThenOffersToBuyAndTheTickerOpensIt()
 	{
 		using (TestGame game = Start())
 		{
-			game.Player["speaker"] = 1;
-			Global.userData.speaker = 1;
-			game.Do("run UIMyFriends.Show globalChat");
-			game.Do("type UI_MyFriends(Clone)/foot4Chat/chatInput 123");
-			game.Do("click UI_MyFriends(Clone)/foot4Chat/enter");
-			game.Do("wait 1");
-			Assert.Equal("123", MyFriendsModule.mInstance.GetlastGlobalMsg().msg);
+			OpenFriends(game);
+			game.Do("click " + W + "tab/buttons/world");
+			foreach (string text in new[] { "123", "two", "three", "four" })
+				Do(game, "type " + W + "foot4Chat/chatInput " + text, "click " + W + "foot4Chat/enter", "wait 0.5");
+			Assert.Equal("three", MyFriendsModule.mInstance.GetlastGlobalMsg().msg);
+			Assert.Contains("\"123\"", game.Do("show " + W + "chatContent/vlist/m_Content"));
 			Assert.Equal(0, GameServer.GetInt(game.Player, "speaker"));
-			Assert.Equal(0, Global.userData.speaker);
-			game.Do("run YIM.IMAPI.ReceiveRoom 10003 Bob null");
-			game.Do("wait 0.5");
-			Assert.Equal("Bob", MyFriendsModule.mInstance.GetlastGlobalMsg().nick);
-			game.Do("type UI_MyFriends(Clone)/foot4Chat/chatInput again");
-			game.Do("click UI_MyFriends(Clone)/foot4Chat/enter");
-			game.Do("wait 1");
 			Assert.Contains("QuickBuyProp", game.Do("show"));
+			Do(game, "key Escape", "click " + W + "bg/close", "wait 1", "run YIM.IMAPI.ReceiveRoom 10007 Finn ahoy", "wait 1");
+			Assert.Contains("\"[World]Finn: ahoy\"", game.Do("show UI_ChatTip(Clone)"));
+			Do(game, "click UI_ChatTip(Clone)/tip/panel", "wait 1");
+			Assert.Equal(UIMyFriends.showType.globalChat, UIMyFriends.showingPanel);
+			Do(game, "click " + W + "bg/close", "wait 1", "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/Settings", "wait 1", "click chatSwitcher", "wait 3",
+				"run YIM.IMAPI.ReceiveRoom 10007 Finn again", "wait 1");
+			Assert.False(UIChatTip.canShow);
+			Assert.DoesNotContain("again", game.Do("show UI_ChatTip(Clone)"));
 		}
 	}
 
 	[Fact]
-	public void TencentInviteEarnsTheRewardUntilTheLimit()
+	public void InvitesTencentRewardFacebookListAndNothingLeft()
 	{
 		using (TestGame game = Start())
 		{
 			game.host.WaitUntil(() => FriendsController.GetInstance().CanGetReward, 3f);
-			game.Do("run FriendsController.GetInstance");
-			FriendsController.GetInstance().Route();
-			game.Do("wait 1");
-			Assert.Contains("UI_Friends_InviteTencent", game.Do("show"));
-			game.Do("click UI_Friends_InviteTencent/qqButton");
-			game.Do("wait 1");
+			Do(game, "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/Invite", "wait 1", "click UI_Friends_InviteTencent/qqButton", "wait 1");
 			Assert.Equal(1, FriendsController.GetInstance().InviteFriendsNum);
 			Assert.Equal(130, GameServer.GetInt(game.Player, "diamond"));
+			List<string> logs = new List<string>();
+			Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+			Do(game, "click UI_Friends_InviteTencent/close", "wait 1", "run UIFriendsInviteList.Show", "wait 2",
+				"click UI_Friends_InviteList/virtualList/m_Content/1/1", "click UI_Friends_InviteList/Container/Wrapper/invite", "wait 1");
+			Assert.Contains("FB.AppRequest FB.request.Invite to fb-11", logs);
+			Do(game, "run UINoFriendsToInvite.Show", "wait 1");
+			Assert.Contains("close [button]", game.Do("show UI_friends_NoFriendsToInvite"));
+			Do(game, "click UI_friends_NoFriendsToInvite/close", "wait 1");
+			Assert.StartsWith("not found", game.Do("show UI_friends_NoFriendsToInvite"));
+		}
+	}
+
+	[Fact]
+	public void RecallTwoFriendsClaimABoxAndReadTheTips()
+	{
+		using (TestGame game = Start())
+		{
+			Do(game, "run UIRecallFriends.Show", "wait 2", "click UI_RecallFriends/virtualList/m_Content/2/2", "click UI_RecallFriends/recall", "wait 2");
+			string rows = game.Do("show UI_RecallFriends/virtualList/m_Content");
+			Assert.Contains("Jon", rows);
+			Assert.DoesNotContain("Hank", rows);
+			Assert.Equal(2, GameServer.GetInt(game.Player["recall"], "recalled"));
+			Do(game, "click UI_RecallFriends/giftBoxs/1", "wait 1", "click UI_RecallFriends/tips", "wait 1");
+			Assert.Equal(125, Global.userData.diamond);
+			Assert.Contains("You can call back up to 10 friends.", game.Do("show UI_RecallDetail(Clone)"));
 		}
 	}
 
@@ -168,36 +198,29 @@ public class FriendsTests
 		{
 			RecallFriendsData data = UIRecallFriends.friendsData;
 			game.host.WaitUntil(() => RecallFriendsData.data != null, 3f);
-			Assert.Equal(3, data.notRecallCount);
-			string recalled = null;
-			Run(game, data.ReCall("12,124", 0, (all, uids) => recalled = uids));
-			Assert.Equal("12,124", recalled);
 			data.UpdateData(new ArrayList { "12", "124" });
 			Assert.Equal(1, data.notRecallCount);
 			Assert.Equal("123", (string)((Hashtable)RecallFriendsData.data.friendsList[0])["uid"]);
-			Assert.Equal(1, RecallFriendsData.data.recallRewards[0].canReward);
-			Run(game, data.ReCallReward(0, (i, s) => { }, () => { }));
-			Assert.Equal(125, Global.userData.diamond);
 			Assert.Equal(-2, GameServer.GetInt(game.host.server.Handle(new GameServer.Request { Path = "recall/send", Form = { ["token"] = HTTP.token, ["uids"] = string.Join(",", new string[51]) } }), "ret"));
 		}
 	}
 
 	[Fact]
-	public void MessageCentreClaimLowersTheRewardCount()
+	public void MessageCentreClaimReportDetailsAndBadge()
 	{
 		using (TestGame game = Start())
 		{
-			game.host.WaitUntil(() => UIMessage.model.SystemRewardCount == 3, 3f);
-			game.Do("run UIMessage.Initialize");
-			game.Do("run UIMessage.Show true");
-			game.Do("wait 1");
-			// The placeholder row has Level directly under Item, so hiding Level's badge hides the row: show it again.
-			game.host.Find("UI_Message/content/msg1").transform.Find("Item").gameObject.SetActive(true);
-			game.Do("click UI_Message/content/msg1/Item/RbgBtn");
-			Assert.DoesNotContain("msg1", game.Do("show UI_Message/content"));
-			game.Do("wait 1");
-			Assert.Equal(2, UIMessage.model.SystemRewardCount);
+			Do(game, "click UI_Menu/Foot/Button", "wait 1");
+			Assert.Contains("\"3\"", game.Do("show UI_Menu/messageNoticeText"));
+			Do(game, "click UI_Menu/Container/Items/News", "wait 1", "click UI_Message/content/msg1/Item/RbgBtn", "wait 1",
+				"click UI_Message/content/msg5/Item/Arrow", "wait 1", "click UI_Message/content/msg4/Item/askButton", "wait 1");
 			Assert.Equal(123, GameServer.GetInt(game.Player, "diamond"));
+			Assert.Equal(1, UIMessage.model.SystemRewardCount);
+			string rows = game.Do("show UI_Message/content");
+			Assert.DoesNotContain("msg1", rows);
+			Assert.DoesNotContain("msg4", rows);
+			Assert.Contains("Carla was attacked by your wanted order!", rows);
+			Assert.Contains("\"1\"", game.Do("show UI_Menu/messageNoticeText"));
 		}
 	}
 }
