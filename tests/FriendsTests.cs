@@ -147,6 +147,9 @@ public class FriendsTests
 			Assert.Contains("\"[World]Finn: ahoy\"", game.Do("show UI_ChatTip(Clone)"));
 			Do(game, "click UI_ChatTip(Clone)/tip/panel", "wait 1");
 			Assert.Equal(UIMyFriends.showType.globalChat, UIMyFriends.showingPanel);
+			List<string> toasts = Toasts();
+			Do(game, "click " + W + "chatContent/vlist/m_Content/3/prefabChatOthers(Clone)/head", "wait 1", "click " + W + "moreOption/button", "wait 1");
+			Assert.Equal(new[] { "Friend request sent!" }, toasts.ToArray());
 			Do(game, "click " + W + "bg/close", "wait 1", "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/Settings", "wait 1", "click chatSwitcher", "wait 3",
 				"run YIM.IMAPI.ReceiveRoom 10007 Finn again", "wait 1");
 			Assert.False(UIChatTip.canShow);
