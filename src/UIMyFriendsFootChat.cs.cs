@@ -21,7 +21,7 @@ public class UIMyFriendsFootChat : MonoBehaviour
 	}
 
 	private void OnSpeakerNumUpdate(object obj){
-		speaker.GetComponentInChildren<Text>().text = Global.userData.speaker.ToString();
+		speaker.GetComponentInChildren<Text>(true).text = Global.userData.speaker.ToString();
 	}
 	
 	public void Show(int uid = 0){

@@ -172,9 +172,9 @@ public class UIMyFriendsSpins : MonoBehaviour {
 		addNotice.SetActive(num > 0);
 		// Badge text caps at "99+"; e.g. 150 pending shows "99+", 7 shows "7".
 		if (num > 99) {
-			addNotice.GetComponentInChildren<Text>().text = "99+";
+			addNotice.GetComponentInChildren<Text>(true).text = "99+";
 		} else {
-			addNotice.GetComponentInChildren<Text>().text = num.ToString();
+			addNotice.GetComponentInChildren<Text>(true).text = num.ToString();
 		}
 	}
 
