@@ -53,18 +53,17 @@ public class DungeonTests
 	{
 		using (TestGame game = Summoned())
 		{
-			Assert.Contains("Use 1 summon stones to call the Sea Monster?", game.Do("show UI_DungeonUseSummon(Clone)"));
 			Assert.Contains("dungeon/create", game.host.server.Log);
 			Assert.StartsWith("d10001-", DungeonData.dataBase.joinId);
 			Assert.Equal(0, GameServer.GetInt(game.Player, "summon"));
 			Assert.True(UIDungeonBattle.mInstance.inBattle);
 			Assert.Contains("\"5000/5000\"", game.Do("show UI_DungeonBattle(Clone)/hpManager"));
-			Assert.Null(game.host.Find("UI_DungeonUseSummon(Clone)/popup"));
+			Assert.Null(game.host.Find("UI_DungeonUseSummon(Clone)"));
 
 			game.Do("run UIDungeonUseSummon.Init");
 			game.Do("click UI_DungeonUseSummon(Clone)/Container/Enter");
 			Assert.Equal(2, DungeonSceneManager.data.requestReturn[DungeonData.Classify.create]);
-			Assert.NotNull(game.host.Find("UI_DungeonUseSummon(Clone)/popup"));
+			Assert.Contains("Use 1 summon stones to call the Sea Monster?", game.Do("show UI_DungeonUseSummon(Clone)"));
 			Assert.False(Global.loadingActive);
 		}
 	}
@@ -177,12 +176,9 @@ public class DungeonTests
 			game.Do("wait 1");
 			Assert.Contains("The dungeon opens at island 4.", game.Do("show UI_DungeonUnlock(Clone)"));
 			Assert.Equal(false, ((Hashtable)updates[0])["notice"]);
-			Popup popup = game.host.Find("UI_DungeonUnlock(Clone)/popup").GetComponent<Popup>();
-			Vector3 shown = popup.panel.localPosition;
 			game.Do("key Escape");
 			game.Do("wait 1");
-			Assert.False(popup.visible);
-			Assert.True(popup.panel.localPosition.y > shown.y);
+			Assert.Null(game.host.Find("UI_DungeonUnlock(Clone)"));
 
 			Global.islandData.islandId = 4;
 			game.Do("click Canvas/ActButton/Button");

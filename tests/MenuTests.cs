@@ -55,11 +55,11 @@ public class MenuTests
 		{
 			OpenMenuItem(game, "Leaderboards");
 			Assert.False(UIMenu.isShow);
-			Assert.Contains("popup", game.Do("show LeaderboardPanel(Clone)"));
+			Assert.StartsWith("LeaderboardPanel(Clone)", game.Do("show LeaderboardPanel(Clone)"));
 			Assert.False(Global.locked);
 			game.Do("key Escape");
 			game.Do("wait 3");
-			Assert.DoesNotContain("popup", game.Do("show LeaderboardPanel(Clone)"));
+			Assert.Null(game.host.Find("LeaderboardPanel(Clone)"));
 			Assert.True(UIMenu.isShow);
 		}
 	}
@@ -73,7 +73,7 @@ public class MenuTests
 			game.Do("click UI_Menu/myName");
 			game.Do("wait 2");
 			Assert.False(UIMenu.isShow);
-			Assert.Contains("popup", game.Do("show UI_VIP(Clone)"));
+			Assert.StartsWith("UI_VIP(Clone)", game.Do("show UI_VIP(Clone)"));
 		}
 	}
 
