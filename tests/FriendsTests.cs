@@ -216,7 +216,7 @@ public class FriendsTests
 		using (TestGame game = Start())
 		{
 			Do(game, "click UI_Menu/Foot/Button", "wait 1");
-			Assert.Contains("\"3\"", game.Do("show UI_Menu/messageNoticeText"));
+			Assert.Contains("\"3\"", game.Do("show UI_Menu/Container/Items/News/Notice"));
 			Do(game, "click UI_Menu/Container/Items/News", "wait 1", "click UI_Message/content/msg1/Item/RbgBtn", "wait 1",
 				"click UI_Message/content/msg5/Item/Arrow", "wait 1", "click UI_Message/content/msg4/Item/askButton", "wait 1");
 			Assert.Equal(123, GameServer.GetInt(game.Player, "diamond"));
@@ -225,7 +225,8 @@ public class FriendsTests
 			Assert.DoesNotContain("msg1", rows);
 			Assert.DoesNotContain("msg4", rows);
 			Assert.Contains("Carla was attacked by your wanted order!", rows);
-			Assert.Contains("\"1\"", game.Do("show UI_Menu/messageNoticeText"));
+			Do(game, "key Escape", "wait 1");
+			Assert.Contains("\"1\"", game.Do("show UI_Menu/Container/Items/News/Notice"));
 		}
 	}
 }

@@ -35,7 +35,7 @@ public class MenuTests
 			game.Do("click UI_Menu/Foot/Button");
 			string menu = game.Do("show UI_Menu");
 			Assert.True(UIMenu.isShow);
-			Assert.Contains("nick: \"Captain\"", menu);
+			Assert.Contains("Name: \"Captain\"", menu);
 			Assert.Contains("money: \"50,000\"", menu);
 			Assert.Contains("diamond: \"120\"", menu);
 			Assert.Contains("tili: \"30\"", menu);
@@ -53,6 +53,11 @@ public class MenuTests
 	{
 		using (TestGame game = Start())
 		{
+			// The leaderboard item shows only with the gift code on: signed in again with it.
+			game.Player["showGiftCode"] = true;
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			game.Do("wait 2");
 			OpenMenuItem(game, "Leaderboards");
 			Assert.False(UIMenu.isShow);
 			Assert.StartsWith("LeaderboardPanel(Clone)", game.Do("show LeaderboardPanel(Clone)"));
@@ -61,6 +66,17 @@ public class MenuTests
 			game.Do("wait 3");
 			Assert.Null(game.host.Find("LeaderboardPanel(Clone)"));
 			Assert.True(UIMenu.isShow);
+
+			// Four windows closed after the menu's own (settings and three of its panels) leave the menu in place.
+			game.Do("click UI_Menu/Container/Items/Settings");
+			foreach (string panel in new[] { "helpButton", "feedbackButton", "bigAboutButton" })
+			{
+				game.Do("click SettingsPanel(Clone)/" + panel);
+				game.Do("key Escape");
+			}
+			game.Do("key Escape");
+			game.Do("wait 3");
+			Assert.Contains("Items", game.Do("show UI_Menu"));
 		}
 	}
 
