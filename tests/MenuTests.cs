@@ -161,6 +161,8 @@ public class MenuTests
 			Assert.Equal(3, (int)game.Player["rateMark"]);
 
 			game.host.server.Stop();
+			game.Do("run UIRatePanel.Show Rate 0");
+			game.Do("wait 1");
 			game.Do("click Canvas/" + stars + "OK");
 			Assert.Contains("The request failed", game.Do("show Canvas"));
 		}
