@@ -54,6 +54,7 @@ public class MapTests
 			Assert.Contains("isLandRoot", map);
 			Assert.Contains("ShipPosition", map);
 			Assert.Contains("Chuan", map);
+			Assert.NotNull(game.host.Find("isLandRoot/" + MapModel.Instance.IslandId));
 			string ui = game.Do("show UI_Map(Clone)/UI/TotalFishUI");
 			Assert.Contains("\"500\"", ui);
 			Assert.Contains("\"/day\"", ui);
