@@ -152,6 +152,7 @@ public class MapTests
 			Assert.Contains("\"10,000\"", panel);
 			Assert.Contains("\"20,000\"", panel);
 			Assert.Contains("\"2,400\"", panel);
+			Assert.DoesNotContain("CanNotBuy", panel);
 			Assert.True(ShipLevelUp.instance.Status());
 
 			TapShip(game, 2);
