@@ -149,7 +149,7 @@ public class DungeonTests
 		{
 			game.Do("run DungeonSceneManager.data.Request rewardList");
 			game.Do("run UIDungeonRewardList.Init");
-			Assert.Contains("\"Marina defeated the Sea Monster and got 500 Coins.\"", game.Do("show UI_DungeonRewardList(Clone)/list"));
+			Assert.Contains("\"Marina defeated the Sea Monster and got 500 Coins.\"", game.Do("show UI_DungeonRewardList(Clone)/listBox/list"));
 
 			List<object> records = new List<object>();
 			EventCenter.AddListener("DailyTaskRecord", records.Add);
