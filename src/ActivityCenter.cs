@@ -1,7 +1,10 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The activity buttons column of the main screen; the chat ticker shows beside its chat button.
+/// The activity buttons column of the main screen: one ActButton per activity the server has on;
+/// the chat ticker shows beside its chat button.
 /// </summary>
 public class ActivityCenter : MonoBehaviour
 {
@@ -9,17 +12,60 @@ public class ActivityCenter : MonoBehaviour
 	public bool visible = true;
 	public Transform chatBtn;
 
+	Dictionary<string, ActButton> buttons = new Dictionary<string, ActButton>();
+
 	public static ActivityCenter mInstance
 	{
 		get
 		{
 			if (instance == null)
-			{
 				instance = new GameObject("ActivityCenter").AddComponent<ActivityCenter>();
-				instance.chatBtn = new GameObject("chat").transform;
-				instance.chatBtn.SetParent(instance.transform, false);
-			}
 			return instance;
 		}
+	}
+
+	void Awake()
+	{
+		EventCenter.AddListener("ActivitiesUpdate", OnActivitiesUpdate);
+	}
+
+	void OnDestroy()
+	{
+		EventCenter.RemoveListener("ActivitiesUpdate", OnActivitiesUpdate);
+	}
+
+	/// <summary>Replaces the buttons with one for each activity of ActivityModule, named by its id.</summary>
+	public void CreateButtons()
+	{
+		foreach (ActButton old in buttons.Values)
+			if (old != null) Destroy(old.gameObject);
+		buttons.Clear();
+		GameObject prefab = Resources.Load<GameObject>("ActCenter/ActButton");
+		foreach (ActData data in ActivityModule.mInstance.actDatas.Values)
+		{
+			ActButton button = Instantiate(prefab, transform, false).GetComponent<ActButton>();
+			button.name = data.id;
+			button.Init(data);
+			buttons[data.id] = button;
+			if (data.id == "chat")
+				chatBtn = button.transform;
+		}
+	}
+
+	/// <summary>"ActivitiesUpdate" carries the id and the done and notice flags that change.</summary>
+	void OnActivitiesUpdate(object o)
+	{
+		Hashtable hash = (Hashtable)o;
+		string id = (string)hash["id"];
+		ActButton button;
+		if (!buttons.TryGetValue(id, out button) || button == null)
+			return;
+		ActData data = ActivityModule.mInstance.actDatas[id];
+		if (hash.ContainsKey("done"))
+			data.isDone = (bool)hash["done"];
+		if (hash.ContainsKey("notice"))
+			data.notice = (bool)hash["notice"];
+		if (!button.updateData())
+			buttons.Remove(id);
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
@@ -18,12 +19,16 @@ public class ActivityModule
 
     public Dictionary<string, ExtData> extDatas = new Dictionary<string, ExtData>();
 
+    /// <summary>Each activity's button data: content, seconds left (remain_time, 0 for none) and the notice and permanent flags.</summary>
+    public Dictionary<string, ActData> actDatas = new Dictionary<string, ActData>();
+
     public static IEnumerator Init()
     {
         HTTPOperation op = HTTP.Submit("activity/list", new WWWForm());
         yield return op;
         JsonData data = JsonUtils.GetJson(op.GetJsonData(), "data");
         mInstance.extDatas.Clear();
+        mInstance.actDatas.Clear();
         if (data == null)
         {
             yield break;
@@ -33,6 +38,14 @@ public class ActivityModule
             ExtData ext = new ExtData();
             ext.open = JsonUtils.GetInt(data[id], "open", 0);
             mInstance.extDatas[id] = ext;
+            ActData act = new ActData();
+            act.id = id;
+            act.content = JsonUtils.GetString(data[id], "content");
+            act.notice = JsonUtils.GetBool(data[id], "notice");
+            act.permanent = JsonUtils.GetBool(data[id], "permanent");
+            act.needShowRemain = JsonUtils.GetLong(data[id], "remain_time") > 0;
+            act.endTime = DateTime.Now.AddSeconds(JsonUtils.GetLong(data[id], "remain_time"));
+            mInstance.actDatas[id] = act;
         }
     }
 

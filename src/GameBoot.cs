@@ -96,6 +96,7 @@ public class GameBoot : MonoBehaviour
 		PaymentData.Init();
 		ShopController.RegisterListener();
 		yield return ActivityModule.Init();
+		ActivityCenter.mInstance.CreateButtons();
 		VirtualList.Initialize();
 		UIChatTip.ReadTipStatus();
 		(UIRecallFriends.friendsData = new RecallFriendsData()).GetFriendsData(data => { });

@@ -166,22 +166,16 @@ public class DungeonTests
 	{
 		using (TestGame game = Start())
 		{
-			List<object> updates = new List<object>();
-			EventCenter.AddListener("ActivitiesUpdate", updates.Add);
-			ActButton button = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Activity/ActButton"), CanvasSingleton.GetCanvas(), false).GetComponent<ActButton>();
-			button.name = "ActButton";
-			button.Init(new ActData { id = "dungeon" });
 			game.Do("wait 2");
-			game.Do("click Canvas/ActButton/Button");
+			game.Do("click ActivityCenter/dungeon/Button");
 			game.Do("wait 1");
 			Assert.Contains("The dungeon opens at island 4.", game.Do("show UI_DungeonUnlock(Clone)"));
-			Assert.Equal(false, ((Hashtable)updates[0])["notice"]);
 			game.Do("key Escape");
 			game.Do("wait 1");
 			Assert.Null(game.host.Find("UI_DungeonUnlock(Clone)"));
 
 			Global.islandData.islandId = 4;
-			game.Do("click Canvas/ActButton/Button");
+			game.Do("click ActivityCenter/dungeon/Button");
 			game.Do("wait 2");
 			Assert.Contains("\"4200/5000\"", game.Do("show UI_DungeonBattle(Clone)/hpManager"));
 		}

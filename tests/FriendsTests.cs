@@ -135,8 +135,7 @@ public class FriendsTests
 	{
 		using (TestGame game = Start())
 		{
-			OpenFriends(game);
-			game.Do("click " + W + "tab/buttons/world");
+			Do(game, "click ActivityCenter/chat/Button", "wait 1", "click " + W + "tab/buttons/world");
 			foreach (string text in new[] { "123", "two", "three", "four" })
 				Do(game, "type " + W + "foot4Chat/chatInput " + text, "click " + W + "foot4Chat/enter", "wait 0.5");
 			Assert.Equal("three", MyFriendsModule.mInstance.GetlastGlobalMsg().msg);
@@ -185,7 +184,7 @@ public class FriendsTests
 	{
 		using (TestGame game = Start())
 		{
-			Do(game, "run UIRecallFriends.Show", "wait 2", "click UI_RecallFriends/virtualList/m_Content/2/2", "click UI_RecallFriends/recall", "wait 2");
+			Do(game, "click ActivityCenter/callBack/Button", "wait 2", "click UI_RecallFriends/virtualList/m_Content/2/2", "click UI_RecallFriends/recall", "wait 2");
 			string rows = game.Do("show UI_RecallFriends/virtualList/m_Content");
 			Assert.Contains("Jon", rows);
 			Assert.DoesNotContain("Hank", rows);

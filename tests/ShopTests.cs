@@ -318,26 +318,23 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ActivityButtonCountsDownOpensItsScreenAndReportsExpiry()
+	public void ActivityButtonCountsDownOpensItsScreenAndGoesAtExpiry()
 	{
 		using (TestGame game = Start())
 		{
-			List<object> updates = new List<object>();
-			EventCenter.AddListener("ActivitiesUpdate", updates.Add);
-			ActButton button = Object.Instantiate(Resources.Load<GameObject>("Activity/ActButton"), CanvasSingleton.GetCanvas(), false).GetComponent<ActButton>();
-			button.name = "ActButton";
-			button.Init(new ActData { id = "discount", content = "Sale", needShowRemain = true, endTime = System.DateTime.Now.AddSeconds(3) });
+			game.host.server.State["activities"]["discount"] = new JsonObject { ["content"] = "Sale", ["remain_time"] = 4 };
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
 			game.Do("wait 1.5");
-			Assert.Contains("content: \"Sale\"", game.Do("show Canvas/ActButton"));
-			Assert.Matches("time: \"00:00:0[12]\"", game.Do("show Canvas/ActButton"));
-			game.Do("click Canvas/ActButton/Button");
+			Assert.Contains("content: \"Sale\"", game.Do("show ActivityCenter/discount"));
+			Assert.Matches("time: \"00:00:0[123]\"", game.Do("show ActivityCenter/discount"));
+			game.Do("click ActivityCenter/discount/Button");
 			game.Do("wait 1");
 			Assert.True(UIShop.active);
-			System.Threading.Thread.Sleep(3000);
+			System.Threading.Thread.Sleep(4000);
 			game.Do("wait 1.5");
-			Assert.Single(updates);
-			Assert.Equal("discount", ((Hashtable)updates[0])["id"]);
-			EventCenter.RemoveListener("ActivitiesUpdate", updates.Add);
+			Assert.StartsWith("not found", game.Do("show ActivityCenter/discount"));
+			Assert.Contains("Sea Monster", game.Do("show ActivityCenter"));
 		}
 	}
 }
