@@ -4,8 +4,8 @@ using LitJson;
 
 /// <summary>
 /// The first object of the game: creates the persistent objects, signs in with the auto-login type,
-/// logs in to the game server, fills Global from the reply, starts every part and sets gameStatus
-/// through Loading to Playing. On "Logout" it goes back to sign-in.
+/// logs in to the game server, fills Global from the reply, builds the player's island, starts every
+/// part and sets gameStatus through Loading to Playing. On "Logout" it goes back to sign-in.
 /// </summary>
 public class GameBoot : MonoBehaviour
 {
@@ -93,6 +93,9 @@ public class GameBoot : MonoBehaviour
 		Debug.Log(string.Format("Player loaded: uid {0}, nick {1}, money {2}, diamonds {3}", Global.userData.uid, Global.userData.nick, Global.userData.money, Global.userData.diamond));
 
 		Global.gameStatus = GameStatus.Loading;
+		Global.selfIsland = new GameObject("Island").AddComponent<Island>();
+		Global.selfIsland.data = Global.islandData;
+		yield return Global.selfIsland.CreatIsland();
 		PaymentData.Init();
 		ShopController.RegisterListener();
 		yield return ActivityModule.Init();
@@ -125,6 +128,8 @@ public class GameBoot : MonoBehaviour
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");
 		MyFriendsModule.mInstance.WriteChatRecords();
+		if (Global.selfIsland != null)
+			Destroy(Global.selfIsland.gameObject);
 		Global.Reset();
 		HTTP.token = "";
 		CoroutineProxy.StopAll();

@@ -188,13 +188,13 @@ public class TencentTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			Global.selfIsland = new GameObject("SelfIsland").AddComponent<Island>();
 			List<LogType> types = new List<LogType>();
 			List<string> log = Logged(() =>
 			{
 				foreach (string type in new[] { "LuffyTest", "LanguageChars", "CliffTest2", "CheckIsland", "TestButtonHandler", "BallController", "BallMove", "GetHeight", "DrawBezier" })
 					Assert.Equal("added " + type, game.Do("run " + type));
 				game.Do("wait 1");
+				game.Do("click CheckIsland/islandButton");
 				game.Do("click CheckIsland/islandButton");
 				game.Do("click CheckIsland/buildingButton");
 				game.Do("click TestButtonHandler");
@@ -207,10 +207,10 @@ public class TencentTests
 			Assert.NotNull(game.host.Find("LuffyTest/image").GetComponent<Image>().sprite);
 			Assert.Contains("qqapp/YOUR_APP_ID/YOUR_USER_OPENID/100", game.host.server.Log);
 			Assert.Equal("\u00a0", File.ReadAllText(Path.Combine(game.folder, "Assets", "1.txt")));
-			Assert.Equal(1, Global.selfIsland.data.islandId);
+			Assert.Equal(2, Global.selfIsland.data.islandId);
 			Assert.Equal(1, Global.selfIsland.data.buildings[4]);
-			Assert.NotNull(game.host.Find("SelfIsland/Island1"));
-			Assert.Equal(1, Global.islandData.buildings[0]);
+			Assert.NotNull(game.host.Find("Island/Island2"));
+			Assert.Equal(2, Global.islandData.buildings[0]);
 			Assert.Contains("GameObject Size:(1.0, 1.0, 1.0)", log);
 			Assert.Equal(Popup.markDrop1, (Vector2)game.host.Find("DrawBezier/balls/Ball1").transform.position);
 		}
