@@ -31,6 +31,7 @@ public class FeedbackPanel : MonoBehaviour
         {
             case "#logger":
                 Commond.showLogger = true;
+                Logger.instance.OnShow();
                 break;
             case "#language":
                 if (!Commond.showLanguage)

@@ -130,8 +130,8 @@ public class TencentTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			FeedbackPanel.Commond.showLogger = true;
-			Assert.StartsWith("ran Logger.instance", game.Do("run Logger.instance"));
+			foreach (string c in new[] { "wait 1", "click UI_Menu/Foot/Button", "click UI_Menu/Container/Items/Settings", "wait 2", "click SettingsPanel(Clone)/feedbackButton", "type FeedbackPanel(Clone)/content #logger" })
+				game.Do(c);
 			Debug.Log("plain line");
 			Debug.Log("HTTP rank/get/1");
 			Debug.LogWarning("a warning");
