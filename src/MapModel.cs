@@ -13,7 +13,7 @@ using System.Text;
 public class MapModel
 {
 	private static MapModel instance;
-	public bool canMove = true;
+	public bool canMove = false;
 
 	private float mRotation = 0f;
 	private bool isForward = true;

@@ -225,6 +225,7 @@ public class ShipLevelUp : MonoBehaviour
             ShortCutManager.quickPayMoeny = usrLeftMoney;
             ShortCutManager.Show(ShopType.Money);
             isBuying = false;
+            MapModel.Instance.canMove = true;
             Status(false);
         }
         else

@@ -195,7 +195,9 @@ public class MapTests
 	{
 		using (TestGame game = Start())
 		{
+			Global.userData.money = 4500;
 			Open(game);
+			Assert.Equal(2, MapModel.Instance.CurrentIslandNum);
 			Global.userData.money = 100;
 			TapShip(game, 2);
 			game.Do("click ShipLevelUp(Clone)/button");
@@ -203,6 +205,7 @@ public class MapTests
 			Assert.Equal(-3900, ShortCutManager.quickPayMoeny);
 			Assert.DoesNotContain("bigMap/buy", game.host.server.Log);
 			Assert.False(ShipLevelUp.isBuying);
+			Assert.True(MapModel.Instance.canMove);
 
 			Global.userData.money = 50000;
 			game.Player["money"] = 100;
