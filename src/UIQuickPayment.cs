@@ -47,7 +47,8 @@ public class UIQuickPayment : MonoBehaviour
         }
         while (!PaymentData.IsDataBack("official"))
             yield return 0;
-        instance.ShowPanel(type == ShopType.Money ? PaymentData.GetItemByMoney4QuickPay(money) : PaymentData.NeedItemByTili(), other);
+        // money is the shortfall (negative, as ShipLevelUp stores it); the pack is picked for the money to reach.
+        instance.ShowPanel(type == ShopType.Money ? PaymentData.GetItemByMoney4QuickPay(Global.userData.money - money) : PaymentData.NeedItemByTili(), other);
     }
 
     void ShowPanel(ShopListItem item, System.Action other)

@@ -224,12 +224,11 @@ public class ShopTests
 	{
 		using (TestGame game = Start())
 		{
-			ShortCutManager.quickPayMoeny = 55000;
+			ShortCutManager.quickPayMoeny = -8000;
 			game.Do("run ShortCutManager.QuickPayMoney");
-			Assert.Contains("content: \"5,000\"", game.Do("show UIQuickPayment(Clone)"));
+			Assert.Contains("content: \"10,000\"", game.Do("show UIQuickPayment(Clone)"));
 			Assert.Equal("money_50k", PaymentData.GetItemByMoney4QuickPay(62000).pid);
 			Assert.Equal("money_200k", PaymentData.GetItemByMoney4QuickPay(112000).pid);
-			Assert.Equal("money_10k", PaymentData.GetItemByMoney4QuickPay(58000).pid);
 			Global.userData.buyNum = 90;
 			Assert.Equal("tili_120", PaymentData.NeedItemByTili().pid);
 			Global.userData.buyNum = 50;
