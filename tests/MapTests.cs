@@ -49,7 +49,7 @@ public class MapTests
 			Assert.Contains("bigMap/getData", game.host.server.Log);
 			Assert.Contains("bigMap/getFish", game.host.server.Log);
 			Assert.Equal(new[] { 1, 0, 0, 0, 0 }, System.Array.ConvertAll(MapModel.Instance.IslandInfos, i => i.CurrentlLevel));
-			Assert.Equal(2000, MapModel.Instance.IslandInfos[0].Ships[0].Money);
+			Assert.Equal(5000, MapModel.Instance.IslandInfos[0].Ships[1].Money);
 			string map = game.Do("show DaDiTu(Clone)");
 			Assert.Contains("isLandRoot", map);
 			Assert.Contains("ShipPosition", map);
@@ -304,6 +304,7 @@ public class MapTests
 			Assert.False(MapShipGuide.isGuiding);
 			Assert.True(MapShipGuide.canRaycast);
 			Assert.Equal(1, (int)MapState(game)["levels"]["1"]);
+			Assert.Equal(50000, Global.userData.money);
 		}
 	}
 }
