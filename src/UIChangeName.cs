@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The guest's one-time rename: OK takes the typed nick and writes the "HasChangeName" pref, which
-/// hides the menu's rename shortcut.
+/// The guest's one-time rename: OK takes the typed nick, sends it to the game server and writes the
+/// "HasChangeName" pref, which hides the menu's rename shortcut.
 /// </summary>
 public class UIChangeName : MonoBehaviour
 {
@@ -46,6 +46,9 @@ public class UIChangeName : MonoBehaviour
     {
         if (input.text.Trim().Length == 0) return;
         Global.userData.nick = input.text.Trim();
+        WWWForm form = new WWWForm();
+        form.AddField("name", Global.userData.nick);
+        HTTP.Submit("user/changeName", form);
         PlayerPrefs.SetInt("HasChangeName", 1);
         PlayerPrefs.Save();
         UIMenu.ChangeNameBtn.SetActive(false);

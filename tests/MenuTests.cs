@@ -78,6 +78,22 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void GuestsRenameIsKeptByTheServer()
+	{
+		using (TestGame game = new TestGame(waitForPlaying: false))
+		{
+			game.host.server.FindPlayer("10001")["isGuest"] = true;
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			game.Do("wait 2");
+			OpenMenuItem(game, "ChangeName");
+			game.Do("type UI_ChangeName(Clone)/input Bosun");
+			game.Do("click UI_ChangeName(Clone)/okButton");
+			game.Do("wait 1");
+			Assert.Equal("Bosun", GameServer.GetString(game.Player, "name"));
+		}
+	}
+
+	[Fact]
 	public void SettingsPersistAcrossARestartAndTheMuteButtonSurvivesTheSliders()
 	{
 		using (TestGame game = Start())

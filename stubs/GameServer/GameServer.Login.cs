@@ -1,4 +1,4 @@
-// Stand-in for the game server's login path "user/login": checks the MSDK form signature and opens a session.
+// Stand-in for the game server's user paths: "user/login" checks the MSDK form signature and opens a session; "user/changeName" keeps the new nick.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -68,5 +68,13 @@ public partial class GameServer
         reply["mapConfig"] = Url(GetString(State["config"], "mapConfig", "static/mapConfig.json"));
         reply["GuestOpenWanted"] = GetBool(State["config"], "GuestOpenWanted");
         return reply;
+    }
+
+    // Form: name (the new nick, UIChangeName); kept for the next login.
+    [Route("user/changeName")]
+    JsonObject UserChangeName(Request r)
+    {
+        r.Player["name"] = r.Get("name", "");
+        return Ok();
     }
 }
