@@ -165,6 +165,7 @@ public class FriendsTests
 			game.host.WaitUntil(() => FriendsController.GetInstance().CanGetReward, 3f);
 			Do(game, "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/Invite", "wait 1", "click UI_Friends_InviteTencent/qqButton", "wait 1");
 			Assert.Equal(1, FriendsController.GetInstance().InviteFriendsNum);
+			Assert.Equal(5, FriendsController.GetInstance().GetRewardNum);
 			Assert.Equal(35, Global.wheelData.energy);
 			List<string> logs = new List<string>();
 			Application.LogCallback log = (text, stack, type) => logs.Add(text);

@@ -179,7 +179,7 @@ public partial class GameServer
         return new JsonObject { ["ret"] = 0, ["rewardTag"] = 1 };
     }
 
-    // sign = MD5(type + salt), type = the time stamp; the player's invite reward (properties) until today's limit, then ret 1.
+    // sign = MD5(type + salt), type = the time stamp; the player's invite reward (a number of free spins, "tili") until today's limit, then ret 1.
     [Route("userinvite/sendReward")]
     JsonObject InviteReward(Request r)
     {
@@ -188,12 +188,8 @@ public partial class GameServer
         JsonObject inv = Invite(r);
         if (GetInt(inv, "limit") >= GetInt(inv, "max")) return Fail(1);
         inv["limit"] = GetInt(inv, "limit") + 1;
-        JsonObject properties = new JsonObject();
-        foreach (var kv in inv["reward"]?.AsObject() ?? new JsonObject())
-        {
-            r.Player[kv.Key] = GetLong(r.Player, kv.Key) + GetLong(inv["reward"], kv.Key);
-            properties[kv.Key] = GetLong(r.Player, kv.Key);
-        }
+        r.Player["tili"] = GetLong(r.Player, "tili") + GetLong(inv, "reward");
+        JsonObject properties = new JsonObject { ["tili"] = GetLong(r.Player, "tili") };
         return new JsonObject { ["ret"] = 0, ["limit"] = GetInt(inv, "limit"), ["max"] = GetInt(inv, "max"), ["pet"] = 0, ["properties"] = properties };
     }
 
