@@ -20,7 +20,7 @@ public class RecallActivityReward : MonoBehaviour
 			mInstance = (Instantiate(request.asset as GameObject) as GameObject).GetComponent<RecallActivityReward>();
 		}
 		mInstance.transform.SetParent(parent, false);
-		mInstance.content.text = reward.items == null ? "" : reward.items.ToJson();
+		mInstance.content.text = PropertyUtils.GetText(reward.items);
 		mInstance.gameObject.SetActive(true);
 	}
 

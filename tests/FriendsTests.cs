@@ -191,7 +191,9 @@ public class FriendsTests
 			Assert.Contains("Jon", rows);
 			Assert.DoesNotContain("Hank", rows);
 			Assert.Equal(2, GameServer.GetInt(game.Player["recall"], "recalled"));
-			Do(game, "click UI_RecallFriends/giftBoxs/1", "wait 1", "click UI_RecallFriends/tips", "wait 1");
+			Do(game, "click UI_RecallFriends/giftBoxs/1", "wait 1", "click UI_RecallFriends/giftBoxs/2", "wait 1");
+			Assert.Contains("content: \"10 Diamonds\"", game.Do("show UI_RecallFriends/giftBoxs"));
+			Do(game, "click UI_RecallFriends/tips", "wait 1");
 			Assert.Equal(125, Global.userData.diamond);
 			Assert.Contains("You can call back up to 10 friends.", game.Do("show UI_RecallDetail(Clone)"));
 		}
