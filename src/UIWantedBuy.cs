@@ -132,7 +132,7 @@ public class UIWantedBuy : MonoBehaviour
 
 	public void OnBuyClick()
 	{
-	    if (!PaymentData.IsDataBack("official"))
+	    if (!PaymentData.IsDataBack("official") || item == null)
 	        return;
 
         // payOrigin is built from mSubType, e.g. "tongji_x" for subtype "x", or "tongji" when

@@ -244,7 +244,17 @@ public class ShopTests
 			game.host.server.Players["10002"] = new JsonObject { ["uid"] = 10002, ["name"] = "Rival" };
 			List<object> used = new List<object>();
 			EventCenter.AddListener("OnWantedUse", used.Add);
+			ShopListItem wanted = PaymentData.GetWanted();
+			wanted.buyType = ShopType.None;
+			List<LogType> logged = new List<LogType>();
+			Application.LogCallback log = (text, stack, type) => logged.Add(type);
+			Application.logMessageReceived += log;
 			game.Do("run UIWantedBuy.Show 10002 Rival");
+			game.Do("click UI_Wanted_Buy(Clone)/buyButton");
+			Application.logMessageReceived -= log;
+			Assert.DoesNotContain(LogType.Exception, logged);
+			wanted.buyType = ShopType.Wanted;
+			game.Do("wait 0.5");
 			game.Do("click UI_Wanted_Buy(Clone)/buyButton");
 			game.Do("wait 1");
 			game.Do("click UITencentVerify(Clone)/buy");
