@@ -164,6 +164,7 @@ public class FriendsTests
 			game.host.WaitUntil(() => FriendsController.GetInstance().CanGetReward, 3f);
 			Do(game, "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/Invite", "wait 1", "click UI_Friends_InviteTencent/qqButton", "wait 1");
 			Assert.Equal(1, FriendsController.GetInstance().InviteFriendsNum);
+			Assert.Equal(5, FriendsController.GetInstance().GetRewardNum);
 			Assert.Equal(35, Global.wheelData.energy);
 			List<string> logs = new List<string>();
 			Application.LogCallback log = (text, stack, type) => logs.Add(text);
@@ -189,7 +190,9 @@ public class FriendsTests
 			Assert.Contains("Jon", rows);
 			Assert.DoesNotContain("Hank", rows);
 			Assert.Equal(2, GameServer.GetInt(game.Player["recall"], "recalled"));
-			Do(game, "click UI_RecallFriends/giftBoxs/1", "wait 1", "click UI_RecallFriends/tips", "wait 1");
+			Do(game, "click UI_RecallFriends/giftBoxs/1", "wait 1", "click UI_RecallFriends/giftBoxs/2", "wait 1");
+			Assert.Contains("content: \"10 Diamonds\"", game.Do("show UI_RecallFriends/giftBoxs"));
+			Do(game, "click UI_RecallFriends/tips", "wait 1");
 			Assert.Equal(125, Global.userData.diamond);
 			Assert.Contains("You can call back up to 10 friends.", game.Do("show UI_RecallDetail(Clone)"));
 		}

@@ -49,7 +49,7 @@ public class MapTests
 			Assert.Contains("bigMap/getData", game.host.server.Log);
 			Assert.Contains("bigMap/getFish", game.host.server.Log);
 			Assert.Equal(new[] { 1, 0, 0, 0, 0 }, System.Array.ConvertAll(MapModel.Instance.IslandInfos, i => i.CurrentlLevel));
-			Assert.Equal(2000, MapModel.Instance.IslandInfos[0].Ships[0].Money);
+			Assert.Equal(5000, MapModel.Instance.IslandInfos[0].Ships[1].Money);
 			string map = game.Do("show DaDiTu(Clone)");
 			Assert.Contains("isLandRoot", map);
 			Assert.Contains("ShipPosition", map);
@@ -197,7 +197,9 @@ public class MapTests
 	{
 		using (TestGame game = Start())
 		{
+			Global.userData.money = 4500;
 			Open(game);
+			Assert.Equal(2, MapModel.Instance.CurrentIslandNum);
 			Global.userData.money = 100;
 			TapShip(game, 2);
 			game.Do("click ShipLevelUp(Clone)/button");
@@ -205,6 +207,7 @@ public class MapTests
 			Assert.Equal(-3900, ShortCutManager.quickPayMoeny);
 			Assert.DoesNotContain("bigMap/buy", game.host.server.Log);
 			Assert.False(ShipLevelUp.isBuying);
+			Assert.True(MapModel.Instance.canMove);
 
 			Global.userData.money = 50000;
 			game.Player["money"] = 100;
@@ -303,6 +306,7 @@ public class MapTests
 			Assert.False(MapShipGuide.isGuiding);
 			Assert.True(MapShipGuide.canRaycast);
 			Assert.Equal(1, (int)MapState(game)["levels"]["1"]);
+			Assert.Equal(50000, Global.userData.money);
 		}
 	}
 }

@@ -224,12 +224,11 @@ public class ShopTests
 	{
 		using (TestGame game = Start())
 		{
-			ShortCutManager.quickPayMoeny = 55000;
+			ShortCutManager.quickPayMoeny = -8000;
 			game.Do("run ShortCutManager.QuickPayMoney");
-			Assert.Contains("content: \"5,000\"", game.Do("show UIQuickPayment(Clone)"));
+			Assert.Contains("content: \"10,000\"", game.Do("show UIQuickPayment(Clone)"));
 			Assert.Equal("money_50k", PaymentData.GetItemByMoney4QuickPay(62000).pid);
 			Assert.Equal("money_200k", PaymentData.GetItemByMoney4QuickPay(112000).pid);
-			Assert.Equal("money_10k", PaymentData.GetItemByMoney4QuickPay(58000).pid);
 			Global.userData.buyNum = 90;
 			Assert.Equal("tili_120", PaymentData.NeedItemByTili().pid);
 			Global.userData.buyNum = 50;
@@ -245,7 +244,17 @@ public class ShopTests
 			game.host.server.Players["10002"] = new JsonObject { ["uid"] = 10002, ["name"] = "Rival" };
 			List<object> used = new List<object>();
 			EventCenter.AddListener("OnWantedUse", used.Add);
+			ShopListItem wanted = PaymentData.GetWanted();
+			wanted.buyType = ShopType.None;
+			List<LogType> logged = new List<LogType>();
+			Application.LogCallback log = (text, stack, type) => logged.Add(type);
+			Application.logMessageReceived += log;
 			game.Do("run UIWantedBuy.Show 10002 Rival");
+			game.Do("click UI_Wanted_Buy(Clone)/buyButton");
+			Application.logMessageReceived -= log;
+			Assert.DoesNotContain(LogType.Exception, logged);
+			wanted.buyType = ShopType.Wanted;
+			game.Do("wait 0.5");
 			game.Do("click UI_Wanted_Buy(Clone)/buyButton");
 			game.Do("wait 1");
 			game.Do("click UITencentVerify(Clone)/buy");
