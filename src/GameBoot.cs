@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using System.Collections;
 using LitJson;
 
@@ -120,6 +121,8 @@ public class GameBoot : MonoBehaviour
 
 	void OnLogout(object o)
 	{
+		// A fresh start: the old session's windows and chat ticker go with the scene.
+		SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 		if (TencentDelegate.Instance != null)
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");

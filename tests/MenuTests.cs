@@ -108,6 +108,8 @@ public class MenuTests
 			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
 			game.Do("wait 2");
 			Assert.Single(Object.FindObjectsOfType<UIMenu>());
+			Assert.Single(Object.FindObjectsOfType<UIChatTip>());
+			Assert.Null(game.host.Find("SettingsPanel(Clone)"));
 			game.Do("click UI_Menu/Foot/Button");
 			Assert.True(UIMenu.isShow);
 			game.Do("click UI_Menu/Container/ClickArea");
