@@ -119,6 +119,8 @@ public class DungeonTests
 			DungeonData.dataBase.damageList.Clear();
 			game.Do("run DungeonSceneManager.data.Request detail {\"id\":\"d10002\"}");
 			Assert.Equal("Bo", DungeonData.dataBase.damageList[1].name);
+			game.Do("run DungeonSceneManager.data.Request attack {\"hurt\":3000,\"hurtType\":1}");
+			Assert.Contains(game.log, l => l.StartsWith("MSDK: WGSendToQQGameFriend to qq-10002: The Sea Monster is defeated! / We defeated"));
 		}
 	}
 

@@ -251,6 +251,7 @@ public class ShopTests
 			game.Do("click UITencentVerify(Clone)/buy");
 			game.Do("wait 2");
 			Assert.Equal(new object[] { "10002" }, used);
+			Assert.Contains(game.log, l => l.StartsWith("MSDK: WGSendToQQGameFriend to openid-carla: Help me catch a pirate! / I posted"));
 			Assert.Equal(2, Global.userData.wantedCount);
 			Assert.Contains("Rival", game.Do("show UI_Wanted_Share(Clone)"));
 			game.Do("click UI_Wanted_Share(Clone)/share");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using LitJson;
 using UnityEngine;
@@ -13,9 +14,13 @@ public sealed class TestGame : IDisposable
 
 	public string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+	/// <summary>Every line the game logs (the SDK stand-ins log what they send).</summary>
+	public List<string> log = new List<string>();
+
 	public TestGame(string userDataKey = "local-user-data-key", bool waitForPlaying = true)
 	{
 		Directory.CreateDirectory(folder);
+		Application.logMessageReceived += Log;
 		JsonData settings = JsonMapper.ToObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
 		settings["userDataKey"] = userDataKey;
 		settings["dataFolder"] = folder;
@@ -38,8 +43,14 @@ public sealed class TestGame : IDisposable
 		return host.Execute(command);
 	}
 
+	void Log(string text, string stack, LogType type)
+	{
+		log.Add(text);
+	}
+
 	public void Dispose()
 	{
+		Application.logMessageReceived -= Log;
 		host.Stop();
 		try { Directory.Delete(folder, true); } catch (IOException) { }
 	}
