@@ -5,15 +5,14 @@ using UnityEngine;
 
 /// <summary>
 /// Game constants plus the settings read from the settings file by Load. Without a file
-/// the defaults hold (a game server on the loopback, a guest identity).
+/// the defaults hold (a game server on the loopback, a QQ identity).
 ///
 /// Settings file (JSON; every key optional):
 /// {
 ///   "serverUrl": "http://127.0.0.1:8085/",        game server base URL; paths are appended to it ("" = the host starts its own)
-///   "platform": "Tencent",                        publisher flavour, a Platform member name
 ///   "userDataKey": "local-user-data-key",         signature salt shared with the server
 ///   "dataFolder": "data",                         folder for saved data (the host takes it relative to the settings file)
-///   "identity": {"openid": "...", "accessToken": "...", "nick": "...", "platform": "QQ"|"WX"|"Guest"},
+///   "identity": {"openid": "...", "accessToken": "...", "nick": "...", "platform": "QQ"|"WX"},
 ///   "hostMap": {"outside.host": "server"},        outside host name -> local host it goes to
 ///   ...                                           other text keys, read with Setting(key, def)
 /// }
@@ -35,17 +34,14 @@ public static class Config
 
 	public const string DefaultServerUrl = "http://127.0.0.1:8085/";
 	public const string DefaultUserDataKey = "local-user-data-key";
-	public const string DefaultPlatform = "Tencent";
 
 	/// <summary>Game server base URL, always ending with '/'.</summary>
 	public static string ServerUrl = DefaultServerUrl;
 	/// <summary>Signature salt shared with the game server.</summary>
 	public static string UserDataKey = DefaultUserDataKey;
-	/// <summary>Publisher flavour, the name of a Platform member ("Tencent").</summary>
-	public static string Platform = DefaultPlatform;
 	/// <summary>Folder for saved data, as written in the file (the host resolves it).</summary>
 	public static string DataFolder = string.Empty;
-	/// <summary>The local sign-in identity: openid, accessToken, nick, platform ("QQ", "WX" or "Guest").</summary>
+	/// <summary>The local sign-in identity: openid, accessToken, nick, platform ("QQ" or "WX").</summary>
 	public static JsonData Identity = DefaultIdentity();
 	/// <summary>Outside host name to the local host that answers for it.</summary>
 	public static Dictionary<string, string> HostMap = new Dictionary<string, string>();
@@ -53,16 +49,15 @@ public static class Config
 	/// <summary>The whole settings file as read by Load (null without one), for Setting.</summary>
 	static JsonData file;
 
-	/// <summary>The sign-in kind of Identity's "platform": LoginType.QQ, LoginType.WX or LoginType.Guest.</summary>
+	/// <summary>The sign-in kind of Identity's "platform": LoginType.WX for "WX", else LoginType.QQ.</summary>
 	public static int IdentityLoginType
 	{
 		get
 		{
 			switch (JsonUtils.GetString(Identity, "platform", string.Empty))
 			{
-				case "QQ": return LoginType.QQ;
 				case "WX": return LoginType.WX;
-				default: return LoginType.Guest;
+				default: return LoginType.QQ;
 			}
 		}
 	}
@@ -81,7 +76,6 @@ public static class Config
 	{
 		ServerUrl = DefaultServerUrl;
 		UserDataKey = DefaultUserDataKey;
-		Platform = DefaultPlatform;
 		DataFolder = string.Empty;
 		Identity = DefaultIdentity();
 		HostMap = new Dictionary<string, string>();
@@ -104,7 +98,6 @@ public static class Config
 		// An empty serverUrl stays empty: the host then starts the game server stand-in itself.
 		ServerUrl = url.Length == 0 || url.EndsWith("/") ? url : url + "/";
 		UserDataKey = JsonUtils.GetString(json, "userDataKey", DefaultUserDataKey);
-		Platform = JsonUtils.GetString(json, "platform", DefaultPlatform);
 		DataFolder = JsonUtils.GetString(json, "dataFolder", string.Empty);
 
 		JsonData identity = JsonUtils.GetJson(json, "identity");
@@ -133,7 +126,7 @@ public static class Config
 		identity["openid"] = "local-openid";
 		identity["accessToken"] = "local-access-token";
 		identity["nick"] = "Player";
-		identity["platform"] = "Guest";
+		identity["platform"] = "QQ";
 		return identity;
 	}
 }

@@ -53,7 +53,7 @@ namespace Msdk
 			{
 				if (!_recordSet)
 				{
-					string platform = IdentityField("platform", "Guest");
+					string platform = IdentityField("platform", "QQ");
 					_record = platform == "QQ" ? ePlatform.ePlatform_QQ : platform == "WX" ? ePlatform.ePlatform_Weixin : ePlatform.ePlatform_None;
 					_recordSet = true;
 				}
