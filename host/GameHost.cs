@@ -24,6 +24,7 @@ public class GameHost
 	{
 		EngineHost.Reset();
 		Global.Reset();
+		Language.Reset();
 		Config.Load(settingsPath);
 		string baseDir = Path.GetDirectoryName(Path.GetFullPath(settingsPath));
 		dataFolder = Path.GetFullPath(Path.Combine(baseDir, Config.DataFolder));

@@ -36,6 +36,12 @@ public static class Language
 		}
 	}
 
+	/// <summary>Forgets the texts read, as a new launch does: the next use reads them again.</summary>
+	public static void Reset()
+	{
+		texts = null;
+	}
+
 	public static string GetText(string key)
 	{
 		if (key == null) return string.Empty;

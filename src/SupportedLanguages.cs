@@ -1,8 +1,8 @@
 /// <summary>
-/// The languages the picker offers, in its order. Only English has a texts file
-/// (Resources/Language/English.txt); the others show the English texts.
+/// The languages the picker offers, in its order: those with a texts file
+/// (Resources/Language/&lt;name&gt;.txt).
 /// </summary>
 public static class SupportedLanguages
 {
-	public static string[] List = { "English", "ChineseSimplified", "German", "Vietnamese" };
+	public static string[] List = { "English", "German" };
 }

@@ -162,10 +162,13 @@ public class MenuTests
 			game.Do("type FeedbackPanel(Clone)/content #language");
 			Assert.True(FeedbackPanel.Commond.showLanguage);
 			LanguageSelector selector = Object.FindObjectOfType<LanguageSelector>();
-			selector.languageDrop.value = 2;
+			Assert.All(selector.languageDrop.options, o => Assert.NotNull(Resources.Load<TextAsset>("Language/" + o.text)));
+			game.Do("slide LanguageSelector(Clone)/languageDrop 1");
 			Assert.True(Application.quitRequested);
 			Restart(game);
 			Assert.Equal("German", Language.CurrentLanguage);
+			OpenMenuItem(game, "Settings");
+			Assert.Contains("userId: \"Benutzer-ID: 10001\"", game.Do("show SettingsPanel(Clone)"));
 			FeedbackPanel.Commond.showLanguage = false;
 		}
 	}
