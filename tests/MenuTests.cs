@@ -140,6 +140,8 @@ public class MenuTests
 			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
 			game.Do("wait 2");
 			Assert.Single(Object.FindObjectsOfType<UIMenu>());
+			Assert.Single(Object.FindObjectsOfType<UIChatTip>());
+			Assert.Null(game.host.Find("SettingsPanel(Clone)"));
 			game.Do("click UI_Menu/Foot/Button");
 			Assert.True(UIMenu.isShow);
 			game.Do("click UI_Menu/Container/ClickArea");
@@ -194,10 +196,13 @@ public class MenuTests
 			game.Do("type FeedbackPanel(Clone)/content #language");
 			Assert.True(FeedbackPanel.Commond.showLanguage);
 			LanguageSelector selector = Object.FindObjectOfType<LanguageSelector>();
-			selector.languageDrop.value = 2;
+			Assert.All(selector.languageDrop.options, o => Assert.NotNull(Resources.Load<TextAsset>("Language/" + o.text)));
+			game.Do("slide LanguageSelector(Clone)/languageDrop 1");
 			Assert.True(Application.quitRequested);
 			Restart(game);
 			Assert.Equal("German", Language.CurrentLanguage);
+			OpenMenuItem(game, "Settings");
+			Assert.Contains("userId: \"Benutzer-ID: 10001\"", game.Do("show SettingsPanel(Clone)"));
 			FeedbackPanel.Commond.showLanguage = false;
 		}
 	}
