@@ -34,12 +34,9 @@ public class ActivityCenter : MonoBehaviour
 		EventCenter.RemoveListener("ActivitiesUpdate", OnActivitiesUpdate);
 	}
 
-	/// <summary>Replaces the buttons with one for each activity of ActivityModule, named by its id.</summary>
+	/// <summary>Makes one button for each activity of ActivityModule, named by its id.</summary>
 	public void CreateButtons()
 	{
-		foreach (ActButton old in buttons.Values)
-			if (old != null) Destroy(old.gameObject);
-		buttons.Clear();
 		GameObject prefab = Resources.Load<GameObject>("ActCenter/ActButton");
 		foreach (ActData data in ActivityModule.mInstance.actDatas.Values)
 		{

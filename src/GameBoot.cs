@@ -131,8 +131,6 @@ public class GameBoot : MonoBehaviour
 			TencentDelegate.Instance.OnLogout();
 		PlayerPrefs.DeleteKey("AutoLoginType");
 		MyFriendsModule.mInstance.WriteChatRecords();
-		if (Global.selfIsland != null)
-			Destroy(Global.selfIsland.gameObject);
 		Global.Reset();
 		HTTP.token = "";
 		CoroutineProxy.StopAll();
