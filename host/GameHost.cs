@@ -149,9 +149,16 @@ public class GameHost
 		return null;
 	}
 
+	// A disabled Canvas draws nothing below it and takes no taps, as a hidden object.
+	private static bool Hidden(Transform t)
+	{
+		Canvas canvas;
+		return !t.gameObject.activeInHierarchy || (t.TryGetComponent(out canvas) && !canvas.enabled);
+	}
+
 	private static void Collect(Transform t, List<GameObject> all)
 	{
-		if (!t.gameObject.activeInHierarchy)
+		if (Hidden(t))
 			return;
 		all.Add(t.gameObject);
 		for (int i = 0; i < t.childCount; i++)
@@ -184,7 +191,7 @@ public class GameHost
 
 	private static void ShowTree(Transform t, int depth, StringBuilder sb)
 	{
-		if (!t.gameObject.activeInHierarchy)
+		if (Hidden(t))
 			return;
 		sb.Append(new string(' ', depth * 2)).Append(t.name);
 		// TryGetComponent looks only at what is there: GetComponent would add to a placeholder.

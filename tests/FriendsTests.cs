@@ -136,6 +136,8 @@ public class FriendsTests
 		using (TestGame game = Start())
 		{
 			Do(game, "click ActivityCenter/chat/Button", "wait 1", "click " + W + "tab/buttons/world");
+			// The free spins panels are off (their canvases): world chat shows only its own.
+			Assert.DoesNotContain("disposeAll", game.Do("show UI_MyFriends(Clone)"));
 			foreach (string text in new[] { "123", "two", "three", "four" })
 				Do(game, "type " + W + "foot4Chat/chatInput " + text, "click " + W + "foot4Chat/enter", "wait 0.5");
 			Assert.Equal("three", MyFriendsModule.mInstance.GetlastGlobalMsg().msg);

@@ -41,6 +41,8 @@ public class MenuTests
 			Assert.Contains("tili: \"30\"", menu);
 			Assert.Contains("level: \"12\"", menu);
 			Assert.Contains("Items", menu);
+			// Nothing sets the pet badge, so it stays hidden.
+			Assert.DoesNotContain("Notice", game.Do("show UI_Menu/Container/Items/Pet"));
 			game.Do("key Escape");
 			game.Do("wait 1");
 			Assert.False(UIMenu.isShow);
