@@ -88,7 +88,7 @@ public class MenuTests
 		using (TestGame game = Start())
 		{
 			game.Do("click UI_Menu/Foot/Button");
-			game.Do("click UI_Menu/myName");
+			game.Do("click UI_Menu/Container/myName");
 			game.Do("wait 2");
 			Assert.False(UIMenu.isShow);
 			Assert.StartsWith("UI_VIP(Clone)", game.Do("show UI_VIP(Clone)"));
