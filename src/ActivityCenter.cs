@@ -34,7 +34,7 @@ public class ActivityCenter : MonoBehaviour
 		EventCenter.RemoveListener("ActivitiesUpdate", OnActivitiesUpdate);
 	}
 
-	/// <summary>Makes one button for each activity of ActivityModule, named by its id.</summary>
+	/// <summary>Makes one button for each activity of ActivityModule, named by its id; once their Start has run, each shows what an update shows.</summary>
 	public void CreateButtons()
 	{
 		GameObject prefab = Resources.Load<GameObject>("ActCenter/ActButton");
@@ -47,6 +47,15 @@ public class ActivityCenter : MonoBehaviour
 			if (data.id == "chat")
 				chatBtn = button.transform;
 		}
+		StartCoroutine(UpdateButtons());
+	}
+
+	IEnumerator UpdateButtons()
+	{
+		yield return null;
+		foreach (string id in new List<string>(buttons.Keys))
+			if (buttons[id] != null && !buttons[id].updateData())
+				buttons.Remove(id);
 	}
 
 	/// <summary>"ActivitiesUpdate" carries the id and the done and notice flags that change.</summary>

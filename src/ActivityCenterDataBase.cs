@@ -16,9 +16,9 @@ public class ActivityCenterDataBase
         get { return endTime - DateTime.Now; }
     }
 
-    /// <summary>The time left as "hh:mm:ss".</summary>
+    /// <summary>The time left as "hh:mm:ss", in whole seconds rounded up, so "00:00:00" only once the time is up.</summary>
     public string remainTime
     {
-        get { TimeSpan t = remainTimeSpan; return string.Format("{0:00}:{1:00}:{2:00}", (int)t.TotalHours, t.Minutes, t.Seconds); }
+        get { TimeSpan t = TimeSpan.FromSeconds(Math.Ceiling(remainTimeSpan.TotalSeconds)); return string.Format("{0:00}:{1:00}:{2:00}", (int)t.TotalHours, t.Minutes, t.Seconds); }
     }
 }

@@ -153,11 +153,11 @@ public class MapScene : MonoBehaviour
             {
                 yield return 0;
             } while (Instance.isInitIsland);
-            // Both windows load side by side; IsInitAllParts is set only after both coroutines
-            // end.
+            // The parts pass starts once the islands are in, so it finds their ship positions;
+            // IsInitAllParts is set only after both coroutines end.
             Coroutine cIsland = Instance.StartCoroutine(Instance.InitIsland4Index(MapModel.Instance.CurrentIslandNum));
-            Coroutine cMapSceneParts = Instance.StartCoroutine(Instance.InitMapSceneParts4Index(MapModel.Instance.CurrentIslandNum));
             yield return cIsland;
+            Coroutine cMapSceneParts = Instance.StartCoroutine(Instance.InitMapSceneParts4Index(MapModel.Instance.CurrentIslandNum));
             yield return cMapSceneParts;
 
             Instance.IsInitAllParts = true;

@@ -166,6 +166,24 @@ public class MapTests
 	}
 
 	[Fact]
+	public void FirstEntryOnASmallMapPutsTheShipsOnTheLoadedIslands()
+	{
+		using (TestGame game = Start())
+		{
+			game.Player["maxPlanet"] = 3;
+			MapState(game)["levels"] = new JsonObject { ["1"] = 3, ["2"] = 1 };
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			game.Do("wait 2");
+			Open(game);
+			Assert.Equal(2, MapModel.Instance.CurrentIslandNum);
+			Assert.NotNull(game.host.Find("isLandRoot/3/ShipPosition").GetComponentInChildren<MapGangkou>());
+			TapShip(game, 2);
+			Assert.True(ShipLevelUp.instance.Status());
+		}
+	}
+
+	[Fact]
 	public void BuyLevelOneThenLevelTwo()
 	{
 		using (TestGame game = Start())

@@ -43,6 +43,13 @@ public class MenuTests
 			Assert.Contains("Items", menu);
 			// Nothing sets the pet badge, so it stays hidden.
 			Assert.DoesNotContain("Notice", game.Do("show UI_Menu/Container/Items/Pet"));
+			// The menu's own popup leaves its button alone, so the button closes the menu too.
+			game.Do("wait 3");
+			game.Do("click UI_Menu/Foot/Button");
+			game.Do("wait 3");
+			Assert.False(UIMenu.isShow);
+			game.Do("click UI_Menu/Foot/Button");
+			game.Do("wait 3");
 			game.Do("key Escape");
 			game.Do("wait 1");
 			Assert.False(UIMenu.isShow);
@@ -62,6 +69,7 @@ public class MenuTests
 			game.Do("wait 2");
 			OpenMenuItem(game, "Leaderboards");
 			Assert.False(UIMenu.isShow);
+			Assert.False(game.host.Find("UI_Menu/Foot/Button").GetComponent<Button>().interactable);
 			Assert.StartsWith("LeaderboardPanel(Clone)", game.Do("show LeaderboardPanel(Clone)"));
 			Assert.False(Global.locked);
 			game.Do("key Escape");

@@ -317,13 +317,36 @@ public class ShopTests
 			game.Do("click GiftBox(Clone)/open");
 			game.Do("wait 3");
 			Assert.True(GiftBox.Instance.cannon.activeSelf);
+			Assert.Equal("UI_FindNewIsland(Clone)\n  CannonInfo", game.Do("show UI_FindNewIsland(Clone)").Trim());
 			game.Do("tap 10 10");
-			game.Do("wait 5");
+			game.Do("wait 1.5");
+			Assert.Equal("UI_FindNewIsland(Clone)\n  IslandInfo", game.Do("show UI_FindNewIsland(Clone)").Trim());
+			game.Do("wait 3.5");
 			Assert.False(GiftBox.Instance.cannon.activeSelf);
+			Assert.False(GiftBox.Instance.TilipingRoot.activeSelf);
 			CoroutineProxy.Start(GiftBox.Instance.ShowReward(null));
-			game.Do("wait 4");
-			Assert.Equal("2,500", Object.FindObjectOfType<UIFindNewIsland>().money.text);
+			game.Do("wait 1");
+			Assert.Equal("UI_FindNewIsland(Clone)\n  RewardInfo\n    money: \"2,500\"\n    tili: \"10\"", game.Do("show UI_FindNewIsland(Clone)").Trim());
+			game.Do("wait 3");
+			Assert.Equal("UI_FindNewIsland(Clone)", game.Do("show UI_FindNewIsland(Clone)").Trim());
 			Assert.True(GiftBox.Instance.TilipingRoot.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ActivityButtonsShowTheirBadgesFromTheStart()
+	{
+		using (TestGame game = Start())
+		{
+			Assert.Contains("redPoint", game.Do("show ActivityCenter/callBack"));
+			Assert.Contains("redPoint", game.Do("show ActivityCenter/invite"));
+			game.Do("click ActivityCenter/invite/Button");
+			game.host.server.State["activities"]["callBack"]["notice"] = false;
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			game.Do("wait 1");
+			Assert.DoesNotContain("redPoint", game.Do("show ActivityCenter/callBack"));
+			Assert.DoesNotContain("redPoint", game.Do("show ActivityCenter/invite"));
 		}
 	}
 
@@ -337,12 +360,16 @@ public class ShopTests
 			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
 			game.Do("wait 1.5");
 			Assert.Contains("content: \"Sale\"", game.Do("show ActivityCenter/discount"));
-			Assert.Matches("time: \"00:00:0[123]\"", game.Do("show ActivityCenter/discount"));
+			Assert.Matches("time: \"00:00:0[1234]\"", game.Do("show ActivityCenter/discount"));
 			game.Do("click ActivityCenter/discount/Button");
 			game.Do("wait 1");
 			Assert.True(UIShop.active);
-			System.Threading.Thread.Sleep(4000);
-			game.Do("wait 1.5");
+			// Frames in step with real time, so a countdown check falls in the activity's last second.
+			for (int i = 0; i < 28 && game.host.Find("ActivityCenter/discount") != null; i++)
+			{
+				System.Threading.Thread.Sleep(250);
+				game.Do("wait 0.25");
+			}
 			Assert.StartsWith("not found", game.Do("show ActivityCenter/discount"));
 			Assert.Contains("Sea Monster", game.Do("show ActivityCenter"));
 		}

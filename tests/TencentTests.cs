@@ -136,18 +136,18 @@ public class TencentTests
 			Debug.Log("HTTP rank/get/1");
 			Debug.LogWarning("a warning");
 			Debug.LogError("an error");
-			string shown = game.Do("show Logger(Clone)/panel/textList/Text0");
+			string shown = game.Do("show Logger(Clone)/panel/content/textList/Text0");
 			Assert.Matches(@"<color=#0000ffff>\[\d{4}\.\d{3}\]</color>plain line\\n", shown);
 			Assert.Contains("<color=#FFFF00>a warning</color>", shown);
 			Assert.Contains("<color=#FF0000>an error</color>", shown);
 			Assert.DoesNotContain("rank/get/", shown);
 
-			game.Do("click Logger(Clone)/panel/Hold");
-			Assert.Equal(Color.red, game.host.Find("Logger(Clone)/holdButtonImage").GetComponent<Image>().color);
-			game.Do("click Logger(Clone)/panel/Alpha");
-			Assert.Equal(0.4f, game.host.Find("Logger(Clone)/contentGroup").GetComponent<CanvasGroup>().alpha);
-			game.Do("click Logger(Clone)/panel/Hide");
-			Assert.Null(game.host.Find("Logger(Clone)/panel"));
+			game.Do("click Logger(Clone)/panel/buttons/Hold");
+			Assert.Equal(Color.red, game.host.Find("Logger(Clone)/panel/buttons/Hold").GetComponent<Image>().color);
+			game.Do("click Logger(Clone)/panel/buttons/Alpha");
+			Assert.Equal(0.4f, game.host.Find("Logger(Clone)/panel/content").GetComponent<CanvasGroup>().alpha);
+			game.Do("click Logger(Clone)/panel/buttons/Hide");
+			Assert.Equal("Logger(Clone)\n  Show [button]", game.Do("show Logger(Clone)").Trim());
 			game.Do("swipe down");
 			Assert.NotNull(game.host.Find("Logger(Clone)/panel"));
 
@@ -155,14 +155,14 @@ public class TencentTests
 			Debug.Log(new string('x', 9990));
 			Debug.Log(new string('y', 9990));
 			Debug.Log("dropped");
-			Assert.DoesNotContain("dropped", game.Do("show Logger(Clone)/panel/textList"));
-			game.Do("click Logger(Clone)/panel/Clear");
+			Assert.DoesNotContain("dropped", game.Do("show Logger(Clone)/panel/content/textList"));
+			game.Do("click Logger(Clone)/panel/buttons/Clear");
 			Debug.Log("after clear");
-			shown = game.Do("show Logger(Clone)/panel/textList");
+			shown = game.Do("show Logger(Clone)/panel/content/textList");
 			Assert.Contains("after clear", shown);
 			Assert.DoesNotContain("xxx", shown);
 
-			game.Do("click Logger(Clone)/panel/Close");
+			game.Do("click Logger(Clone)/panel/buttons/Close");
 			Assert.Null(game.host.Find("Logger(Clone)"));
 			Assert.False(FeedbackPanel.Commond.showLogger);
 		}
