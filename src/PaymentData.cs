@@ -45,8 +45,7 @@ public class PaymentData {
     }
 
     /// <summary>
-    /// Cleanup runs only when the garbage collector finalizes this object, not at logout, so
-    /// listeners can outlive a dropped instance.
+    /// OnLogout removes these listeners at logout; removing them again here does nothing.
     /// </summary>
     ~PaymentData() {
         EventCenter.RemoveListener(NoticeListenerDefine.ProductInfoBack, OnOfficialInfoBack);
@@ -54,8 +53,10 @@ public class PaymentData {
     }
 
     private void OnLogout(object obj) {
-        // Drops the catalogue on logout; the next access builds a fresh instance that must be
-        // loaded again with Init.
+        // Drops the catalogue and its listeners on logout; the next access builds a fresh instance
+        // that must be loaded again with Init.
+        EventCenter.RemoveListener(NoticeListenerDefine.ProductInfoBack, OnOfficialInfoBack);
+        EventCenter.RemoveListener(NoticeListenerDefine.Logout, OnLogout);
         _paymentData = null;
     }
 
@@ -63,9 +64,9 @@ public class PaymentData {
         WWWForm form = new WWWForm();
         form.AddField("subscriberId", Global.userData.subscriberId);
         HTTP.Submit("paycenter/get/", form, (JsonData json) => {
-            // A failed response is retried at once with no delay or limit.
+            // A failed response is retried a second later, with no limit.
             if (json.GetInt("ret", int.MinValue) != 0) {
-                LoadList();
+                CoroutineProxy.Start(LoadDelay(LoadList));
                 return;
             }
             JsonData data = json["list"];
@@ -85,9 +86,9 @@ public class PaymentData {
     private void LoadTencentList() {
         HTTP.Submit("paycenter/list/", null, (JsonData json) => {
             if (json.GetInt("ret", int.MinValue) != 0) {
-                // Retries only while the game status differs from its default value.
+                // Retries a second later, only while the game status differs from its default value.
                 if (Global.gameStatus != default(GameStatus)) {
-                    LoadTencentList();
+                    CoroutineProxy.Start(LoadDelay(LoadTencentList));
                 }
                 return;
             }
@@ -97,6 +98,11 @@ public class PaymentData {
             ResolutionOtherList(official, list.GetArray("other"));
             isOfficialBack = true;
         });
+    }
+
+    private IEnumerator LoadDelay(Action load) {
+        yield return new WaitForSeconds(1);
+        load();
     }
 
     private void LoadOfficial() {
@@ -367,12 +373,11 @@ public class PaymentData {
     }
 
     /// <summary>
-    /// Multi-item packages sort last, and the rest sort by buyNum ascending. The comparer never
-    /// returns 0, so a sort that compares an item with itself gets an inconsistent answer.
+    /// Multi-item packages sort last, and the rest sort by buyNum ascending; equal items compare 0.
     /// </summary>
     private static int SortPropItem(ShopListItem item1, ShopListItem item2) {
         if (item1.buyItems != null && item1.buyItems.Count > 1) {
-            return 1;
+            return (item2.buyItems != null && item2.buyItems.Count > 1) ? 0 : 1;
         }
         if (item2.buyItems != null && item2.buyItems.Count > 1) {
             return -1;
@@ -380,7 +385,7 @@ public class PaymentData {
         if (item2.buyNum > item1.buyNum) {
             return -1;
         }
-        return 1;
+        return item2.buyNum == item1.buyNum ? 0 : 1;
     }
 
     /// <summary>

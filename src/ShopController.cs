@@ -29,7 +29,7 @@ public static class ShopController
 	static string mReportType;
 	/// <summary>
 	/// Guards OnPaySuccess so that a success reached from both delivery and query grants the reward
-	/// only once.
+	/// only once. Cleared by Pay and by a restored delivery that passes the receipt check.
 	/// </summary>
 	static bool isPaySuccessed;
     static bool isRestoredPay;
@@ -288,6 +288,12 @@ public static class ShopController
             OnPayFail();
             return;
         }
+        // A restored purchase that passed the receipt check is granted once on its own, so the
+        // guard left set by an earlier purchase is cleared; the server check still decides.
+        if (isRestoredPay)
+        {
+            isPaySuccessed = false;
+        }
         // A sku from the store takes the place of mPid, so restored purchases are reported under
         // their own pid.
         if (!string.IsNullOrEmpty(pid)) {
@@ -449,7 +455,7 @@ public static class ShopController
         }
     }
     /// <summary>
-    /// Grants the purchase and closes the payment windows, at most once per Pay.
+    /// Grants the purchase and closes the payment windows, at most once per Pay or restored delivery.
     /// </summary>
     public static System.Collections.IEnumerator OnPaySuccess(JsonData json = null)
     {

@@ -57,6 +57,32 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AFailedCatalogueRequestIsRetriedAfterADelayUntilItLoads()
+	{
+		using (TestGame game = Start())
+		{
+			GameServer server = game.host.server;
+			System.Func<string, int> sent = path => server.Log.FindAll(p => p == path).Count;
+			System.Func<GameServer.Request, JsonObject> get = server.Routes["paycenter/get"];
+			System.Func<GameServer.Request, JsonObject> list = server.Routes["paycenter/list"];
+			server.Routes["paycenter/get"] = r => GameServer.Fail(1);
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			int before = sent("paycenter/get/");
+			game.Do("wait 3");
+			Assert.InRange(sent("paycenter/get/") - before, 2, 4);
+			server.Routes["paycenter/get"] = get;
+			server.Routes["paycenter/list"] = r => GameServer.Fail(1);
+			before = sent("paycenter/list/");
+			game.Do("wait 3");
+			Assert.InRange(sent("paycenter/list/") - before, 2, 4);
+			Assert.False(PaymentData.IsDataBack());
+			server.Routes["paycenter/list"] = list;
+			Assert.True(game.host.WaitUntil(() => PaymentData.IsDataBack(), 2f));
+		}
+	}
+
+	[Fact]
 	public void ShopOpensSwitchesTabsShowsDescriptionAndCloses()
 	{
 		using (TestGame game = Start())
@@ -176,10 +202,17 @@ public class ShopTests
 				Assert.Equal("Payment successful!", Tip());
 				Assert.Equal(new[] { "diamond_60" }, Store.finished);
 
+				// A purchase restored from an earlier session, after this session's purchase succeeded.
+				Assert.Equal("order-2", GameServer.GetString(Post(game, "androidPay/order", "pid", "diamond_300"), "orderId"));
+				Store.Deliver("diamond_300", "order-2");
+				game.Do("wait 1");
+				Assert.Equal(480, Server(game, "diamond"));
+				Assert.Equal(480, Global.userData.diamond);
+
 				Store.Deliver("diamond_60", "order-1");
 				game.Do("wait 1");
-				Assert.Equal(180, Server(game, "diamond"));
-				Assert.Equal(2, Store.finished.Count);
+				Assert.Equal(480, Server(game, "diamond"));
+				Assert.Equal(3, Store.finished.Count);
 				Assert.Equal(3, GameServer.GetInt(Post(game, "androidPay/delivery", "receipt", "{\"orderId\":\"order-1\",\"productId\":\"diamond_60\"}", "signature", "x"), "ret"));
 				Assert.Equal(2, GameServer.GetInt(Post(game, "paycenter/query", "orderId", "order-1"), "ret"));
 			}
