@@ -49,8 +49,8 @@ public class LuffyTest : MonoBehaviour
                 else
                 {
                     // Formats other than PNG and JPEG are written under
-                    // persistentDataPath/Resources and then loaded with Resources.Load using the
-                    // same file name.
+                    // persistentDataPath/Resources, and the texture is loaded from the downloaded
+                    // bytes (Resources.Load reads only assets built into the game).
                     string fileName = "Image_2222131";
                     string dict = Application.persistentDataPath + "/Resources/";
                     if (!System.IO.Directory.Exists(dict))
@@ -60,7 +60,8 @@ public class LuffyTest : MonoBehaviour
                     string filePath = dict + fileName + "." + contents[1].ToLower();
                     System.IO.File.WriteAllBytes(filePath, www.bytes);
                     
-                    Texture2D t = Resources.Load<Texture2D>(fileName);
+                    Texture2D t = new Texture2D(2, 2);
+                    t.LoadImage(www.bytes);
                     Sprite s = null;
                     if (t != null)
                     {

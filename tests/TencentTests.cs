@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using LitJson;
 using Msdk;
 using UnityEngine;
@@ -181,6 +182,33 @@ public class TencentTests
 		Assert.Equal(0, data.defensedTimes);
 		data.Parse(null);
 		Assert.Equal(5, data.fireTimes);
+	}
+
+	[Fact]
+	public void AvatarTestShowsAnImageOfAnotherTypeFromTheDownloadedBytes()
+	{
+		using (TestGame game = new TestGame())
+		using (HttpListener avatar = new HttpListener())
+		{
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+			free.Stop();
+			avatar.Prefixes.Add(url);
+			avatar.Start();
+			avatar.GetContextAsync().ContinueWith(c =>
+			{
+				byte[] png = (byte[])GameServer.BlankPng().Clone();
+				png[19] = 3; // the header's width
+				c.Result.Response.ContentType = "image/jpg";
+				c.Result.Response.OutputStream.Write(png, 0, png.Length);
+				c.Result.Response.Close();
+			});
+			WWW.MapUrl = uri => new Uri(url + uri.PathAndQuery.TrimStart('/'));
+			game.Do("run LuffyTest");
+			game.Do("wait 1");
+			Assert.Equal(3, game.host.Find("LuffyTest/image").GetComponent<Image>().sprite.texture.width);
+		}
 	}
 
 	[Fact]
