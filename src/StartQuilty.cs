@@ -13,10 +13,10 @@ public class StartQuilty : MonoBehaviour
     void Awake()
     {
         instance = this;
+        Fans = new Transform[0];
     }
     void Start ()
     {
-        Fans = new Transform[0];
         Star = Global.camera.transform;
     }
 	
@@ -36,7 +36,8 @@ public class StartQuilty : MonoBehaviour
         if (target == null || Fans.Length == 0)
             return;
         for (int i = Fans.Length - 1; i >= 0; i--)
-            Fans[i].LookAt(target);
+            if (Fans[i] != null)
+                Fans[i].LookAt(target);
     }
 
     public void AddFan(Transform fan)

@@ -302,6 +302,20 @@ public class MapTests
 	}
 
 	[Fact]
+	public void StarChaserStartingBeforeStartQuiltyIsTurnedToTheCamera()
+	{
+		using (TestGame game = new TestGame())
+		{
+			GameObject fan = new GameObject("Fan");
+			fan.transform.position = new Vector3(5, 0, 0);
+			fan.AddComponent<StarChaser>();
+			new GameObject("Quilty").AddComponent<StartQuilty>();
+			game.Do("wait 1");
+			Assert.True(Vector3.Angle(fan.transform.forward, Global.camera.transform.position - fan.transform.position) < 0.1f);
+		}
+	}
+
+	[Fact]
 	public void ShipTutorialLeadsToIslandOneItsShipAndTheFishCollect()
 	{
 		using (TestGame game = Start())
