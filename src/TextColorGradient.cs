@@ -17,6 +17,9 @@ public class TextColorGradient : BaseMeshEffect {
     public Color color1 = Color.black;
 
     public override void ModifyMesh(VertexHelper vh) {
+        if (!IsActive()) {
+            return;
+        }
         UIVertex vert = new UIVertex();
 
         int verticeSize = vh.currentVertCount;

@@ -46,6 +46,27 @@ public class WidgetTests
 	}
 
 	[Fact]
+	public void TextColorGradientColoursOnlyWhileEnabled()
+	{
+		GameObject go = new GameObject("Title");
+		go.AddComponent<Text>();
+		TextColorGradient gradient = go.AddComponent<TextColorGradient>();
+		gradient.direction = TextColorGradient.ColorDirection.vertical;
+		VertexHelper vh = new VertexHelper();
+		for (int i = 0; i < 4; i++)
+			vh.AddVert(Vector3.zero, Color.red, Vector2.zero);
+		UIVertex vert = new UIVertex();
+		gradient.enabled = false;
+		gradient.ModifyMesh(vh);
+		vh.PopulateUIVertex(ref vert, 3);
+		Assert.Equal((Color32)Color.red, vert.color);
+		gradient.enabled = true;
+		gradient.ModifyMesh(vh);
+		vh.PopulateUIVertex(ref vert, 3);
+		Assert.Equal((Color32)Color.black, vert.color);
+	}
+
+	[Fact]
 	public void TabGroupSelectsOnClickAndFiresOnChangedOnce()
 	{
 		GameObject go = new GameObject("Tabs");
