@@ -74,9 +74,9 @@ public class SurroundUI : MonoBehaviour
             }
             if (particle != null)
             {
-                particle = Instantiate(particle);
-                particle.transform.SetParent(obj[i].transform);
-                particle.transform.localPosition -= 8 * Vector3.forward;
+                GameObject clone = Instantiate(particle);
+                clone.transform.SetParent(obj[i].transform);
+                clone.transform.localPosition -= 8 * Vector3.forward;
             }
             obj[i].gameObject.AddComponent<Image>().sprite = target;
             obj[i].GetComponent<Image>().SetNativeSize();
@@ -161,10 +161,10 @@ public class SurroundUI : MonoBehaviour
                 schedule(i, frame[i] / totalFrame[i]);
                 // A finished leg advances the anchor, so the object moves on to the next edge.
                 setAnchor(i, getAnchor(i) + (frame[i] / totalFrame[i] >= 1 ? 1 : 0));
-                // Assumes at least three children; the captured position is compared with the same
-                // child at once.
-                mPos[i] = transform.GetChild(2).position;
+                // Assumes at least three children; hides the object while that child has moved more
+                // than SpeedRange since the last frame.
                 obj[i].gameObject.SetActive(!(Vector3.Distance(mPos[i], transform.GetChild(2).position) > SpeedRange));//补偿机制
+                mPos[i] = transform.GetChild(2).position;
             }
 
         }

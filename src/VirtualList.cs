@@ -257,7 +257,7 @@ public class VirtualList : MonoBehaviour {
         // Converts the corner into the content parent's space when the mask is not that parent.
         if (scrollRect.content.parent != maskTransform) {
             Vector2 point = new Vector2(rect.x, rect.y);
-            Vector2 value = scrollRect.content.parent.InverseTransformPoint(transform.TransformPoint(point));
+            Vector2 value = scrollRect.content.parent.InverseTransformPoint(maskTransform.TransformPoint(point));
             rect.x = value.x;
             rect.y = value.y;
         }
