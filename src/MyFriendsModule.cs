@@ -267,10 +267,10 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
             return;
         }
         try{
-            FileStream fs = new FileStream(path,FileMode.Open);
-            BinaryFormatter bf = new BinaryFormatter();
-            chatRecords = (List<PersonalChatRecord>)bf.Deserialize(fs);
-            fs.Close();
+            using(FileStream fs = new FileStream(path,FileMode.Open)){
+                BinaryFormatter bf = new BinaryFormatter();
+                chatRecords = (List<PersonalChatRecord>)bf.Deserialize(fs);
+            }
             CleanSomeMsgRecord();
         }catch(System.Exception e){
             chatRecords = new List<PersonalChatRecord>();
@@ -567,8 +567,9 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
         EventCenter.Invoke("DailyTaskRecord",Utils.Hash("id","friend_gift","record",int.MaxValue));
 
 
+        List<string> sent = new List<string>(puid.Split(','));
         foreach(MyFriendData data in friends.Values){
-            data.spinStatus = (char)(data.spinStatus | 1);
+            if(sent.Contains(data.uid.ToString())) data.spinStatus = (char)(data.spinStatus | 1);
         }
         TopTip.Show(Language.GetText("UI.FreeSpins.SendSucc"));
         _spinStatusChange = true;
@@ -588,7 +589,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     }
 
     private void OnYIMLogin (YIM.ErrorCode errorcode){
-        if(errorcode != YIM.ErrorCode.Success && errorcode != YIM.ErrorCode.AlreadyLogined && Global.gameStatus == GameStatus.Playing){
+        if(errorcode != YIM.ErrorCode.Success && errorcode != YIM.ErrorCode.AlreadyLogined){
             CoroutineProxy.Start(Delay4ReLogin());
         }else{
             ReadChatRecords();
@@ -625,7 +626,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
         }
     }
     private void OnYIMJoinRoom(YIM.ErrorCode errorcode){
-        if(errorcode != YIM.ErrorCode.Success && Global.gameStatus == GameStatus.Playing){
+        if(errorcode != YIM.ErrorCode.Success){
             CoroutineProxy.Start(Delay4ReJoinRoom());
         }else{
             if(global == null) global = new List<GlobalChatMsg>();
@@ -702,9 +703,11 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     }
 
     private ChatMsg FindChatMsgByRequestID(ulong requestID){
-        foreach(GlobalChatMsg gMsg in global){
-            if(gMsg.requestID == requestID)
-                return gMsg;
+        if(global != null){
+            foreach(GlobalChatMsg gMsg in global){
+                if(gMsg.requestID == requestID)
+                    return gMsg;
+            }
         }
         foreach(PersonalChatRecord record in chatRecords){
             foreach(ChatMsg pMsg in record.msgs){
@@ -716,6 +719,12 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     }
     
     public void OnSendMessageStatus (ulong iRequestID, YIM.ErrorCode errorcode){
+        lock(yimEvents){
+            yimEvents.Add (new YIMEvent(YIMEvent.ONSENDSTATUS,errorcode,iRequestID));
+        }
+    }
+
+    private void OnYIMSendStatus (ulong iRequestID, YIM.ErrorCode errorcode){
         ChatMsg msg = FindChatMsgByRequestID(iRequestID);
         if(msg == null) return;
         msg.status = errorcode;
@@ -769,6 +778,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
         public const string ONLOGOUT = "onLogout";
         public const string ONJOINROOM = "onJoinRoom";
         public const string ONLEAVEROOM = "onLeaveRoom";
+        public const string ONSENDSTATUS = "onSendStatus";
         public string yimEvent;
         public YIM.ErrorCode errorCode;
         public object obj;
@@ -796,6 +806,9 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
                     break;
                 case YIMEvent.ONLEAVEROOM:
                     OnYIMLeaveRoom();
+                    break;
+                case YIMEvent.ONSENDSTATUS:
+                    OnYIMSendStatus((ulong)yimEvents[0].obj,yimEvents[0].errorCode);
                     break;
             }
             yimEvents.RemoveAt(0);
@@ -828,7 +841,8 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
                 if(m.ChatType == YIM.ChatType.ChatTypePeerToPeer){
                     if(friends == null || !friends.ContainsKey((int)m.SenderID)) continue;
                 }
-                msg = (YIM.TextMessage)m;
+                msg = m as YIM.TextMessage;
+                if(msg == null) recvCache.Remove(m);
                 break;
             }
             if(msg != null) recvCache.Remove(msg);
@@ -924,7 +938,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
             }
         }
         LoadSpinsData();
-        while(_requestingRelation){
+        while(_requestingSpins){
             yield return null;
         }
     }

@@ -131,6 +131,69 @@ public class FriendsTests
 	}
 
 	[Fact]
+	public void ChatGoesOnAfterAnAudioMessageAndASendStatusBeforeTheRoomIsJoined()
+	{
+		using (TestGame game = Start())
+		{
+			MyFriendsModule m = MyFriendsModule.mInstance;
+			m.global = null;
+			m.OnSendMessageStatus(99, YIM.ErrorCode.Success);
+			m.OnRecvMessage(new YIM.MessageInfoBase { ChatType = YIM.ChatType.ChatTypePeerToPeer, SenderID = 10002 });
+			Do(game, "wait 0.5", "run YIM.IMAPI.Receive 10002 hi", "wait 1");
+			Assert.Equal("hi", m.GetLastPersonalMsg(10002).msg);
+		}
+	}
+
+	[Fact]
+	public void AChatLoginOrJoinFailedWhileLoadingIsNotTakenForSuccess()
+	{
+		using (TestGame game = Start())
+		{
+			MyFriendsModule m = MyFriendsModule.mInstance;
+			Global.gameStatus = GameStatus.Loading;
+			m.OnLogout();
+			m.OnLogin(YIM.ErrorCode.NotLogin, 10001);
+			m.OnJoinRoomResponse(YIM.ErrorCode.NotLogin, YIM.GroupEvent.Join, 1001);
+			Do(game, "wait 2");
+			Assert.False(m.chatLoginSucc);
+			Assert.False(m.chatJoinRoomSucc);
+		}
+	}
+
+	[Fact]
+	public void AnUnreadableChatHistoryIsLeftClosed()
+	{
+		using (TestGame game = Start())
+		{
+			string path = Application.persistentDataPath + "/" + Global.userData.uid + ".data";
+			System.IO.File.WriteAllText(path, "not a chat history");
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => MyFriendsModule.mInstance.chatLoginSucc, 10f));
+			Assert.Empty(MyFriendsModule.mInstance.chatRecords);
+			new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None).Dispose();
+		}
+	}
+
+	[Fact]
+	public void SendAllMarksOnlyTheFriendsItSentTo()
+	{
+		using (TestGame game = Start())
+		{
+			MyFriendsModule m = MyFriendsModule.mInstance;
+			BindingFlags f = BindingFlags.Instance | BindingFlags.NonPublic;
+			typeof(MyFriendsModule).GetMethod("OnSendSpins", f).Invoke(m, new object[] { false });
+			Assert.False((bool)typeof(MyFriendsModule).GetField("isFBSucc", f).GetValue(m));
+			typeof(MyFriendsModule).GetMethod("OnSendAllSpinsSTencentCallBack", f).Invoke(m, new object[] { false });
+			Assert.True((bool)typeof(MyFriendsModule).GetField("isSendComplete", f).GetValue(m));
+			typeof(MyFriendsModule).GetField("puid", f).SetValue(m, "10003");
+			CoroutineProxy.Start((IEnumerator)typeof(MyFriendsModule).GetMethod("RequestSendAll", f).Invoke(m, null));
+			Do(game, "wait 1");
+			Assert.False(m.friends[10003].canSend);
+			Assert.True(m.friends[10002].canSend);
+		}
+	}
+
+	[Fact]
 	public void WorldChatSpendsSpeakersThenOffersToBuyAndTheTickerOpensIt()
 	{
 		using (TestGame game = Start())
