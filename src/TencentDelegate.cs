@@ -46,8 +46,7 @@ public class TencentDelegate : MonoBehaviour
     private float _gameResumeTime;
 
     /// <summary>
-    /// Reset to zero only when a profile arrives, so a later login inherits any retries already
-    /// used.
+    /// Reset to zero when a login starts and when a profile arrives.
     /// </summary>
     private int _curFetchInfoReTryTimes;
 
@@ -157,6 +156,7 @@ public class TencentDelegate : MonoBehaviour
         // Clears any resume time from an earlier pause, so the resume-cancel check doesn't fire
         // right away.
         _gameResumeTime = 0;
+        _curFetchInfoReTryTimes = 0;
 
         _loginSuccessCallback = onSuccess;
         _loginFailCallback = onFail;
