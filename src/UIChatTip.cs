@@ -170,7 +170,7 @@ public class UIChatTip : MonoBehaviour
     {
         // Only camera states tied to the island or play view keep the ticker; any other state
         // hides it.
-        if (!ActivityCenter.mInstance.visible || ActivityCenter.mInstance.chatBtn.localScale.x <= 0)
+        if (!ActivityCenter.mInstance.visible || ActivityCenter.mInstance.chatBtn == null || ActivityCenter.mInstance.chatBtn.localScale.x <= 0)
             return;
 
         switch (Global.camera.status)
@@ -193,8 +193,8 @@ public class UIChatTip : MonoBehaviour
             return;
         }
         string msg = string.Empty;
-        // Without a "global" key the message counts as personal, and then "uid" must be an int key
-        // of friends.
+        // Without a "global" key the message counts as personal, and then "uid" must be an int. A
+        // sender who has left the friends list since shows as not VIP.
         isGlobalChat = cache.ContainsKey("global") && (bool)cache["global"];
         bool isVIP = false;
         if (isGlobalChat)
@@ -214,7 +214,7 @@ public class UIChatTip : MonoBehaviour
         {
             uid = (int)cache["uid"];
             msg = ProcessPersonalMsg(uid);
-            isVIP = MyFriendsModule.mInstance.friends[uid].isVIP;
+            isVIP = MyFriendsModule.mInstance.friends.ContainsKey(uid) && MyFriendsModule.mInstance.friends[uid].isVIP;
         }
         curRect.anchoredPosition = Vector2.zero;
         // When hidden, the text goes straight onto curText. When shown, it goes onto newText and
@@ -321,6 +321,8 @@ public class UIChatTip : MonoBehaviour
     {
         Transform trans = transform.GetChild(0);
         HOTween.Kill(trans);
+        // A running scroll would set the status back to show once it completes.
+        HOTween.Kill(curRect);
         HOTween.To(trans, 0.2f, new TweenParms().Prop("localScale", Vector3.zero).Ease(EaseType.Linear).OnComplete(delegate()
         {
             transform.GetChild(0).gameObject.SetActive(false);

@@ -271,7 +271,8 @@ public class UIFriendsTencent : MonoBehaviour
 
 	private void ShowInternal(UnityEngine.Events.UnityAction onClose = null,bool inviteImmediate = false)
 	{
-		_onClose = onClose;		if(FriendsController.GetInstance().IsNoTiliTrigger)
+		_onClose = onClose;
+		if(FriendsController.GetInstance().IsNoTiliTrigger)
 		{
 			FriendsController.GetInstance().HasOpenedOnTrigger = true;
 		}

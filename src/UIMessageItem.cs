@@ -209,6 +209,9 @@ public class UIMessageItem : MonoBehaviour
 		{
 			pets[i].gameObject.SetActive(false);
 		}
+		// A reused item has no sub-messages until AnalysisSubMsg counts the new message's.
+		Count = 0;
+		InitSnipperSize();
 	}
 
 	/// <summary>
@@ -600,7 +603,7 @@ public class UIMessageItem : MonoBehaviour
 		float num3 = 0f - rectTransform.anchoredPosition.y;
 		float num4 = num3 - height;
 		float num5 = rectTransform2.anchoredPosition.y + rectTransform2.sizeDelta.y / 2f;
-		float num6 = num5 + vector.y;
+		float num6 = num5 - vector.y;
 		float num7 = 0f;
 		// Scrolls the content only as far as needed to keep the expanded item inside the viewport.
 		// num7 stays 0 when it already fits.
@@ -781,9 +784,13 @@ public class UIMessageItem : MonoBehaviour
 
 	public void Reset()
 	{
-		Vector3 anchoredPosition3D = SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D;
-		anchoredPosition3D.y = minSpinnerDropDownPosition_y;
-		SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D = anchoredPosition3D;
+		// An item whose message had no sub-messages never created its drop-down.
+		if (SpinnerDropDown != null)
+		{
+			Vector3 anchoredPosition3D = SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D;
+			anchoredPosition3D.y = minSpinnerDropDownPosition_y;
+			SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D = anchoredPosition3D;
+		}
 		base.transform.parent.GetComponent<LayoutElement>().preferredHeight = minHeight;
 		base.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(530f, minHeight);
 		// Setting the status here also plays the close tween after the size was snapped. It is

@@ -58,8 +58,13 @@ public class UIMyFriendsChat : MonoBehaviour
 			head.SetHead(Global.userData.head, Global.userData.headUrl);
 			lv.SetActive(true);
 			lv.GetComponentInChildren<Text>().text = Global.userData.stars.ToString();
+		}else if(!MyFriendsModule.mInstance.friends.ContainsKey(msg.senderID)){
+			// A sender no longer in the friends list shows the nick and head kept with the chat.
+			PersonalChatRecord record = MyFriendsModule.mInstance.chatRecords.Find(r => r.uid == msg.senderID);
+			SetNick(record.nick, record.isVIP);
+			head.SetHead(0, record.headUrl);
+			lv.SetActive(false);
 		}else{
-			// Throws if a non-self sender is no longer in the friends list.
 			MyFriendData friend = MyFriendsModule.mInstance.friends[msg.senderID];
 			SetNick(friend.nick, friend.isVIP);
 			head.SetHead(0, friend.headUrl);

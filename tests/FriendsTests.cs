@@ -233,4 +233,80 @@ public class FriendsTests
 			Assert.Contains("\"1\"", game.Do("show UI_Menu/Container/Items/News/Notice"));
 		}
 	}
+
+	[Fact]
+	public void PrivateChatShowsAMessageFromASenderNoLongerAFriend()
+	{
+		using (TestGame game = Start())
+		{
+			OpenFriends(game);
+			Do(game, "click " + Rows + "1/prefabFriend(Clone)/chat", "run YIM.IMAPI.Receive 10002 hi", "wait 1", "click " + W + "title/back");
+			// Anna leaves the friends list in the frame her chat opens, before its rows are filled.
+			game.host.Find(W.TrimEnd('/')).GetComponent<UIMyFriends>().ShowPrivateChat(10002);
+			MyFriendsModule.mInstance.friends.Remove(10002);
+			Do(game, "wait 1");
+			string chat = game.Do("show " + W + "chatContent/vlist/m_Content");
+			Assert.Contains("\"hi\"", chat);
+			Assert.Contains("\"Anna\"", chat);
+		}
+	}
+
+	[Fact]
+	public void ChatTickerTakesCameraMovesWithoutAChatButton()
+	{
+		using (TestGame game = new TestGame(waitForPlaying: false))
+		{
+			game.host.server.State["activities"].AsObject().Remove("chat");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			Do(game, "wait 2", "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/Map", "wait 3");
+			Assert.Equal(CameraStatus.Map, Global.camera.status);
+			Assert.DoesNotContain("EventCenter: a handler of \"CameraStatus\" failed.", game.log);
+		}
+	}
+
+	[Fact]
+	public void InvitePanelsRunTheirCloseCallbacks()
+	{
+		using (TestGame game = Start())
+		{
+			int closed = 0;
+			UIFriendsTencent.Show(() => closed++);
+			Do(game, "wait 1", "click UI_Friends_InviteTencent/close", "wait 1");
+			UINoFriendsToInvite.Show(() => closed++);
+			Do(game, "wait 1", "click UI_friends_NoFriendsToInvite/close", "wait 1");
+			Assert.Equal(2, closed);
+		}
+	}
+
+	[Fact]
+	public void MessageItemsResetAndReusedWithoutSubMessages()
+	{
+		using (TestGame game = Start())
+		{
+			Do(game, "click UI_Menu/Foot/Button", "wait 1", "click UI_Menu/Container/Items/News", "wait 1");
+			UIMessageItem plain = game.host.Find("UI_Message/content/msg2/Item").GetComponent<UIMessageItem>();
+			plain.Reset();
+			Assert.Equal(124f, plain.transform.parent.GetComponent<UnityEngine.UI.LayoutElement>().preferredHeight);
+			UIMessageItem item = game.host.Find("UI_Message/content/msg5/Item").GetComponent<UIMessageItem>();
+			item.SetData(Utils.Hash("type", 6, "title", "News", "name", "", "time", "15:00", "msg", "Hello", "wanted", 0, "uid", 0, "head", "head/1"));
+			Do(game, "click UI_Message/content/msg5/Item/Arrow", "wait 1");
+			Assert.Equal(UIMessageItem.SpinnerStatus.SpinnerClose, item.CurrentSpinnerStatus);
+			Assert.DoesNotContain("ArrowUp", game.Do("show UI_Message/content/msg5"));
+		}
+	}
+
+	[Fact]
+	public void ChatTickerGoesOnWhenAFriendLeavesWithAMessageWaiting()
+	{
+		using (TestGame game = Start())
+		{
+			Do(game, "run YIM.IMAPI.ReceiveRoom 10007 Finn ahoy");
+			YIM.IMAPI.Receive(10002, "hi");
+			Do(game, "wait 0.1");
+			EventCenter.Invoke("FriendListChanged", LitJson.JsonMapper.ToObject("{\"action\":\"del\",\"uid\":10002}"));
+			Do(game, "wait 3");
+			Assert.DoesNotContain(game.log, line => line.StartsWith("KeyNotFoundException"));
+			Assert.DoesNotContain("ahoy", game.Do("show UI_ChatTip(Clone)"));
+		}
+	}
 }
