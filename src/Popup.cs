@@ -350,6 +350,8 @@ public class Popup : MonoBehaviour
             // Waits until the old popup reports it is not visible; its Hide clears that flag at
             // once, so this does not wait for its animation.
             while (currentPopup.visible) { yield return 0; }
+            // A Hide that came during the wait has already undone this show.
+            if (!mVisibible) { Global.interactable = true; yield break; }
         }
         else
         {
@@ -367,6 +369,7 @@ public class Popup : MonoBehaviour
         // Here the wait lasts until the old popup's Hide has finished, so both animations never
         // run at the same time.
         while (waitAutoHide && popupHiding) { yield return 0; }
+        if (!mVisibible) { Global.interactable = true; yield break; }
         gameObject.SetActive(true);
 
         if (showPanel) { CoroutineProxy.Start(ShowPanel()); }
@@ -403,7 +406,7 @@ public class Popup : MonoBehaviour
 
         if (showSecondBlackMask) { SecondBlackMaskVisible(true); }
         // Interaction is turned off at the start of Show and only turned back on here, after any
-        // wait for the previous popup.
+        // wait for the previous popup (or where a Hide during that wait ends the show).
         Global.interactable = true;
     }
 
@@ -419,6 +422,8 @@ public class Popup : MonoBehaviour
             yield break;
         }
         mVisibible = false;
+        // A show animation still driven by Update stops here, so it does not fight the hide tween.
+        start = false;
         // Global.locked stays set for the whole hide and is cleared only at the end.
         Global.locked = true;
         if (!independent) { popupHiding = true; }
@@ -585,16 +590,17 @@ public class Popup : MonoBehaviour
             Holoville.HOTween.HOTween.Kill(secondBlackMask);
             Holoville.HOTween.HOTween.To(secondBlackMask, 0.4f, "color", color);
         }
-        else
+        else if (secondBlackMask != null)
         {
             Color color = secondBlackMask.color;
             color.a = 0;
-            // The fade out ends by destroying the mask; this assumes a mask was made by an earlier
-            // call with show set to true.
+            // The fade out ends by destroying this mask, even if a new show has made another one
+            // meanwhile; a hide that came before its show made a mask has none to fade.
+            UnityEngine.UI.Image mask = secondBlackMask;
             Holoville.HOTween.HOTween.Kill(secondBlackMask);
             Holoville.HOTween.HOTween.To(secondBlackMask, 0.4f, new Holoville.HOTween.TweenParms().Prop("color", color).OnComplete(() =>
              {
-                 Destroy(secondBlackMask.gameObject);
+                 Destroy(mask.gameObject);
              }));
         }
     }

@@ -67,4 +67,58 @@ public class WidgetTests
 		tabs.selectedIndex = 5;
 		Assert.Equal(new[] { 1, -1 }, changes);
 	}
+
+	static Popup NewPopup(Transform parent, PopupType type)
+	{
+		GameObject go = new GameObject(type.ToString(), typeof(RectTransform));
+		go.SetActive(false);
+		go.transform.SetParent(parent);
+		Popup popup = go.AddComponent<Popup>();
+		popup.type = type;
+		popup.showMask = false;
+		popup.showSecondBlackMask = true;
+		go.SetActive(true);
+		return popup;
+	}
+
+	static int Masks(Transform parent)
+	{
+		int count = 0;
+		foreach (Transform child in parent)
+			if (child.name == "Mask(Clone)") count++;
+		return count;
+	}
+
+	[Fact]
+	public void PopupClosedWhileWaitingStaysClosedAndEachHideFadesItsOwnMask()
+	{
+		Popup.Reset();
+		Global.assets.secondBlackMask = new GameObject("Mask", typeof(RectTransform), typeof(Image));
+		Transform canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
+		Popup slider = NewPopup(canvas, PopupType.Slider), fade = NewPopup(canvas, PopupType.Fade);
+		CoroutineProxy.Start(slider.Show());
+		EngineHost.Run(1);
+		// The fade popup waits for the slider's 0.4 s hide and is closed meanwhile.
+		CoroutineProxy.Start(slider.Hide());
+		CoroutineProxy.Start(fade.Show());
+		EngineHost.Frame();
+		CoroutineProxy.Start(fade.Hide());
+		EngineHost.Run(1);
+		Assert.False(fade.gameObject.activeSelf);
+		Assert.False(Global.isPopup);
+		Assert.True(Global.interactable);
+		Assert.Equal(0, Masks(canvas));
+
+		// Shown again within its mask's 0.4 s fade-out: the new mask stays, the old one goes.
+		CoroutineProxy.Start(fade.Show());
+		EngineHost.Run(1);
+		CoroutineProxy.Start(fade.Hide());
+		EngineHost.Run(0.35f);
+		CoroutineProxy.Start(fade.Show());
+		EngineHost.Run(1);
+		Assert.Equal(1, Masks(canvas));
+		CoroutineProxy.Start(fade.Hide());
+		EngineHost.Run(1);
+		Assert.Equal(0, Masks(canvas));
+	}
 }
