@@ -7,6 +7,7 @@ public class UIWantedError : MonoBehaviour
     private static UIWantedError uiWantedError;
     private Popup popUp;
     private System.Action action;
+    private int showCount;
 
     private static GameAssetRequest request;
 
@@ -46,6 +47,7 @@ public class UIWantedError : MonoBehaviour
     private IEnumerator ShowPanel(string content,System.Action callback)
     {
         action = callback;
+        int show = ++showCount;
         // Waits until the static reference is set in case this starts before Init finishes.
         while (uiWantedError == null)
             yield return 0;
@@ -59,8 +61,9 @@ public class UIWantedError : MonoBehaviour
 
         transform.SetAsLastSibling();
         // The popup closes itself after 2 seconds; the callback runs once, here or on the back
-        // button.
+        // button. A newer message takes the close over with its own timer.
         yield return new WaitForSeconds(2f);
+        if (show != showCount) yield break;
 
         EventCenter.Invoke("CloseWindow", info);
         CoroutineProxy.Start(popUp.Hide(false));

@@ -283,6 +283,14 @@ public class ShopTests
 			game.Do("key Escape");
 			game.Do("wait 2.5");
 			Assert.Equal(1, calls);
+			// A message closed by the back key, or followed by a newer one, keeps its timer to itself.
+			UIWantedError.Show("First");
+			game.Do("key Escape");
+			UIWantedError.Show("Second");
+			game.Do("wait 1");
+			UIWantedError.Show("Third");
+			game.Do("wait 1.5");
+			Assert.Contains("Third", game.Do("show UI_WantedError(Clone)"));
 
 			Global.isGuest = true;
 			game.Do("run UIShop.Show 2");
