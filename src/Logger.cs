@@ -45,15 +45,14 @@ public class Logger : MonoBehaviour
 
     void OnEnable()
     {
-        // The threaded log callback can fire off the main thread, yet LogText writes to UI Text
-        // from it.
-        Application.logMessageReceivedThreaded += LogText;
+        // The main-thread log callback, since LogText reads Time.time and writes to UI Text.
+        Application.logMessageReceived += LogText;
         LeanTouch.OnFingerSwipe += OnFingerSwipe;
     }
 
     void OnDisable()
     {
-        Application.logMessageReceivedThreaded -= LogText;
+        Application.logMessageReceived -= LogText;
         LeanTouch.OnFingerSwipe -= OnFingerSwipe;
     }
 
