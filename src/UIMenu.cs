@@ -219,9 +219,10 @@ public class UIMenu : MonoBehaviour
         }
         if (CollectFishController.instance != null)
         {
-            // Routed through the event, so the collect badge and the menu badge share the logic in
-            // UpdateMapCollect.
+            // Routed through the event for the collect badge; the collect state also counts toward
+            // the master menu badge set below.
             EventCenter.Invoke("UpdateMapCollect", CollectFishController.instance.CanCollect());
+            menuNoticeVisible = menuNoticeVisible || CollectFishController.instance.CanCollect();
         }
 
 

@@ -65,13 +65,12 @@ public class UIWantedShare : MonoBehaviour
 
     public void OnShareClick()
     {
-        // In the editor the success callback runs immediately. Execution still falls through to
-        // the platform share below.
+        // In the editor the success callback runs immediately, in place of the platform share.
         if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
         {
             OnShareTencentCallBack(true);
         }
-        if (Global.platform == Platform.Tencent)
+        else if (Global.platform == Platform.Tencent)
         {
             FriendsController.GetInstance().TencentFriend.ShareFriend(TencentShareType.WantedOrder, OnShareTencentCallBack);
         }
