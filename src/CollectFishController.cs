@@ -98,7 +98,7 @@ public class CollectFishController : MonoBehaviour
         {
             if (mFishCountText == null)
             {
-                if (UI_Map.Instance == null)
+                if (UI_Map.Instance == null || UI_Map.Instance.FishCollect == null)
                 {
                     return null;
                 }

@@ -149,12 +149,14 @@ public class MapModel
 				}
 				else
 				{
-					MapScene.Instance.StartCoroutine(MapScene.Instance.InitIsland4Index(CurrentIslandNum));
-					MapScene.Instance.StartCoroutine(MapScene.Instance.InitMapSceneParts4Index(CurrentIslandNum));
+					// The island under the new rotation is taken, since the cached number is refreshed
+					// only below.
+					MapScene.Instance.StartCoroutine(MapScene.Instance.InitIsland4Index(GetCurrentIslandNumber()));
+					MapScene.Instance.StartCoroutine(MapScene.Instance.InitMapSceneParts4Index(GetCurrentIslandNumber()));
 
 					if (MapScene.Instance.toMapType != ToMapType.FindNewIsland)
 					{
-						MapScene.Instance.ChangeIslandStatus(CurrentIslandNum - 1);
+						MapScene.Instance.ChangeIslandStatus(GetCurrentIslandNumber() - 1);
 					}
 				}
 			}
@@ -281,8 +283,9 @@ public class MapModel
 
 	private IEnumerator GetShipConfig()
 	{
-		// The config is loaded only once per model; after logout a new instance loads it again.
-		if (islandInfos != null)
+		// The config is loaded once per model, and again when the island count has grown past its
+		// array; after logout a new instance loads it again.
+		if (islandInfos != null && islandInfos.Length >= totalMap)
 			yield break;
 
 		GameObject cacheFileObj = new GameObject("CacheFile");
@@ -368,7 +371,9 @@ public class MapModel
 				Value_NeedMapShipGuide = true;
 
 				yield return MapShipGuide.Init();
-				MapShipGuide.Instance.CurrentMapShipGuideStatus = MapShipGuideStatus.Hide;
+				// Init makes no guide once one was destroyed this session.
+				if (MapShipGuide.Instance != null)
+					MapShipGuide.Instance.CurrentMapShipGuideStatus = MapShipGuideStatus.Hide;
 			}
 			else
 			{
@@ -492,7 +497,8 @@ public class MapModel
 				CollectFishController.instance.CalculationMinCollectFish4UI();
 
 				// The indicator and collect countdown only start when the server sends a positive
-				// indicatorTime.
+				// indicatorTime; a loop left from an earlier entry is stopped first, as after a buy.
+				CollectFishController.instance.Working = false;
 				CollectFishController.instance.CalculationCoroutine = CoroutineProxy.Start(CollectFishController.instance.StartCalculation());
 			}
 			
@@ -599,7 +605,7 @@ public class MapModel
 
 		long money = Global.userData.money;
 
-		for (int i = 0; i < Global.islandData.islandId; i++)
+		for (int i = 0; i < Global.islandData.islandId && i < islandInfos.Length; i++)
 		{
 			// Only levels 0..2 index the three-entry Ships array; higher levels count as fully
 			// upgraded.

@@ -137,9 +137,9 @@ public class MapScene : MonoBehaviour
     public static IEnumerator Initialization(ToMapType toMapType = ToMapType.fromLogin)
     {
         // InitMap creates the map object and sets Instance; if that fails Instance stays null and
-        // the rest is skipped.
+        // the rest is skipped, as it is after a failed map data request.
         yield return InitMap(toMapType);
-        if (Instance != null)
+        if (Instance != null && MapModel.Instance.requestSuccess)
         {
             Instance.toMapType = toMapType;
             Instance.AdaptScreen();
@@ -333,10 +333,10 @@ public class MapScene : MonoBehaviour
                 if (assetBundle == null)
                 {
                     Debug.LogError("Load Error.");
-                    initMapSceneParts = false;
-                    // The flag is cleared on failure, but the claimed slot stays, so this scene is
-                    // not retried.
-                    yield break;
+                    // The slot is freed so a later pass retries this scene; the other scenes and
+                    // the markers go on.
+                    Instance.mMapSceneParts[SceneNO] = null;
+                    continue;
                 }
             }
 
@@ -492,7 +492,8 @@ public class MapScene : MonoBehaviour
                     if (assetBundle == null)
                     {
                         Debug.LogError("Load Error.");
-                        // Here the flag is not cleared on failure, so later calls keep waiting.
+                        // The flag is cleared, so the wait loops go on and a later call retries.
+                        isInitIsland = false;
                         yield break;
                     }
                 }

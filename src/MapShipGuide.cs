@@ -19,6 +19,7 @@ public class MapShipGuide : MonoBehaviour
 
     private static MapShipGuide mInstance = null;
     private static GameAssetRequest request;
+    private static GameAssetRequest seaAreaRequest;
 
     //-------------------------------------------------------
 
@@ -44,7 +45,7 @@ public class MapShipGuide : MonoBehaviour
     {
         get { return mMapShipGuideStatus; }
         // Order matters here. The value is stored before the early returns, so a state deferred by
-        // the pet guide or dropped by the collect check is still recorded.
+        // the pet guide or a collect step dropped by the collect check is still recorded.
         set
         {
             mMapShipGuideStatus = value;
@@ -62,7 +63,7 @@ public class MapShipGuide : MonoBehaviour
 
             // FISHCOLLECT：已经移动到海域的时候，玩家捕获到鱼了就能进行领取，否则下次延迟到领取的时候再进行引导
             // 没有捕获到的前提下，需要等待进入大地图后，再进行结点射门过程
-            if (!CollectFishController.instance.CanCollect() && Global.islandData.islandId > 1)
+            if (mMapShipGuideStatus == MapShipGuideStatus.FishCollect && !CollectFishController.instance.CanCollect() && Global.islandData.islandId > 1)
             {
                 DestroySelf();
                 return;
@@ -115,8 +116,8 @@ public class MapShipGuide : MonoBehaviour
         // 找到主场景 与切换标记
         if (mInstance == null && needInit == true)
         {
-            // The request is kept in a static field so OnDestroy can unload the prefab. A later
-            // sea-area load overwrites the field, and only the last request gets unloaded.
+            // The request is kept in a static field so OnDestroy can unload the prefab; the sea-area
+            // load has a field of its own.
             request = GameAssets.LoadAsync<GameObject>("Guide/MapGuide");
 
             yield return request;
@@ -149,9 +150,11 @@ public class MapShipGuide : MonoBehaviour
         EventCenter.RemoveListener("UIMainToggle", UIMainToggle);
         mInstance = null;
 
-        // Unload runs on every destroy, so request must already be set. Init and the sea-area step
-        // are the only places that set it.
+        // Unload runs on every destroy, so request must already be set; Init is the only place that
+        // sets it. The sea-area request is set only if that step ran.
         request.Unload();
+        if (seaAreaRequest != null)
+            seaAreaRequest.Unload();
     }
 
     private void Hide()
@@ -167,7 +170,12 @@ public class MapShipGuide : MonoBehaviour
         }
 
         if (moveToSea != null)
+        {
             CoroutineProxy.Stop(moveToSea);
+            moveToSea = null;
+            // The move is stopped before it releases the lock, so the lock is released here.
+            Global.locked = false;
+        }
 
         // mask is dereferenced without a null check, unlike clickfinger and Welcome.
         mask.Hide();
@@ -220,7 +228,8 @@ public class MapShipGuide : MonoBehaviour
         yield return 0;
 
         // Global.locked blocks UIMainToggle from changing state while the camera moves. Every exit
-        // path below clears it again.
+        // path below clears it again and drops the handle, so Hide releases the lock only while
+        // the move runs.
         Global.locked = true;
         
         if (MapModel.Instance.IslandId <= 1 && Instance != null)
@@ -235,6 +244,7 @@ public class MapShipGuide : MonoBehaviour
         if (Instance != null && !Instance.NeedGuide)
         {
             Global.locked = false;
+            moveToSea = null;
             yield break;
         }
 
@@ -251,6 +261,7 @@ public class MapShipGuide : MonoBehaviour
             else
             {
                 Global.locked = false;
+                moveToSea = null;
                 yield break;
             }
 
@@ -260,6 +271,7 @@ public class MapShipGuide : MonoBehaviour
         yield return MapOperate.Instance.MoveToIsLandSlowly(1);
 
         Global.locked = false;
+        moveToSea = null;
         
         if (Instance != null)
         {
@@ -333,10 +345,10 @@ public class MapShipGuide : MonoBehaviour
         gct = new GuideClickTarget(MapScene.Instance.SeaAreaForNewbieGuide, 1, Vector3.zero);
         clickfinger.GetComponent<GuideClick>().Show(gct, 0f);
 
-        request = GameAssets.LoadAsync<GameObject>("Map/SeaAreaUIForNewbieGuide");
-        yield return request;
+        seaAreaRequest = GameAssets.LoadAsync<GameObject>("Map/SeaAreaUIForNewbieGuide");
+        yield return seaAreaRequest;
 
-        GameObject SeaAreaUIForNewbieGuideGo = Instantiate(request.asset as GameObject);
+        GameObject SeaAreaUIForNewbieGuideGo = Instantiate(seaAreaRequest.asset as GameObject);
         // Parented beside the sea-area target with worldPositionStays set to false, so it takes
         // that parent's local space.
         SeaAreaUIForNewbieGuideGo.transform.SetParent(MapScene.Instance.SeaAreaForNewbieGuide.parent, false);

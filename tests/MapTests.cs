@@ -327,4 +327,125 @@ public class MapTests
 			Assert.Equal(50000, Global.userData.money);
 		}
 	}
+
+	[Fact]
+	public void IslandsLoadWhereTheMapTurnsAndFailedLoadsAreRetried()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			game.Do("run MapOperate.Instance.MoveToIsLand 5");
+			game.host.Wait(0.5f);
+			Assert.NotNull(MapScene.Instance.isLands[4]);
+		}
+		using (TestGame game = Start())
+		{
+			string island = System.IO.Path.Combine(game.folder, "map_island_2"), scene = System.IO.Path.Combine(game.folder, "map_scene_1");
+			System.IO.File.WriteAllBytes(island, new byte[0]);
+			System.IO.File.WriteAllBytes(scene, new byte[0]);
+			AssetBundleManager.Unload("map_island_2", true);
+			AssetBundleManager.Unload("map_scene_1", true);
+			Open(game);
+			Assert.Null(MapScene.Instance.isLands[1]);
+			Assert.Null(MapScene.Instance.MapSceneParts[0]);
+			System.IO.File.Delete(island);
+			System.IO.File.Delete(scene);
+			game.Do("drag 0 500 0 0");
+			game.host.Wait(2f);
+			Assert.NotNull(MapScene.Instance.isLands[1]);
+			Assert.NotNull(MapScene.Instance.MapSceneParts[0].Scene);
+		}
+	}
+
+	[Fact]
+	public void FailedMapDataSkipsTheMapAndAnIslandGainedLaterGrowsTheData()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			game.Do("click UI_Map(Clone)/Back_FromMapToIsland");
+			game.host.Wait(2f);
+			MapModel.Instance.requestSuccess = false;
+			Open(game);
+			Assert.False(MapScene.Instance.IsInitAllParts);
+			Assert.Null(UI_Map.Instance);
+		}
+		using (TestGame game = Start())
+		{
+			var getData = game.host.server.Routes["bigMap/getData"];
+			game.host.server.Add("bigMap/getData", r => GameServer.Fail(-500));
+			Open(game);
+			game.host.Wait(1.5f);
+			Global.userData.maxIslandId = Global.islandData.islandId = 6;
+			game.Player["maxPlanet"] = 6;
+			Assert.Equal(0, MapModel.Instance.CanLevelUpShips());
+			game.host.server.Add("bigMap/getData", getData);
+			Open(game);
+			Assert.Equal(CameraStatus.Map, Global.camera.status);
+			Assert.Equal(6, MapModel.Instance.IslandInfos.Length);
+		}
+	}
+
+	[Fact]
+	public void ShipTutorialWaitsForFishAndItsStoppedMoveFreesTheInput()
+	{
+		using (TestGame game = Start())
+		{
+			MapState(game)["levels"] = new JsonObject();
+			Open(game);
+			Assert.Equal(MapShipGuideStatus.SeaArea, MapShipGuide.Instance.CurrentMapShipGuideStatus);
+			game.Do("run MapOperate.Instance.MoveToIsLand 3");
+			EventCenter.Invoke("CameraStatus", (int)CameraStatus.Map);
+			game.host.Wait(0.5f);
+			Assert.True(Global.locked);
+			PetGuide.isGuiding = true;
+			MapShipGuide.Instance.CurrentMapShipGuideStatus = MapShipGuideStatus.Hide;
+			PetGuide.isGuiding = false;
+			game.host.Wait(2f);
+			Assert.False(Global.locked);
+		}
+		using (TestGame game = Start())
+		{
+			game.Player["planet"] = 1;
+			MapState(game)["levels"] = new JsonObject();
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			game.Do("wait 2");
+			Open(game);
+			game.Do("click UI_Map(Clone)/Back_FromMapToIsland");
+			game.host.Wait(2f);
+			EventCenter.Invoke("Logout");
+			Assert.True(game.host.WaitUntil(() => Global.gameStatus == GameStatus.Playing, 10f));
+			game.Do("wait 2");
+			Open(game);
+			game.Do("click UI_Map(Clone)/Back_FromMapToIsland");
+			game.host.Wait(2f);
+			Open(game);
+			Assert.Equal(CameraStatus.Map, Global.camera.status);
+		}
+	}
+
+	[Fact]
+	public void OneFishLoopTicksAfterASecondEntryAndWithoutTheCounter()
+	{
+		using (TestGame game = Start())
+		{
+			Open(game);
+			game.Do("click UI_Map(Clone)/Back_FromMapToIsland");
+			game.host.Wait(2f);
+			Open(game);
+			TapShip(game, 2);
+			game.Do("click ShipLevelUp(Clone)/button");
+			game.host.Wait(2f);
+			int start = CollectFishController.instance.fishCollect;
+			game.host.Wait(6f);
+			Assert.Equal(start + 3, CollectFishController.instance.fishCollect);
+
+			UI_Map.Instance.FishCollect = null;
+			typeof(CollectFishController).GetField("mFishCountText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(CollectFishController.instance, null);
+			start = CollectFishController.instance.fishCollect;
+			game.host.Wait(4f);
+			Assert.Equal(start + 2, CollectFishController.instance.fishCollect);
+		}
+	}
 }

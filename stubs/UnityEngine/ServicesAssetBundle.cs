@@ -1,4 +1,4 @@
-// Stand-in for Unity's AssetBundle and its load requests: every bundle (file or not) loads as a placeholder whose assets come from the Resources placeholder path (prefabs as placeholder prefabs, other assets blank).
+// Stand-in for Unity's AssetBundle and its load requests: every bundle (file or not) loads as a placeholder whose assets come from the Resources placeholder path (prefabs as placeholder prefabs, other assets blank); an empty file is no bundle and fails to load.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,7 +49,11 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle LoadFromFile(string path) { return Open(Path.GetFileName(path ?? "")); }
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (File.Exists(path) && new FileInfo(path).Length == 0) return null;
+            return Open(Path.GetFileName(path ?? ""));
+        }
         public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return Done(LoadFromFile(path)); }
