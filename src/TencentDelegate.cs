@@ -436,13 +436,15 @@ public class TencentDelegate : MonoBehaviour
 
     /// <summary>
     /// Sends one friend at a time, waiting for each share reply before the next. The final callback
-    /// always reports true, whatever the individual results were.
+    /// reports true only if every send succeeded.
     /// </summary>
     private IEnumerator SendHeartToFriendList(List<string> openidList, string title, string desc, string feedType, System.Action<bool> onFinish = null)
     {
         bool isMoveNext = false;
+        bool allSucc = true;
         Action<bool> cb = ret =>
         {
+            allSucc = allSucc && ret;
             isMoveNext = true;
         };
 
@@ -456,7 +458,7 @@ public class TencentDelegate : MonoBehaviour
         }
 
         if (onFinish != null)
-            onFinish(true);
+            onFinish(allSucc);
     }
 
     private string GetPicNameByShareType(TencentShareType type)

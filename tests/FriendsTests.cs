@@ -87,9 +87,10 @@ public class FriendsTests
 	{
 		using (TestGame game = Start())
 		{
-			List<string> toasts = Toasts();
 			string add = W + "newFriends/";
 			OpenFriends(game);
+			Do(game, "click " + W + "despose/disposeAll", "wait 1");
+			List<string> toasts = Toasts();
 			Do(game, "click " + W + "spins/addFriend", "wait 1", "click " + add + "vlist/m_Content/0/prefabRelationItem(Clone)/btn", "wait 1");
 			Assert.Contains("accept", game.Do("show " + add + "vlist/m_Content/0"));
 			foreach (string uid in new[] { "10007", "10007", "10003", "10008", "99999" })
@@ -105,6 +106,9 @@ public class FriendsTests
 			Do(game, "click " + dialog + "ok", "wait 1");
 			Assert.False(MyFriendsModule.mInstance.IsInList(10003));
 			Assert.DoesNotContain("Bob", game.Do("show " + Rows.TrimEnd('/')));
+			// A second send-all sends only to the friend accepted since the first.
+			Do(game, "click " + W + "despose/disposeAll", "wait 1");
+			Assert.False(MyFriendsModule.mInstance.friends[10005].canSend);
 		}
 	}
 
@@ -250,7 +254,12 @@ public class FriendsTests
 	{
 		using (TestGame game = Start())
 		{
-			Do(game, "click ActivityCenter/callBack/Button", "wait 2", "click UI_RecallFriends/virtualList/m_Content/2/2", "click UI_RecallFriends/recall", "wait 2");
+			Do(game, "click ActivityCenter/callBack/Button", "wait 2", "click UI_RecallFriends/virtualList/m_Content/2/2");
+			// A cancelled platform dialog recalls nobody; the next try does.
+			Msdk.WGPlatform.NextShareResult = 1001;
+			Do(game, "click UI_RecallFriends/recall", "wait 2");
+			Assert.Equal(0, GameServer.GetInt(game.Player["recall"], "recalled"));
+			Do(game, "click UI_RecallFriends/recall", "wait 2");
 			string rows = game.Do("show UI_RecallFriends/virtualList/m_Content");
 			Assert.Contains("Jon", rows);
 			Assert.DoesNotContain("Hank", rows);

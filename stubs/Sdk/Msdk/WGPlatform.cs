@@ -1,4 +1,4 @@
-// Stand-in for the MSDK's WGPlatform (QQ/WeChat sign-in, profile, share): signs in the local identity of Config.Identity and answers every share with success, through MsdkEvent on the next frame.
+// Stand-in for the MSDK's WGPlatform (QQ/WeChat sign-in, profile, share): signs in the local identity of Config.Identity and answers every share with success (or NextShareResult), through MsdkEvent on the next frame.
 using LitJson;
 using UnityEngine;
 
@@ -15,6 +15,9 @@ namespace Msdk
 		/// expired; 2000 = WeChat wants a QR-code login; NeverAnswer = no answer. Back to 0 once used.
 		/// </summary>
 		public static int NextLoginResult = 0;
+
+		/// <summary>Test knob: the flag of the next share answer (0 = sent, 1001 = cancelled). Back to 0 once used.</summary>
+		public static int NextShareResult = 0;
 
 		public static string Version = "stand-in";
 
@@ -209,7 +212,8 @@ namespace Msdk
 		{
 			Log(message);
 			ShareRet ret = new ShareRet();
-			ret.flag = 0;
+			ret.flag = NextShareResult;
+			NextShareResult = 0;
 			ret.platform = (int)platform;
 			MsdkEvent.Instance.RaiseShare(ret);
 		}
