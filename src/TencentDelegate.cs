@@ -269,8 +269,7 @@ public class TencentDelegate : MonoBehaviour
         // another wait.
         _loginStartTime = 0;
 
-        int flag = ret.flag;
-        switch (flag)
+        switch (ret.flag)
         {
             // 用户取消了授权
             case 1001:

@@ -44,8 +44,7 @@ namespace Msdk
 		public static CardRet ParseJson (string json)
 		{
 			try {
-				CardRet cardret = JsonMapper.ToObject<CardRet> (json);
-				return cardret;
+				return JsonMapper.ToObject<CardRet> (json);
 			} catch (Exception e) {
 				Debug.Log ("errro:" + e.Message+"\n"+e.StackTrace);
 			}

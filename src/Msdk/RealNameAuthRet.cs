@@ -32,8 +32,7 @@ namespace Msdk
 			// On a parse failure the error is logged, and a new instance with errorCode 0 is
 			// returned instead of throwing.
 			try {
-				RealNameAuthRet rnRet = JsonMapper.ToObject<RealNameAuthRet> (json);
-				return rnRet;
+				return JsonMapper.ToObject<RealNameAuthRet> (json);
 			} catch (Exception e) {
 				Debug.Log ("errro:" + e.Message+"\n"+e.StackTrace);
 			}
