@@ -441,16 +441,16 @@ public class TencentDelegate : MonoBehaviour
     {
         bool isMoveNext = false;
         bool allSucc = true;
-        Action<bool> cb = ret =>
+        Action<bool> onSendResult = isSucc =>
         {
-            allSucc = allSucc && ret;
+            allSucc = allSucc && isSucc;
             isMoveNext = true;
         };
 
         for (int i = 0; i < openidList.Count; ++i)
         {
             string openid = openidList[i];
-            SendHeartToFriend(openid, title, desc, feedType, cb);
+            SendHeartToFriend(openid, title, desc, feedType, onSendResult);
             yield return new WaitUntil(() => isMoveNext);
             // Reset after the wait, so the next send waits for its own reply.
             isMoveNext = false;
@@ -585,8 +585,8 @@ public class TencentDelegate : MonoBehaviour
     {
         // These names must match the Resources assets and the values returned by
         // GetPicNameByShareType.
-        string[] list = { "icon", "attack", "wanted", "boss", "puzzle", "common" };
-        foreach (string type in list)
+        string[] picTypes = { "icon", "attack", "wanted", "boss", "puzzle", "common" };
+        foreach (string type in picTypes)
         {
             CopyPicToSDCard(type);
             yield return new WaitForSeconds(0.1f);
