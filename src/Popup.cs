@@ -114,10 +114,10 @@ public class Popup : MonoBehaviour
     RectTransform rectTransform;
     bool tweening;                              //播放动画中
     bool panelTweening;                         //Panel播放动画中
-    bool mVisibible;
+    bool mVisible;
     bool mPanelVisible;
     bool isAwaked;
-    bool start;
+    bool showAnimating;
     float time;
     float startTime;
     float mDelay;
@@ -253,7 +253,7 @@ public class Popup : MonoBehaviour
     {
         // A popup that was never shown is deactivated; one shown before Start is reset to its
         // start pose so the show animation begins from the right place.
-        if (!mVisibible)
+        if (!mVisible)
         {
             gameObject.SetActive(false);
         }
@@ -292,29 +292,29 @@ public class Popup : MonoBehaviour
     {
         // Scale and Drop are driven by hand here from Time.time instead of a tween; the curve runs
         // over showDuration after mDelay.
-        if (start) { time = Time.time; }
+        if (showAnimating) { time = Time.time; }
         else { time = 0; }
-        if (start && time >= startTime + mDelay) {
+        if (showAnimating && time >= startTime + mDelay) {
             showPercent = (time - startTime - mDelay) / showDuration;
         }
-        if (start && time >= startTime + mDelay + showDuration)
+        if (showAnimating && time >= startTime + mDelay + showDuration)
         {
             // The last frame sets showPercent to exactly 1, since the division above can stop
             // short of 1.
             showPercent = 1;
-            start = false;
+            showAnimating = false;
         }
     }
-    void AniTransitionDelegate(float delay=0)
+    void StartShowAnimation(float delay=0)
     {
         mDelay = delay;
-        start = true;
+        showAnimating = true;
         startTime = Time.time;
     }
 
     public System.Collections.IEnumerator Show(bool showPanel = false)
     {
-        if (mVisibible)
+        if (mVisible)
         {
             yield break;
         }
@@ -325,7 +325,7 @@ public class Popup : MonoBehaviour
             toDestroyPopups.Remove(this);
         }
         OnAwake();
-        mVisibible = true;
+        mVisible = true;
         Global.interactable = false;
         if (isPopup) { activeTimes ++; }
         bool needHideMenuButton;
@@ -351,7 +351,7 @@ public class Popup : MonoBehaviour
             // once, so this does not wait for its animation.
             while (currentPopup.visible) { yield return 0; }
             // A Hide that came during the wait has already undone this show.
-            if (!mVisibible) { Global.interactable = true; yield break; }
+            if (!mVisible) { Global.interactable = true; yield break; }
         }
         else
         {
@@ -369,7 +369,7 @@ public class Popup : MonoBehaviour
         // Here the wait lasts until the old popup's Hide has finished, so both animations never
         // run at the same time.
         while (waitAutoHide && popupHiding) { yield return 0; }
-        if (!mVisibible) { Global.interactable = true; yield break; }
+        if (!mVisible) { Global.interactable = true; yield break; }
         gameObject.SetActive(true);
 
         if (showPanel) { CoroutineProxy.Start(ShowPanel()); }
@@ -389,12 +389,12 @@ public class Popup : MonoBehaviour
                 showPercent = 0;
                 // Scale and Drop are animated by Update through showPercent, not by a tween, so
                 // tweener stays null and Hide does not wait for them.
-                AniTransitionDelegate();
+                StartShowAnimation();
                 break;
             case PopupType.Drop:
                 showPercent = 0;
                 // Drop begins 0.1 seconds late.
-                AniTransitionDelegate(0.1f);
+                StartShowAnimation(0.1f);
                 break;
         }
         if (showBlackMask && type == PopupType.Fade) {
@@ -411,19 +411,19 @@ public class Popup : MonoBehaviour
     }
 
     public bool visible {
-        get { return mVisibible; }
+        get { return mVisible; }
     }
 
     // default autoDestory = true;
     public IEnumerator Hide(bool hidePanel = false)
     {
-        if (!mVisibible)
+        if (!mVisible)
         {
             yield break;
         }
-        mVisibible = false;
+        mVisible = false;
         // A show animation still driven by Update stops here, so it does not fight the hide tween.
-        start = false;
+        showAnimating = false;
         // Global.locked stays set for the whole hide and is cleared only at the end.
         Global.locked = true;
         if (!independent) { popupHiding = true; }
