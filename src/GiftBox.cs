@@ -38,7 +38,7 @@ public class GiftBox : MonoBehaviour
     /// <summary>
     /// Cleared by a step once its timed part ends, so the waiting loop goes on without a tap.
     /// </summary>
-    private bool isCorouting = false;
+    private bool isStepRunning = false;
 
     /// <summary>
     /// Objects and sounds started by the current step, turned off once that step is skipped or
@@ -108,8 +108,8 @@ public class GiftBox : MonoBehaviour
         // Started by name so StopCoroutine by name can end it. Steps never finish by themselves
         // because each loops forever.
         StartCoroutine("OpenGiftStep1");
-        isCorouting = true;
-        while (!Input.GetMouseButtonDown(0) && isCorouting)
+        isStepRunning = true;
+        while (!Input.GetMouseButtonDown(0) && isStepRunning)
         {
             yield return null;
         }
@@ -129,8 +129,8 @@ public class GiftBox : MonoBehaviour
         // Waits one frame so the same mouse-down does not also skip step 2.
         yield return null;
         StartCoroutine("OpenGiftStep2");
-        isCorouting = true;
-        while (!Input.GetMouseButtonDown(0) && isCorouting)
+        isStepRunning = true;
+        while (!Input.GetMouseButtonDown(0) && isStepRunning)
         {
             yield return null;
         }
@@ -173,7 +173,7 @@ public class GiftBox : MonoBehaviour
 
         texts.Hide(true);
         cannon.SetActive(false);
-        isCorouting = false;
+        isStepRunning = false;
         while (true)
         {
             yield return null;
@@ -207,7 +207,7 @@ public class GiftBox : MonoBehaviour
 
         texts.Hide(true);
 
-        isCorouting = false;
+        isStepRunning = false;
         while (true)
         {
             yield return null;
@@ -228,7 +228,7 @@ public class GiftBox : MonoBehaviour
 
         texts.Show(texts.RewardInfo);
 
-        Transform postionHolder = TilipingRoot.transform.FindChild("PositionHolder");
+        Transform positionHolder = TilipingRoot.transform.FindChild("PositionHolder");
 
         showItemEffect.SetActive(false);
         showItemEffect.SetActive(true);
@@ -238,7 +238,7 @@ public class GiftBox : MonoBehaviour
         TilipingRoot.SetActive(true);
         if (tiliping != null)
         {
-            tiliping.SetParent(postionHolder);
+            tiliping.SetParent(positionHolder);
         }
         yield return new WaitForSeconds(0.5f);
 
