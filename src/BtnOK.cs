@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public class BtnOK : MonoBehaviour
 {
     private bool isToAppStore;
-    private bool isLodingShow;
+    private bool isLoadingShow;
 
     public static JsonData reward = null;
 
@@ -29,9 +29,9 @@ public class BtnOK : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("uid", Global.userData.uid);
         form.AddField("mark", UIRatePanel.score);
-        var hop = HTTP.Submit("markReward/reward/", form);
+        var operation = HTTP.Submit("markReward/reward/", form);
 
-        StartCoroutine(ClickOK(hop));
+        StartCoroutine(ClickOK(operation));
     }
 
     IEnumerator ClickOK(HTTPOperation httpOperation)

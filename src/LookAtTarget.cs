@@ -7,15 +7,15 @@ public class LookAtTarget : MonoBehaviour
 {
 	public Transform LookTarget;
 
-	Vector3 rightEularAngel;
+	Vector3 rightEulerAngles;
 
     void Awake()
     {
-        rightEularAngel = new Vector3(transform.eulerAngles.x, 0, transform.eulerAngles.z);
+        rightEulerAngles = new Vector3(transform.eulerAngles.x, 0, transform.eulerAngles.z);
     }
 
 	void Update()
 	{
-        transform.eulerAngles = rightEularAngel;
+        transform.eulerAngles = rightEulerAngles;
 	}
 }

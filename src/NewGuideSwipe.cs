@@ -19,7 +19,7 @@ public class NewGuideSwipe : MonoBehaviour
     public RectTransform endPos;
     public RectTransform startPos;
 
-    private CanvasGroup cg;
+    private CanvasGroup canvasGroup;
     private CanvasGroup handCanvasGroup;
 
     private Tweener showHandAlphaTweener;
@@ -30,8 +30,8 @@ public class NewGuideSwipe : MonoBehaviour
 
     private void Awake()
     {
-        cg = GetComponent<CanvasGroup>();
-        cg.alpha = 1;
+        canvasGroup = GetComponent<CanvasGroup>();
+        canvasGroup.alpha = 1;
 
         handCanvasGroup = hand.GetComponent<CanvasGroup>();
 
@@ -70,7 +70,7 @@ public class NewGuideSwipe : MonoBehaviour
             go.transform.SetParent(PetGuide.guide.transform, false);
         }
 
-        Instance.cg.alpha = 1;
+        Instance.canvasGroup.alpha = 1;
 
         Vector2 posStart = Vector2.zero;
 
@@ -176,7 +176,7 @@ public class NewGuideSwipe : MonoBehaviour
     {
         // Fades out first and then kills the tweens, so hand motion can still play during the
         // fade.
-        yield return HOTween.To(cg, 0.4f, "alpha", 0).WaitForCompletion();
+        yield return HOTween.To(canvasGroup, 0.4f, "alpha", 0).WaitForCompletion();
 
         HOTween.Kill(showHandAlphaTweener);
 
