@@ -52,12 +52,12 @@ public class LuffyTest : MonoBehaviour
                     // persistentDataPath/Resources, and the texture is loaded from the downloaded
                     // bytes (Resources.Load reads only assets built into the game).
                     string fileName = "Image_2222131";
-                    string dict = Application.persistentDataPath + "/Resources/";
-                    if (!System.IO.Directory.Exists(dict))
+                    string directory = Application.persistentDataPath + "/Resources/";
+                    if (!System.IO.Directory.Exists(directory))
                     {
-                        System.IO.Directory.CreateDirectory(dict);
+                        System.IO.Directory.CreateDirectory(directory);
                     }
-                    string filePath = dict + fileName + "." + contents[1].ToLower();
+                    string filePath = directory + fileName + "." + contents[1].ToLower();
                     System.IO.File.WriteAllBytes(filePath, www.bytes);
                     
                     Texture2D t = new Texture2D(2, 2);
@@ -175,24 +175,24 @@ public class LuffyTest : MonoBehaviour
         Vector2 size = ScreenAdaptive.GetResolution();
         Debug.Log(size);
 
-        Vector3 v3 = Global.camera.cameraComponent.ScreenToWorldPoint(new Vector3(size.x * 0.5f, size.y * 0.5f, 4));
-        Debug.Log(v3.ToString("F4"));
+        Vector3 worldPoint = Global.camera.cameraComponent.ScreenToWorldPoint(new Vector3(size.x * 0.5f, size.y * 0.5f, 4));
+        Debug.Log(worldPoint.ToString("F4"));
 
         // 加一个立方块到camera上，法线方向跟camera一致
         GameObject go = GameObject.Find("Cube");
         go.transform.SetParent(Global.camera.transform, false);
-        go.transform.position = v3;
+        go.transform.position = worldPoint;
         Debug.Log(go.transform.localPosition.ToString("F4"));
     }
 
     void Update2()
     {
-        long ToTal = 0;
+        long total = 0;
         // A deliberately heavy loop, so that deltaTime can be compared with fixedDeltaTime under
         // load.
         for (long i = 0; i  < 100000000; i++)
         {
-            ToTal += i;
+            total += i;
         }
 
         Debug.Log(Time.frameCount + " " + "Update1:" + Time.deltaTime);
