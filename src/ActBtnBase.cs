@@ -109,10 +109,10 @@ public class ActBtnBase : MonoBehaviour {
         return true;
     }
 
-    void SetImgAndContent(Sprite sp) {
-        if(sp != null) {
+    void SetImgAndContent(Sprite sprite) {
+        if(sprite != null) {
             Image img = transform.FindChild("Button/Icon").GetComponent<Image>();
-            img.sprite = sp;
+            img.sprite = sprite;
             img.SetNativeSize();
         }
         content.text = _data.content;          

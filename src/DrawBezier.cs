@@ -54,8 +54,8 @@ public class DrawBezier : MonoBehaviour
         for (int i = 0; i < pointCount; i++)
         {
             // Samples run from t = 1/300 up to t = 1, so pos0 itself, at t = 0, is never drawn.
-            Vector3 s = Bezier.GetPoint(pos0, pos1, pos2, pos4, (i + 1) * (1.0f / pointCount));
-            LineRenderer.SetPosition(i, s);
+            Vector3 point = Bezier.GetPoint(pos0, pos1, pos2, pos4, (i + 1) * (1.0f / pointCount));
+            LineRenderer.SetPosition(i, point);
         }
 
         balls[0].transform.position = pos0;
