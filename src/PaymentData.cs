@@ -205,18 +205,18 @@ public class PaymentData {
     }
 
     private Dictionary<propShowType, List<ShopListItem>> ResolutionDiamonds(JsonData data) {
-        Dictionary<propShowType, List<ShopListItem>> temp = new Dictionary<propShowType, List<ShopListItem>>();
+        Dictionary<propShowType, List<ShopListItem>> diamondLists = new Dictionary<propShowType, List<ShopListItem>>();
         // Shown diamond packs come from the array under the empty key; the hidden list is filled
         // later from "other".
-        temp[propShowType.show] = BuildListItem(data.GetArray(string.Empty));
-        temp[propShowType.hiden] = new List<ShopListItem>();
-        return temp;
+        diamondLists[propShowType.show] = BuildListItem(data.GetArray(string.Empty));
+        diamondLists[propShowType.hiden] = new List<ShopListItem>();
+        return diamondLists;
     }
 
     private Dictionary<string, List<ShopListItem>> Resolution(JsonData data) {
-        Dictionary<string, List<ShopListItem>> temp = new Dictionary<string, List<ShopListItem>>();
+        Dictionary<string, List<ShopListItem>> lists = new Dictionary<string, List<ShopListItem>>();
         if (data.Count <= 0) {
-            return temp;
+            return lists;
         }
         foreach (string key in data.Keys) {
             // Skips the empty key (diamonds) and "other", which are handled on their own, and any
@@ -226,9 +226,9 @@ public class PaymentData {
             ) {
                 continue;
             }
-            temp[key] = BuildListItem(data.GetArray(key));
+            lists[key] = BuildListItem(data.GetArray(key));
         }
-        return temp;
+        return lists;
     }
 
     private List<ShopListItem> BuildListItem(JsonData[] data) {
@@ -396,25 +396,25 @@ public class PaymentData {
         long need = money - Global.userData.money;
         ShopListItem needItem = null;
 
-        long num;
+        long amount;
         foreach (ShopListItem item in GetItemList("money")) {
             // Amount after discount: quickDis wins if above 1, then dis, else 1. Example: buyNum
             // 1000 with quickDis 1.5 gives 1500.
-            num = Mathf.RoundToInt(item.buyNum * (item.quickDis > 1 ? item.quickDis : (item.dis > 1 ? item.dis : 1)));
-            if (num == need) {
+            amount = Mathf.RoundToInt(item.buyNum * (item.quickDis > 1 ? item.quickDis : (item.dis > 1 ? item.dis : 1)));
+            if (amount == need) {
                 return item;
             }
-            needItem = Despose4GetItem(need, needItem, item, num);
+            needItem = PickItem4Need(need, needItem, item, amount);
         }
         foreach (ShopListItem item in GetItemList("other")) {
             if (item.buyType != ShopType.Money) {
                 continue;
             }
-            num = Mathf.RoundToInt(item.buyNum * (item.quickDis > 1 ? item.quickDis : (item.dis > 1 ? item.dis : 1)));
-            if (num == need) {
+            amount = Mathf.RoundToInt(item.buyNum * (item.quickDis > 1 ? item.quickDis : (item.dis > 1 ? item.dis : 1)));
+            if (amount == need) {
                 return item;
             }
-            needItem = Despose4GetItem(need, needItem, item, num);
+            needItem = PickItem4Need(need, needItem, item, amount);
         }
         return needItem;
     }
@@ -423,13 +423,13 @@ public class PaymentData {
     /// Moves up from a pack that falls short to a bigger one. From a pack that overshoots, it moves
     /// to a smaller one that still covers need.
     /// </summary>
-    static ShopListItem Despose4GetItem(long need, ShopListItem needItem, ShopListItem item, long itemNum) {
+    static ShopListItem PickItem4Need(long need, ShopListItem needItem, ShopListItem item, long itemAmount) {
         if (needItem == null) { needItem = item; }
-        long num = Mathf.RoundToInt(needItem.buyNum * (needItem.quickDis > 1 ? needItem.quickDis : (needItem.dis > 1 ? needItem.dis : 1)));
-        if (num < need && num < itemNum) {
+        long needItemAmount = Mathf.RoundToInt(needItem.buyNum * (needItem.quickDis > 1 ? needItem.quickDis : (needItem.dis > 1 ? needItem.dis : 1)));
+        if (needItemAmount < need && needItemAmount < itemAmount) {
             needItem = item;
         }
-        if (num > need && num > itemNum && itemNum > need) {
+        if (needItemAmount > need && needItemAmount > itemAmount && itemAmount > need) {
             needItem = item;
         }
         return needItem;
@@ -510,21 +510,21 @@ public class PaymentData {
             && (payType.Equals(official) ? paymentData.isOfficialBack : true);
     }
 
-    public static string GetItemDesc(ShopListItem item, long num = 0l) {
+    public static string GetItemDesc(ShopListItem item, long count = 0L) {
         // Zero means use the item's own buyNum, so a real count of 0 can't be shown.
-        if (num == 0l) {
-            num = item.buyNum;
+        if (count == 0L) {
+            count = item.buyNum;
         }
         switch (item.buyType) {
             case ShopType.Money:
-                return Utils.FormatNum(num);
+                return Utils.FormatNum(count);
             case ShopType.Energy:
-                return string.Format(Language.GetText("UI.shop.spin"), num);
+                return string.Format(Language.GetText("UI.shop.spin"), count);
             case ShopType.Diamond:
-                return string.Format("{0}颗钻石", num);
+                return string.Format("{0}颗钻石", count);
             case ShopType.Prop:
             case ShopType.Wanted:
-                return string.Format(PropertyUtils.PropertyName4Shop(item.subItem), num);
+                return string.Format(PropertyUtils.PropertyName4Shop(item.subItem), count);
             case ShopType.Package:
                 if (item.buyItems != null) {
                     List<string> strs = new List<string>();
