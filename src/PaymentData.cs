@@ -314,13 +314,12 @@ public class PaymentData {
         if (paymentData.items == null) {
             return null;
         }
-        ShopListItem item = null;
         foreach (ShopListItem entry in paymentData.items.Values) {
             if (entry.buyType == ShopType.Wanted) {
                 return entry;
             }
         }
-        return item;
+        return null;
     }
 
     public static ShopListItem GetItemByPid(string pid) {

@@ -500,8 +500,7 @@ public static class ShopController
         }
         else
         {
-            ShopListItem item = null;
-            item = PaymentData.GetItemByPid(mPid);
+            ShopListItem item = PaymentData.GetItemByPid(mPid);
             TopTip.Show(Language.GetText("UI.shop.paySucc"));
             if (item != null) {
                 // Reports item.adjustAmount, which comes from "adPrice", as revenue.
