@@ -51,7 +51,7 @@ public class ShopListItem
                     {
                         // Only the first key of buyItem is used; any other keys are ignored.
                         subItem = key;
-                        buyNum = JsonUtils.GetInt(items, key, (int)ShopType.None);
+                        buyNum = JsonUtils.GetInt(items, key, 0);
                         break;
                     }
                 }
@@ -66,7 +66,7 @@ public class ShopListItem
                     buyItems = new Dictionary<string, int>();
                     foreach (string key in items.Keys)
                     {
-                        buyItems.Add(key, JsonUtils.GetInt(items, key, (int)ShopType.None));
+                        buyItems.Add(key, JsonUtils.GetInt(items, key, 0));
                     }
                 }
                 break;
@@ -76,7 +76,7 @@ public class ShopListItem
                     foreach (string key in items.Keys)
                     {
                         subItem = key;
-                        buyNum = JsonUtils.GetInt(items, key, (int)ShopType.None);
+                        buyNum = JsonUtils.GetInt(items, key, 0);
                         break;
                     }
                 }
@@ -90,7 +90,7 @@ public class ShopListItem
                     foreach (string key in items.Keys)
                     {
                         // A duplicate key would make Dictionary.Add throw.
-                        buyItems.Add(key, JsonUtils.GetInt(items, key, (int)ShopType.None));
+                        buyItems.Add(key, JsonUtils.GetInt(items, key, 0));
                     }
                 }
                 break;
