@@ -61,22 +61,22 @@ public class UIShopListItem : MonoBehaviour
     /// </summary>
     public void OnBtnPropClick()
     {
-        string str = PropertyUtils.GetDescribe4Shop(item.subItem);
+        string description = PropertyUtils.GetDescribe4Shop(item.subItem);
         // The vip description is a format string that expects two arguments.
         if (item.subItem.Equals("vip"))
-            str = string.Format(str, 30, 10);
+            description = string.Format(description, 30, 10);
         // Pop-up appears slightly above the detail button.
-        UIShopItemDesc.Show(detail.position + new Vector3(0, 0.1f), str);
+        UIShopItemDesc.Show(detail.position + new Vector3(0, 0.1f), description);
     }
 
 
     /// <summary>
     /// InitData must run before either click handler, since both read item.
     /// </summary>
-    public void InitData(ShopListItem item, Sprite sp, string shopType, int shopIndex)
+    public void InitData(ShopListItem item, Sprite sprite, string listKey, int shopIndex)
     {
         this.pid = item.pid;
-        this.icon.sprite = sp;
+        this.icon.sprite = sprite;
         icon.SetNativeSize();
 
         // dis is a multiplier: above 1 shows the old and bonus amounts instead of the single
@@ -84,11 +84,11 @@ public class UIShopListItem : MonoBehaviour
         original.gameObject.SetActive(item.dis <= 1);
         send.SetActive(item.dis > 1);
         flag.SetActive((item.dis > 1 || item.sale != saleType.none));
-        var _shopEffect = transform.GetComponentInChildren<ShopPropEffect>();
-        _shopEffect.shopIndex = shopIndex;
-        _shopEffect.type = shopType;
-        _shopEffect.subtypeItem = item.subItem;
-        if ((shopType == "tili" && shopIndex < 4) || !string.IsNullOrEmpty(item.subItem))
+        var shopEffect = transform.GetComponentInChildren<ShopPropEffect>();
+        shopEffect.shopIndex = shopIndex;
+        shopEffect.type = listKey;
+        shopEffect.subtypeItem = item.subItem;
+        if ((listKey == "tili" && shopIndex < 4) || !string.IsNullOrEmpty(item.subItem))
             icon.transform.localScale = Vector3.one;
         else
             icon.transform.localScale = Vector3.one * 0.8f;
@@ -120,38 +120,38 @@ public class UIShopListItem : MonoBehaviour
 
         price.text = PaymentData.FormatPrice(item.price);
         diamondIcon.SetActive(item.buyType != ShopType.Diamond);
-        int num;
+        int ownedCount;
         // Owned count per sub-item; -1 means not tracked and hides the count.
         switch (item.subItem)
         {
             case "vip":
-                num = Global.userData.vip;
+                ownedCount = Global.userData.vip;
                 break;
             case "heart":
-                num = Global.userData.heart;
+                ownedCount = Global.userData.heart;
                 break;
             case "fish":
-                num = Global.userData.fishCount;
+                ownedCount = Global.userData.fishCount;
                 break;
             case "tongjiling":
-                num = Global.userData.wantedCount;
+                ownedCount = Global.userData.wantedCount;
                 break;
             case "speaker":
-                num = Global.userData.speaker;
+                ownedCount = Global.userData.speaker;
                 break;
             case "summon":
-                num = Global.userData.summon;
+                ownedCount = Global.userData.summon;
                 break;
             case "dungeongun":
-                num = Global.userData.shell;
+                ownedCount = Global.userData.shell;
                 break;
             default:
-                num = -1;
+                ownedCount = -1;
                 break;
         }
-        bool showProNum = (item.buyType == ShopType.Prop || item.buyType == ShopType.Wanted) && num >= 0;
+        bool showProNum = (item.buyType == ShopType.Prop || item.buyType == ShopType.Wanted) && ownedCount >= 0;
         propNum.gameObject.SetActive(showProNum);
-        propNum.text = num >= 0 ? string.Format(Language.GetText("UI.shop.propLeft"), num) : string.Empty;
+        propNum.text = ownedCount >= 0 ? string.Format(Language.GetText("UI.shop.propLeft"), ownedCount) : string.Empty;
         // The buy button moves down to make room when the owned count is shown.
         btnBuy.anchoredPosition = new Vector2(-101, showProNum ? -9f : 1.6f);
     }
