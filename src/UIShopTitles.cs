@@ -62,7 +62,7 @@ public class UIShopTitles : MonoBehaviour
                 ShowResources();
                 break;
             case 3:
-                HideAllAndAotuShowDiamond();
+                HideAllAndAutoShowDiamond();
                 break;
             default:
                 break;
@@ -70,19 +70,19 @@ public class UIShopTitles : MonoBehaviour
     }
     void ShowSpin()
     {
-        HideAllAndAotuShowDiamond();
+        HideAllAndAutoShowDiamond();
         spin.SetActive(true);
         txtSpin.text = Global.wheelData.energy.ToString();
     }
     void ShowMoney()
     {
-        HideAllAndAotuShowDiamond();
+        HideAllAndAutoShowDiamond();
         money.SetActive(true);
         txtMoney.text = Utils.FormatNum(Global.userData.money);
     }
     void ShowSpinAndMoney()
     {
-        HideAllAndAotuShowDiamond();
+        HideAllAndAutoShowDiamond();
         spin.SetActive(true);
         txtSpin.text = Global.wheelData.energy.ToString();
         money.SetActive(true);
@@ -90,7 +90,7 @@ public class UIShopTitles : MonoBehaviour
     }
     void ShowResources()
     {
-        HideAllAndAotuShowDiamond();
+        HideAllAndAutoShowDiamond();
         food.SetActive(true);
         wanted.SetActive(true);
         fish.SetActive(true);
@@ -101,7 +101,7 @@ public class UIShopTitles : MonoBehaviour
     /// <summary>
     /// Every Show method starts here, so only the headers it enables stay visible.
     /// </summary>
-    void HideAllAndAotuShowDiamond()
+    void HideAllAndAutoShowDiamond()
     {
         spin.SetActive(false);
         money.SetActive(false);
