@@ -26,7 +26,7 @@ public class UIWantedBuy : MonoBehaviour
     /// Lazily loads and instantiates the prefab once; later calls reuse the cached instance. This
     /// overload flags the popup to use the ticket on uid right after a successful purchase.
     /// </summary>
-    public static IEnumerator Show(string uid, string tName, string subType = "")
+    public static IEnumerator Show(string uid, string wantedName, string subType = "")
     {
         if (mInstance == null)
         {
@@ -40,7 +40,7 @@ public class UIWantedBuy : MonoBehaviour
         }
         mSubType = subType;
         mInstance.wanteduid = uid;
-        mInstance.wantedName = tName;
+        mInstance.wantedName = wantedName;
         useImmediately = true;
 	    mInstance.ShowInternal();
     }

@@ -14,9 +14,9 @@ public class UIWantedUse : MonoBehaviour
     private static GameAssetRequest request;
 
     /// <summary>
-    /// Confirmation popup for using a ticket on uid; tName is shortened for display.
+    /// Confirmation popup for using a ticket on uid; wantedName is shortened for display.
     /// </summary>
-    public static IEnumerator Show(string uid,string tName)
+    public static IEnumerator Show(string uid,string wantedName)
     {
         if (mInstance == null)
         {
@@ -31,7 +31,7 @@ public class UIWantedUse : MonoBehaviour
 
         yield return 0;
         mInstance.wanteduid = uid;
-        mInstance.wantedName = tName;
+        mInstance.wantedName = wantedName;
         mInstance.text.text = string.Format(Language.GetText("UI.Wanted.UseNotice"),
             Utils.ShortenNick(mInstance.wantedName));
 
