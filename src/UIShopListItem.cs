@@ -54,7 +54,7 @@ public class UIShopListItem : MonoBehaviour
         if (item.buyType != ShopType.Diamond)
             ShopController.TradeGoods(item.pid);
         else
-            ShopController.Pay(pid, "store");   
+            ShopController.Pay(pid, ReportType.Shop);   
     }
     /// <summary>
     /// 道具的简介

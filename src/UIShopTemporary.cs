@@ -5,7 +5,7 @@ using LitJson;
 using System.Collections.Generic;
 
 /// <summary>
-/// Friend-invite panel whose art depends on login type 3 versus any other.
+/// Friend-invite panel whose art depends on a QQ login versus any other.
 /// </summary>
 public class UIShopTemporary : MonoBehaviour
 {
@@ -15,12 +15,12 @@ public class UIShopTemporary : MonoBehaviour
     Image btnInvite, icon;
     void Awake()
     {
-        btnInvite.sprite = Global.loginType == 3 ? blue : green;
-        icon.sprite = Global.loginType == 3 ? qq : wc;
+        btnInvite.sprite = Global.loginType == LoginType.QQ ? blue : green;
+        icon.sprite = Global.loginType == LoginType.QQ ? qq : wc;
         icon.SetNativeSize();
         Outline outline = btnInvite.GetComponentInChildren<Outline>();
         if (outline != null)
-            outline.effectColor = (Global.loginType == 3 ? new Color32(26, 89, 155, 255) : new Color32(70, 124, 19, 255));
+            outline.effectColor = (Global.loginType == LoginType.QQ ? new Color32(26, 89, 155, 255) : new Color32(70, 124, 19, 255));
     }
     public void Show()
     {

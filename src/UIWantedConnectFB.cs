@@ -61,8 +61,8 @@ public class UIWantedConnectFB : MonoBehaviour
 
     public void OnConnectClick()
     {
-        // Argument 1 selects the account type to bind for the BindAccount listener.
-        EventCenter.Invoke("BindAccount", 1);
+        // The argument selects the account type to bind for the BindAccount listener.
+        EventCenter.Invoke("BindAccount", (int)AccountManager.Type.Facebook);
     }
     public void OnInviteTencent()
     {
