@@ -526,11 +526,11 @@ public class PaymentData {
                 return string.Format(PropertyUtils.PropertyName4Shop(item.subItem), count);
             case ShopType.Package:
                 if (item.buyItems != null) {
-                    List<string> strs = new List<string>();
+                    List<string> lines = new List<string>();
                     foreach (string key in item.buyItems.Keys) {
-                        strs.Add(string.Format(PropertyUtils.PropertyName4Shop(key), item.buyItems[key]));
+                        lines.Add(string.Format(PropertyUtils.PropertyName4Shop(key), item.buyItems[key]));
                     }
-                    return string.Join("\n", strs.ToArray());
+                    return string.Join("\n", lines.ToArray());
                 }
                 return string.Empty;
         }
