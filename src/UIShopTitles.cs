@@ -29,7 +29,7 @@ public class UIShopTitles : MonoBehaviour
         // Money and diamond labels update live; the other headers refresh only on tab change.
         EventCenter.AddListener("MoneyChanged", OnMoneyChanged);
         EventCenter.AddListener("DiamondChanged", OnDiamondChanged);
-        (GetComponent<HorizontalLayoutGroup>()).spacing = (Global.platform == Platform.Tencent ? 25 : 60);
+        GetComponent<HorizontalLayoutGroup>().spacing = (Global.platform == Platform.Tencent ? 25 : 60);
     }
     /// <summary>
     /// Listeners must be removed here or EventCenter keeps calling a destroyed object.
