@@ -254,8 +254,8 @@ public class DungeonData
             case Classify.friendsScheduleInfo:
             {
                 dataBase.friendsInfo.Clear();
-                JsonData json1 = JsonUtils.GetArray(json, "data");
-                foreach (JsonData j in json1)
+                JsonData friendsJson = JsonUtils.GetArray(json, "data");
+                foreach (JsonData j in friendsJson)
                 {
                     DungeonFriendsInfo info = new DungeonFriendsInfo();
                     info.uid = JsonUtils.GetString(j, "uid", string.Empty);
@@ -278,8 +278,8 @@ public class DungeonData
             case Classify.rewardList:
             {
                 dataBase.rewardInfo.Clear();
-                JsonData json1 = JsonUtils.GetArray(json, "data");
-                foreach (JsonData j in json1)
+                JsonData rewardListJson = JsonUtils.GetArray(json, "data");
+                foreach (JsonData j in rewardListJson)
                 {
                     DungeonRewardInfoItem info = new DungeonRewardInfoItem();
                     info.uid = JsonUtils.GetString(j, "uid", string.Empty);
@@ -301,8 +301,8 @@ public class DungeonData
             case Classify.inviteList:
             {
                 dataBase.friendsInviteInfo.Clear();
-                JsonData json1 = JsonUtils.GetArray(json, "data");
-                foreach (JsonData j in json1)
+                JsonData inviteListJson = JsonUtils.GetArray(json, "data");
+                foreach (JsonData j in inviteListJson)
                 {
                     DungeonFriendInviteInfoItem info = new DungeonFriendInviteInfoItem();
                     info.uid = JsonUtils.GetString(j, "uid", string.Empty);
@@ -326,8 +326,8 @@ public class DungeonData
             case Classify.detail:
             {
                 dataBase.damageList.Clear();
-                JsonData json1 = JsonUtils.GetArray(json, "data");
-                foreach (JsonData j in json1)
+                JsonData damageListJson = JsonUtils.GetArray(json, "data");
+                foreach (JsonData j in damageListJson)
                 {
                     DungeonDamageInfo info = new DungeonDamageInfo();
                     info.uid = JsonUtils.GetString(j, "uid", string.Empty);
@@ -343,28 +343,28 @@ public class DungeonData
     public IEnumerator Request(Classify type, Hashtable parms = null)
     {
         WWWForm form = new WWWForm();
-        string urls = string.Empty;
+        string path = string.Empty;
         switch (type)
         {
             case Classify.entrance:
             {
-                urls = "dungeon/entrance";
+                path = "dungeon/entrance";
                 break;
             }
             case Classify.create:
             {
-                urls = "dungeon/create";
+                path = "dungeon/create";
                 break;
             }
             case Classify.join:
             {
-                urls = "dungeon/join";
+                path = "dungeon/join";
                 form.AddField("dungeon_id", (string)parms["id"]);
                 break;
             }
             case Classify.attack:
             {
-                urls = "dungeon/attack";
+                path = "dungeon/attack";
                 string data = AttackDataEncryption((int)parms["hurt"], (int)parms["hurtType"]);
                 form.AddField("dungeon_id", dataBase.joinId);
                 form.AddField("data", data);
@@ -373,36 +373,36 @@ public class DungeonData
             }
             case Classify.friendsScheduleInfo:
             {
-                urls = "dungeon/friends";
+                path = "dungeon/friends";
                 break;
             }
             case Classify.rewardList:
             {
-                urls = "dungeon/rewards";
+                path = "dungeon/rewards";
                 break;
             }
             case Classify.getreward:
             {
-                urls = "dungeon/reward";
+                path = "dungeon/reward";
                 form.AddField("dungeon_id", (string)parms["id"]);
                 break;
             }
             case Classify.inviteList:
             {
-                urls = "dungeon/inviteList";
+                path = "dungeon/inviteList";
                 form.AddField("dungeon_id", dataBase.joinId);
                 break;
             }
             case Classify.inviteFriend:
             {
-                urls = "dungeon/invite";
+                path = "dungeon/invite";
                     form.AddField("list", parms.ContainsKey("list") ? (string)parms["list"] : string.Empty);
                     form.AddField("all", parms.ContainsKey("all") ? (string)parms["all"]: string.Empty);
                 break;
             }
             case Classify.detail:
             {
-                urls = "dungeon/detail";
+                path = "dungeon/detail";
                 form.AddField("dungeon_id", (string)parms["id"]);
                 break;
             }
@@ -413,7 +413,7 @@ public class DungeonData
         
         isRequesting.Add(type, true);
         requestReturn.Add(type, int.MinValue);
-        HTTPOperation op = HTTP.Submit(urls, form);
+        HTTPOperation op = HTTP.Submit(path, form);
         yield return op;
 
         isRequesting[type] = false;
@@ -501,7 +501,7 @@ public class DungeonData
                     bool stop = false;
                     while (!stop)
                     {
-                        int b = 0;
+                        int orderedPairs = 0;
                         for (int i = 0; i < dataBase.damageList.Count - 1; i++)
                         {
                             if (dataBase.damageList[i].damage < dataBase.damageList[i + 1].damage)
@@ -512,11 +512,11 @@ public class DungeonData
                             }
                             else
                             {
-                                b++;
+                                orderedPairs++;
                             }
                         }
 
-                        if (b == dataBase.damageList.Count - 1)
+                        if (orderedPairs == dataBase.damageList.Count - 1)
                         {
                             stop = true;
                         }
@@ -556,20 +556,20 @@ public class DungeonData
     {
         int first = 1;
         int second = hurt;
-        int thrid = hurtMultiple;
-        string str = first.ToString() + second.ToString().PadLeft(4, '0') + thrid.ToString().PadLeft(2, '0') + NewDays.LocalTimeStamp;
-        str = Replace(str);
+        int third = hurtMultiple;
+        string str = first.ToString() + second.ToString().PadLeft(4, '0') + third.ToString().PadLeft(2, '0') + NewDays.LocalTimeStamp;
+        str = ReplaceDigits(str);
         return str;
     }
 
-    private string Replace(string data)
+    private string ReplaceDigits(string data)
     {
         string result = data;
         for (int i = 0; i < data.Length; i++)
         {
-            string num = result.Substring(i, 1);
+            string digit = result.Substring(i, 1);
             result = result.Remove(i, 1);
-            switch (num)
+            switch (digit)
             {
                 case "0":
                     result = result.Insert(i, "3");
