@@ -558,8 +558,7 @@ public class DungeonData
         int second = hurt;
         int third = hurtMultiple;
         string str = first.ToString() + second.ToString().PadLeft(4, '0') + third.ToString().PadLeft(2, '0') + NewDays.LocalTimeStamp;
-        str = ReplaceDigits(str);
-        return str;
+        return ReplaceDigits(str);
     }
 
     private string ReplaceDigits(string data)
