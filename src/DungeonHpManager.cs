@@ -35,8 +35,8 @@ public class DungeonHpManager : MonoBehaviour
         {
             maxSize = hpObj.transform.GetComponent<RectTransform>().sizeDelta.x;
         }
-        Vector2 length2 = new Vector2(maxSize * (mRemainHp/totalHp), hpObj.GetComponent<RectTransform>().sizeDelta.y);
-        hpObj.transform.GetComponent<RectTransform>().sizeDelta = length2;
+        Vector2 size = new Vector2(maxSize * (mRemainHp/totalHp), hpObj.GetComponent<RectTransform>().sizeDelta.y);
+        hpObj.transform.GetComponent<RectTransform>().sizeDelta = size;
         
         Hp.text = string.Format("{0}/{1}", remainHp, totalHp);
     }
