@@ -21,7 +21,7 @@ public class UIDungeonRewardList : MonoBehaviour
     public VirtualList list;
     ObjectPool objPool;
 
-    static GameObject item;
+    static GameObject itemPrefab;
 
     /// <summary>
     /// Index 0 holds the row prefab and index 1 the window prefab. OnDestroy unloads and clears
@@ -42,7 +42,7 @@ public class UIDungeonRewardList : MonoBehaviour
 			Global.locked = true;
             request.Add(GameAssets.LoadAsync<GameObject>("DungeonUI/UI_DungeonRewardItem"));
             yield return request[0];
-            item = request[0].asset as GameObject;
+            itemPrefab = request[0].asset as GameObject;
 
             request.Add(GameAssets.LoadAsync<GameObject>("DungeonUI/UI_DungeonRewardList"));
             yield return request[1];
@@ -59,7 +59,7 @@ public class UIDungeonRewardList : MonoBehaviour
     {
         // The pool is built from the static row prefab, so Init must have loaded it before the
         // window is instantiated.
-        objPool = new ObjectPool(item, 10, false);
+        objPool = new ObjectPool(itemPrefab, 10, false);
 
         // The list hands rows back through ReleaseItem, which returns them to the pool instead of
         // destroying them.
@@ -87,9 +87,9 @@ public class UIDungeonRewardList : MonoBehaviour
         // Clearing the instance makes the next Init rebuild the window.
         mInstance = null;
 
-        foreach (GameAssetRequest tmp in request)
+        foreach (GameAssetRequest assetRequest in request)
         {
-            tmp.Unload();
+            assetRequest.Unload();
         }
         request.Clear();
     }
