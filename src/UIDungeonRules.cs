@@ -12,10 +12,10 @@ public class UIDungeonRules : MonoBehaviour
     public Popup popup;
 
     ObjectPool detailPool;
-    ObjectPool detailTittlePool;
+    ObjectPool detailTitlePool;
 
-    static GameObject item;
-    static GameObject tittleItem;
+    static GameObject detailItem;
+    static GameObject titleItem;
 
     public GameObject list;
 
@@ -33,11 +33,11 @@ public class UIDungeonRules : MonoBehaviour
 			Global.locked = true;
             request.Add(GameAssets.LoadAsync<GameObject>("DungeonUI/UI_DungeonDetailItem"));
             yield return request[0];
-            item = request[0].asset as GameObject;
+            detailItem = request[0].asset as GameObject;
 
             request.Add(GameAssets.LoadAsync<GameObject>("DungeonUI/UI_DungeonDetailTittleItem"));
             yield return request[1];
-            tittleItem = request[1].asset as GameObject;
+            titleItem = request[1].asset as GameObject;
 
             request.Add(GameAssets.LoadAsync<GameObject>("DungeonUI/UI_DungeonRules"));
             yield return request[2];
@@ -51,25 +51,25 @@ public class UIDungeonRules : MonoBehaviour
 
     void Awake()
     {
-        detailPool = new ObjectPool(item, 6, true);
-        detailTittlePool = new ObjectPool(tittleItem, 2, true);
+        detailPool = new ObjectPool(detailItem, 6, true);
+        detailTitlePool = new ObjectPool(titleItem, 2, true);
     }
 
    
 
     void OnDestroy()
     {
-        detailTittlePool.Destroy();
-        detailTittlePool = null;
+        detailTitlePool.Destroy();
+        detailTitlePool = null;
 
         detailPool.Destroy();
         detailPool = null;
 
         mInstance = null;
 
-        foreach (GameAssetRequest tmp in request)
+        foreach (GameAssetRequest assetRequest in request)
         {
-            tmp.Unload();
+            assetRequest.Unload();
         }
         request.Clear();
     }
@@ -83,10 +83,10 @@ public class UIDungeonRules : MonoBehaviour
         int i = 0;
 
         // These two lists stay paired by position: a text key and the row showing it.
-        List<string> haveTimeCountItem = new List<string>();
-        List<GameObject> haveTimeCountObj = new List<GameObject>();
+        List<string> timedTextKeys = new List<string>();
+        List<GameObject> timedRows = new List<GameObject>();
 
-        GameObject go = detailTittlePool.Retrive();
+        GameObject go = detailTitlePool.Retrive();
         go.transform.SetParent(list.transform);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
@@ -100,8 +100,8 @@ public class UIDungeonRules : MonoBehaviour
             // is open.
             if (Language.GetText(string.Format("UI.Dungeon.Rules.tip{0}", i)).Contains("{4}"))
             {
-                haveTimeCountObj.Add(go);
-                haveTimeCountItem.Add("UI.Dungeon.Rules.tip" + i);
+                timedRows.Add(go);
+                timedTextKeys.Add("UI.Dungeon.Rules.tip" + i);
             }
             go.transform.SetParent(list.transform);
             go.transform.localScale = Vector3.one;
@@ -121,7 +121,7 @@ public class UIDungeonRules : MonoBehaviour
             i++;
         }
         i = 0;
-        go = detailTittlePool.Retrive();
+        go = detailTitlePool.Retrive();
         go.transform.SetParent(list.transform);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
@@ -131,8 +131,8 @@ public class UIDungeonRules : MonoBehaviour
             go = detailPool.Retrive();
             if (Language.GetText(string.Format("UI.Dungeon.Rules.rewardtip{0}", i)).Contains("{4}"))
             {
-                haveTimeCountObj.Add(go);
-                haveTimeCountItem.Add("UI.Dungeon.Rules.rewardtip" + i);
+                timedRows.Add(go);
+                timedTextKeys.Add("UI.Dungeon.Rules.rewardtip" + i);
             }
             go.transform.SetParent(list.transform);
             go.transform.localScale = Vector3.one;
@@ -148,9 +148,9 @@ public class UIDungeonRules : MonoBehaviour
         // Stops when the popup is hidden or destroyed.
         while (popup != null && popup.gameObject.activeSelf)
         {
-            for (int j = 0; j < haveTimeCountItem.Count; j++)//update time remain
+            for (int j = 0; j < timedTextKeys.Count; j++)//update time remain
             {
-                haveTimeCountObj[j].transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText(haveTimeCountItem[j]), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
+                timedRows[j].transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText(timedTextKeys[j]), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
                 DungeonData.dataBase.expireTime / (3600f), DungeonSceneManager.mInstance.timeRemain);
             }
             yield return new WaitForSeconds(1f);
@@ -167,7 +167,7 @@ public class UIDungeonRules : MonoBehaviour
         StartCoroutine(popup.Hide(true));        
         // Returns every row to its pool, so the next Show rebuilds the list from scratch.
         detailPool.Recycle();
-        detailTittlePool.Recycle();
+        detailTitlePool.Recycle();
     }
 
     
