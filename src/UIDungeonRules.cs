@@ -117,7 +117,7 @@ public class UIDungeonRules : MonoBehaviour
             // Arguments {0} to {4} are the boss name, summon cost, shells per day, expiry in
             // hours, and time remaining. For example, expireTime 7200 shows as 2.
             go.transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText("UI.Dungeon.Rules.tip" + i.ToString()), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
-            DungeonData.dataBase.expireTime / (3600f), DungeonSceneManager.mInstance.timeRemain);
+            DungeonData.dataBase.expireTime / 3600f, DungeonSceneManager.mInstance.timeRemain);
             i++;
         }
         i = 0;
@@ -141,7 +141,7 @@ public class UIDungeonRules : MonoBehaviour
             go.transform.GetChild(0).GetComponent<Text>().text = (i + 1).ToString() + ".";
 
             go.transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText("UI.Dungeon.Rules.rewardtip" + i.ToString()), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
-                DungeonData.dataBase.expireTime / (3600f), DungeonSceneManager.mInstance.timeRemain);
+                DungeonData.dataBase.expireTime / 3600f, DungeonSceneManager.mInstance.timeRemain);
             i++;
         }
         yield return popup.Show(true);
@@ -151,7 +151,7 @@ public class UIDungeonRules : MonoBehaviour
             for (int j = 0; j < timedTextKeys.Count; j++)//update time remain
             {
                 timedRows[j].transform.GetChild(1).GetComponent<Text>().text = string.Format(Language.GetText(timedTextKeys[j]), Language.GetText("UI.Dungeon.BossName"), DungeonData.dataBase.summonConsume, DungeonData.dataBase.shellNumEveryDay,
-                DungeonData.dataBase.expireTime / (3600f), DungeonSceneManager.mInstance.timeRemain);
+                DungeonData.dataBase.expireTime / 3600f, DungeonSceneManager.mInstance.timeRemain);
             }
             yield return new WaitForSeconds(1f);
 
