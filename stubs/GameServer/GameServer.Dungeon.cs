@@ -25,9 +25,9 @@ public partial class GameServer
             if (c < '0' || c > '9') return null;
             sb.Append(DungeonDigits[c - '0']);
         }
-        string s = sb.ToString();
-        if (s.Length < 8 || s[0] != '1') return null;
-        return new[] { int.Parse(s.Substring(1, 4)), int.Parse(s.Substring(5, 2)) };
+        string decoded = sb.ToString();
+        if (decoded.Length < 8 || decoded[0] != '1') return null;
+        return new[] { int.Parse(decoded.Substring(1, 4)), int.Parse(decoded.Substring(5, 2)) };
     }
 
     static JsonArray PlayerList(JsonNode boss)
