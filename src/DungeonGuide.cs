@@ -12,7 +12,7 @@ public class DungeonGuide : MonoBehaviour
     public Text summonText;
 
     public bool inGuide = false;
-    bool isCoroutine = false;
+    bool stepRunning = false;
     bool canClick = false;
 
     public static IEnumerator Init()
@@ -31,37 +31,37 @@ public class DungeonGuide : MonoBehaviour
     {
         inGuide = true;
         canClick = false;
-        isCoroutine = true;
+        stepRunning = true;
         StartCoroutine("ShowSummonGuide");
-        while(isCoroutine)
+        while(stepRunning)
         {
             if (Input.GetMouseButtonDown(0) && canClick) break;
             yield return null;
         }
-        if (isCoroutine)
+        if (stepRunning)
         {
             StopCoroutine("ShowSummonGuide");
             summonGuide.gameObject.SetActive(false);
             nextBtn.gameObject.SetActive(false);
         }
-        isCoroutine = false;
+        stepRunning = false;
         yield return null;
 
         canClick = false;
-        isCoroutine = true;
+        stepRunning = true;
         StartCoroutine("ShowShootGuide");
-        while (isCoroutine)
+        while (stepRunning)
         {
             if (Input.GetMouseButtonDown(0) && canClick) break;
             yield return null;
         }
-        if (isCoroutine)
+        if (stepRunning)
         {
             StopCoroutine("ShowShootGuide");
             shootGuide.SetActive(false);
             nextBtn.gameObject.SetActive(false);
         }
-        isCoroutine = false;
+        stepRunning = false;
         yield return null;
 
         click.gameObject.SetActive(true);
@@ -89,7 +89,7 @@ public class DungeonGuide : MonoBehaviour
         yield return new WaitForSeconds(2.0f);
         summonGuide.gameObject.SetActive(false);
         nextBtn.gameObject.SetActive(false);
-        isCoroutine = false;
+        stepRunning = false;
     }
 
     IEnumerator ShowShootGuide()
@@ -101,7 +101,7 @@ public class DungeonGuide : MonoBehaviour
         yield return new WaitForSeconds(2.0f);
         shootGuide.SetActive(false);
         nextBtn.gameObject.SetActive(false);
-        isCoroutine = false;
+        stepRunning = false;
     }
 
     void OnDestroy()
