@@ -211,7 +211,7 @@ public class UIMessageItem : MonoBehaviour
 		}
 		// A reused item has no sub-messages until AnalysisSubMsg counts the new message's.
 		Count = 0;
-		InitSnipperSize();
+		InitSpinnerSize();
 	}
 
 	/// <summary>
@@ -246,7 +246,7 @@ public class UIMessageItem : MonoBehaviour
 		// claim text.
 		if (type == 400 || type == 401)
 		{
-			RbgBtnText.text = ((type != 400) ? Language.GetText("UI.msg.DungeonBtnDsc.Reward") : Language.GetText("UI.msg.DungeonBtnDsc"));
+			RbgBtnText.text = (type == 400 ? Language.GetText("UI.msg.DungeonBtnDsc") : Language.GetText("UI.msg.DungeonBtnDsc.Reward"));
 		}
 		else
 		{
@@ -297,38 +297,38 @@ public class UIMessageItem : MonoBehaviour
 		else if (type == 2)
 		{
 			int buidingId = Convert.ToInt32(ht["buidingId"]);
-			Hashtable[] array = (Hashtable[])ht["sub_msg"];
-			if (array != null)
+			Hashtable[] subMsgs = (Hashtable[])ht["sub_msg"];
+			if (subMsgs != null)
 			{
-				StartCoroutine(AnalysisSubMsg(array));
+				StartCoroutine(AnalysisSubMsg(subMsgs));
 			}
 		}
 		else if (type == 3)
 		{
 			int buidingId = Convert.ToInt32(ht["buidingId"]);
-			Hashtable[] array = (Hashtable[])ht["sub_msg"];
-			if (array != null)
+			Hashtable[] subMsgs = (Hashtable[])ht["sub_msg"];
+			if (subMsgs != null)
 			{
-				StartCoroutine(AnalysisSubMsg(array));
+				StartCoroutine(AnalysisSubMsg(subMsgs));
 			}
 		}
 		else if (type == 4)
 		{
 			int buidingId = Convert.ToInt32(ht["buidingId"]);
-			Hashtable[] array = (Hashtable[])ht["sub_msg"];
-			if (array != null)
+			Hashtable[] subMsgs = (Hashtable[])ht["sub_msg"];
+			if (subMsgs != null)
 			{
-				StartCoroutine(AnalysisSubMsg(array));
+				StartCoroutine(AnalysisSubMsg(subMsgs));
 			}
 		}
 		else if (type == 5)
 		{
 			subType = ht["tjType"].ToString();
 			Name.text = ht["name"].ToString();
-			Hashtable[] array = (Hashtable[])ht["sub_msg"];
-			if (array != null)
+			Hashtable[] subMsgs = (Hashtable[])ht["sub_msg"];
+			if (subMsgs != null)
 			{
-				StartCoroutine(AnalysisSubMsg(array));
+				StartCoroutine(AnalysisSubMsg(subMsgs));
 			}
 		}
 		else if (type == 6)
@@ -459,25 +459,25 @@ public class UIMessageItem : MonoBehaviour
 
 	private void ReportClick()
 	{
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("type", "tongji");
-		wWWForm.AddField("subType", "tongji_" + subType);
-		HTTP.Submit("report/unity/", wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("type", "tongji");
+		form.AddField("subType", "tongji_" + subType);
+		HTTP.Submit("report/unity/", form);
 	}
 
 	private void ReportOpen()
 	{
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("type", "tongji");
-		HTTP.Submit("report/unity/", wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("type", "tongji");
+		HTTP.Submit("report/unity/", form);
 	}
 
 	private void OnWantedUse(object obj)
 	{
-		string text = (string)obj;
+		string usedUid = (string)obj;
 		// Every item listens, but only the ones whose sender uid matches the used bounty switch
 		// back to the normal look.
-		if (uid == text)
+		if (uid == usedUid)
 		{
 			NormalBg.SetActive(true);
 			SpecialBg.SetActive(false);
@@ -585,48 +585,48 @@ public class UIMessageItem : MonoBehaviour
 	private void SpinnerOpen()
 	{
 		SpinnerDropDown.gameObject.SetActive(true);
-		float num = 0.2f;
+		float duration = 0.2f;
 		EaseType easeType = EaseType.Linear;
-		RectTransform rectTransform = base.transform.parent.parent as RectTransform;
-		RectTransform rectTransform2 = base.transform.parent as RectTransform;
-		float height = rectTransform.parent.GetComponent<RectTransform>().rect.height;
+		RectTransform content = base.transform.parent.parent as RectTransform;
+		RectTransform row = base.transform.parent as RectTransform;
+		float viewHeight = content.parent.GetComponent<RectTransform>().rect.height;
 		float preferredHeight = uiMessageDropDownItems[0].GetComponent<LayoutElement>().preferredHeight;
 		// If another item is already open, its rows are subtracted, because closing it shrinks the
 		// list by that many rows while this one grows.
-		int num2 = ((!(CurrentOpenSpinnerItem != null) || CurrentOpenSpinnerItem.CurrentSpinnerStatus != SpinnerStatus.SpinnerOpen) ? 0 : CurrentOpenSpinnerItem.Count);
+		int closingRows = ((CurrentOpenSpinnerItem != null && CurrentOpenSpinnerItem.CurrentSpinnerStatus == SpinnerStatus.SpinnerOpen) ? CurrentOpenSpinnerItem.Count : 0);
 		// Target heights after opening. With Count 3, other item closed and a 90 row height, the
 		// list grows by 270.
-		Vector2 vector = new Vector2(0f, rectTransform2.sizeDelta.y + (float)(Count - num2) * preferredHeight);
-		Vector2 vector2 = new Vector2(0f, rectTransform.sizeDelta.y + (float)(Count - num2) * preferredHeight);
-		// num3 and num4 are the top and bottom of the visible viewport in content coordinates.
-		// num5 and num6 are this item's top and expanded bottom.
-		float num3 = 0f - rectTransform.anchoredPosition.y;
-		float num4 = num3 - height;
-		float num5 = rectTransform2.anchoredPosition.y + rectTransform2.sizeDelta.y / 2f;
-		float num6 = num5 - vector.y;
-		float num7 = 0f;
+		Vector2 rowSize = new Vector2(0f, row.sizeDelta.y + (Count - closingRows) * preferredHeight);
+		Vector2 contentSize = new Vector2(0f, content.sizeDelta.y + (Count - closingRows) * preferredHeight);
+		// viewTop and viewBottom are the top and bottom of the visible viewport in content coordinates.
+		// rowTop and rowBottom are this item's top and expanded bottom.
+		float viewTop = -content.anchoredPosition.y;
+		float viewBottom = viewTop - viewHeight;
+		float rowTop = row.anchoredPosition.y + row.sizeDelta.y / 2f;
+		float rowBottom = rowTop - rowSize.y;
+		float scroll = 0f;
 		// Scrolls the content only as far as needed to keep the expanded item inside the viewport.
-		// num7 stays 0 when it already fits.
-		if (num5 > num3)
+		// scroll stays 0 when it already fits.
+		if (rowTop > viewTop)
 		{
-			num7 = num3 - num5;
+			scroll = viewTop - rowTop;
 		}
-		else if (num6 < num4)
+		else if (rowBottom < viewBottom)
 		{
-			num7 = num4 - num6;
+			scroll = viewBottom - rowBottom;
 		}
 		// Kills any running scroll tween on the content so two opens in a row don't fight over
 		// anchoredPosition.
-		HOTween.Kill(rectTransform);
-		HOTween.To(rectTransform, num, new TweenParms().Prop("anchoredPosition3D", rectTransform.anchoredPosition3D + num7 * Vector3.up).Ease(easeType));
+		HOTween.Kill(content);
+		HOTween.To(content, duration, new TweenParms().Prop("anchoredPosition3D", content.anchoredPosition3D + scroll * Vector3.up).Ease(easeType));
 		Vector3 anchoredPosition3D = SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D;
 		anchoredPosition3D.y = maxSpinnerDropDownPosition_y;
 		// Global.locked stays true for the 0.2 s tween and is cleared only in the drop-down
 		// tween's OnComplete.
 		Global.locked = true;
-		HOTween.To(base.transform.parent.GetComponent<LayoutElement>(), num, new TweenParms().Prop("preferredHeight", maxHeight).Ease(easeType));
-		HOTween.To(GetComponent<RectTransform>(), num, new TweenParms().Prop("sizeDelta", new Vector2(530f, maxHeight)).Ease(easeType));
-		HOTween.To(SpinnerDropDown.GetComponent<RectTransform>(), num, new TweenParms().Prop("anchoredPosition3D", anchoredPosition3D).Ease(easeType).OnComplete(delegate
+		HOTween.To(base.transform.parent.GetComponent<LayoutElement>(), duration, new TweenParms().Prop("preferredHeight", maxHeight).Ease(easeType));
+		HOTween.To(GetComponent<RectTransform>(), duration, new TweenParms().Prop("sizeDelta", new Vector2(530f, maxHeight)).Ease(easeType));
+		HOTween.To(SpinnerDropDown.GetComponent<RectTransform>(), duration, new TweenParms().Prop("anchoredPosition3D", anchoredPosition3D).Ease(easeType).OnComplete(delegate
 		{
 			Global.locked = false;
 		}));
@@ -653,10 +653,10 @@ public class UIMessageItem : MonoBehaviour
 		Vector3 anchoredPosition3D = SpinnerDropDown.GetComponent<RectTransform>().anchoredPosition3D;
 		anchoredPosition3D.y = minSpinnerDropDownPosition_y;
 		EaseType easeType = EaseType.Linear;
-		float num = 0.2f;
-		HOTween.To(base.transform.parent.GetComponent<LayoutElement>(), num, new TweenParms().Prop("preferredHeight", minHeight).Ease(easeType));
-		HOTween.To(GetComponent<RectTransform>(), num, new TweenParms().Prop("sizeDelta", new Vector2(530f, minHeight)).Ease(easeType));
-		HOTween.To(SpinnerDropDown.GetComponent<RectTransform>(), num, new TweenParms().Prop("anchoredPosition3D", anchoredPosition3D).Ease(easeType).OnComplete(delegate
+		float duration = 0.2f;
+		HOTween.To(base.transform.parent.GetComponent<LayoutElement>(), duration, new TweenParms().Prop("preferredHeight", minHeight).Ease(easeType));
+		HOTween.To(GetComponent<RectTransform>(), duration, new TweenParms().Prop("sizeDelta", new Vector2(530f, minHeight)).Ease(easeType));
+		HOTween.To(SpinnerDropDown.GetComponent<RectTransform>(), duration, new TweenParms().Prop("anchoredPosition3D", anchoredPosition3D).Ease(easeType).OnComplete(delegate
 		{
 			// The drop-down is hidden only after the slide finishes, so it stays visible while it
 			// animates back.
@@ -668,7 +668,7 @@ public class UIMessageItem : MonoBehaviour
 		ArrowUp.SetActive(true);
 	}
 
-	private void InitSnipperSize()
+	private void InitSpinnerSize()
 	{
 		if (Count > 0)
 		{
@@ -686,15 +686,15 @@ public class UIMessageItem : MonoBehaviour
 		// Heights and drop-down offsets are indexed by sub-message count, 0 to 3, so Count of 4 or
 		// more throws IndexOutOfRange. With Count 2, maxHeight becomes 326 and the drop-down y
 		// becomes -50.
-		int[] array = new int[4] { 124, 231, 326, 416 };
-		float[] array2 = new float[4] { 150f, 42f, -50f, -145f };
-		maxSpinnerDropDownPosition_y = array2[Count];
-		maxHeight = array[Count];
+		int[] heights = new int[4] { 124, 231, 326, 416 };
+		float[] dropDownYs = new float[4] { 150f, 42f, -50f, -145f };
+		maxSpinnerDropDownPosition_y = dropDownYs[Count];
+		maxHeight = heights[Count];
 	}
 
 	private IEnumerator AnalysisSubMsg(Hashtable[] hts)
 	{
-		// Count has to be set before InitSnipperSize and before the loop, because both index by
+		// Count has to be set before InitSpinnerSize and before the loop, because both index by
 		// it.
 		Count = hts.Length;
 		if (Count > 0)
@@ -703,7 +703,7 @@ public class UIMessageItem : MonoBehaviour
 			// loop writes into uiMessageDropDownItems.
 			yield return InitDropDownList();
 		}
-		InitSnipperSize();
+		InitSpinnerSize();
 		for (int i = 0; i < Count; i++)
 		{
 			int subType = Convert.ToInt32(hts[i]["subType"]);
