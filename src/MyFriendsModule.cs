@@ -47,19 +47,19 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     }}
     public int newChat{get{
         if(chatRecords == null) return 0;
-        int num = 0;
+        int count = 0;
         foreach(PersonalChatRecord record in chatRecords){
-            if(record.hasNew) num++;
+            if(record.hasNew) count++;
         }
-        return num;
+        return count;
     }}
     public int spinCanClaim{get{
         if(friends == null) return 0;
-        int num = 0;
+        int count = 0;
         foreach(MyFriendData data in friends.Values){
-            if(data.canGet) num++;
+            if(data.canGet) count++;
         }
-        return num;
+        return count;
     }}
     private int _haveGot;
     public int haveGot{get{return _haveGot;}}
@@ -71,11 +71,11 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
     public bool requestingRelation{get{return _requestingRelation;}}
     public int relationNotManaged{get{
         if(relations == null) return 0;
-        int num = 0;
+        int count = 0;
         foreach(RelationData data in relations){
-            if(data.status == RelationData.inviteStatus.init) num++;
+            if(data.status == RelationData.inviteStatus.init) count++;
         }
-        return num;
+        return count;
     }}
     
     public void Initialize(){
@@ -296,19 +296,19 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
 
         if(total < totalChatLimit + cleanNum) return;
         total -= totalChatLimit;
-        PersonalChatRecord tempR = null;
+        PersonalChatRecord oldest = null;
         for(int i = 0;i < total;i++){
-            tempR = null;
+            oldest = null;
             foreach(PersonalChatRecord record in chatRecords){
-                if(tempR == null) tempR = record;
-                else if(tempR.msgs[0].recordTime > record.msgs[0].recordTime){
-                    tempR = record;
+                if(oldest == null) oldest = record;
+                else if(oldest.msgs[0].recordTime > record.msgs[0].recordTime){
+                    oldest = record;
                 }
             }
-            if(tempR == null) return;
-            tempR.msgs.RemoveAt(0);
+            if(oldest == null) return;
+            oldest.msgs.RemoveAt(0);
 
-            if(tempR.msgs.Count <= 0)    chatRecords.Remove(tempR);
+            if(oldest.msgs.Count <= 0)    chatRecords.Remove(oldest);
         }
     }
     
@@ -396,8 +396,7 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
         _spinStatusChange = false;
         isSendComplete = false;
         puid = string.Empty;
-        bool canSend = CanSend();
-        if(canSend){
+        if(CanSend()){
             yield return SendAll();
         }
         if(_haveGot >= _maxTiliCanGet){
@@ -684,10 +683,10 @@ public class MyFriendsModule: YIM.LoginListen,YIM.MessageListen,YIM.ChatRoomList
             }
         }
 
-        PersonalChatRecord record2 = new PersonalChatRecord(friends[recvID]);
-        record2.uid = recvID;
-        record2.msgs.Add(new ChatMsg(Global.userData.uid,requestID,msg,code));
-        chatRecords.Insert(0,record2);
+        PersonalChatRecord newRecord = new PersonalChatRecord(friends[recvID]);
+        newRecord.uid = recvID;
+        newRecord.msgs.Add(new ChatMsg(Global.userData.uid,requestID,msg,code));
+        chatRecords.Insert(0,newRecord);
         EventCenter.Invoke("MyFriendNewMsg",Utils.Hash("uid",recvID));
         return true;
     }
