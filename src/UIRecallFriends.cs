@@ -191,15 +191,15 @@ public class UIRecallFriends : MonoBehaviour {
 						if(!check) {
 							selectAllOn = false;
 						} else {
-							bool flag = true;
+							bool allChecked = true;
 							// Select-all turns back on only when every row is checked.
 							for (int i = 0, j = friendsSelectedList.Count; i < j; i++) {
 								if(!(bool)friendsSelectedList[i]) {
-									flag = false;
+									allChecked = false;
 									break;
 								}
 							}
-							selectAllOn = flag;
+							selectAllOn = allChecked;
 						}
 						
 						target.BroadcastMessage("updateData",param);
@@ -354,11 +354,11 @@ public class UIRecallFriends : MonoBehaviour {
 		}
 
 		currentFriends = data.friendsList;
-		string date = Read ();
+		string recalledUids = Read ();
 		// Friends whose uid appears in today's stored list are dropped.
 		for (int i = 0; i < currentFriends.Count; i++) {
 			string uid = (string)((System.Collections.Hashtable)currentFriends[i])["uid"];
-			if(System.Array.IndexOf(date.Split(','), uid) >= 0){
+			if(System.Array.IndexOf(recalledUids.Split(','), uid) >= 0){
 				currentFriends.RemoveAt(i);
 				i--;
 			}
@@ -490,13 +490,12 @@ public class UIRecallFriends : MonoBehaviour {
 	/// <param name="to_uid">edit date, param from netWork side, is uids.</param>
 	void EditorRecall(Queue<string> to_uid, Queue<string> to_fuid) {
 		string[] uidArray = to_uid.Dequeue().Split(',');
-		string[] a = uidArray;
 		string str = string.Empty;
-		for(int i = 0, j = a.Length; i < j; i++) {
+		for(int i = 0, j = uidArray.Length; i < j; i++) {
 			if(i == 0)
-				str = a[i];
+				str = uidArray[i];
 			else
-				str = str + "," + a[i];
+				str = str + "," + uidArray[i];
 		}
 		// The selectAll flag is sent as 1 or 0 and comes back in RecallBack as isSelectedOn.
 		CoroutineProxy.Start(friendsData.ReCall(str, selectAllOn ? 1 : 0, RecallBack));
@@ -728,10 +727,10 @@ public class UIRecallFriends : MonoBehaviour {
 			SetBtnColorAndEffectActive(false);
 		}
 
-		string[] arry = GetStringArray (str_uids);
+		string[] uidArray = GetStringArray (str_uids);
 		System.Collections.ArrayList sids = new System.Collections.ArrayList ();
-		for (int i = 0, j = arry.Length; i < j; i++) {
-			sids.Add (arry[i]);
+		for (int i = 0, j = uidArray.Length; i < j; i++) {
+			sids.Add (uidArray[i]);
 		}
 		UpdateFriendsList (sids);
 		Route ();
@@ -751,11 +750,11 @@ public class UIRecallFriends : MonoBehaviour {
 		// appended; on a new day, the list is replaced.
 		if (date_str.Contains (Global.userData.uid + date)) {
 			string uid_str = PlayerPrefs.GetString(Global.userData.uid + "RecallFriendsUIDs");
-			string[] strArry = GetStringArray(str_uids);
-			for (int i = 0; i < strArry.Length; i++) {
-				if(System.Array.IndexOf(uid_str.Split(','), strArry[i]) < 0){
+			string[] uidArray = GetStringArray(str_uids);
+			for (int i = 0; i < uidArray.Length; i++) {
+				if(System.Array.IndexOf(uid_str.Split(','), uidArray[i]) < 0){
 					uid_str += ",";
-					uid_str += strArry[i];
+					uid_str += uidArray[i];
 				}
 			}
 			PlayerPrefs.SetString (Global.userData.uid + "RecallFriendsUIDs", uid_str);
