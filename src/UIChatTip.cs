@@ -162,8 +162,7 @@ public class UIChatTip : MonoBehaviour
         {
             return;
         }
-        Hashtable hash = (Hashtable)obj;
-        cache = hash;
+        cache = (Hashtable)obj;
     }
 
     private void OnCameraChange(object obj)

@@ -24,7 +24,7 @@ public class UIFriendsTencent : MonoBehaviour
 
 	private UIGroupAppear group;
 
-	private float[] postions = new float[]{-140f, -166f};
+	private float[] positions = new float[]{-140f, -166f};
 
 	public static bool active
 	{
@@ -70,7 +70,7 @@ public class UIFriendsTencent : MonoBehaviour
 
 		GameObject textObj = this.transform.FindChild("Content/Text").gameObject;
 
-		textObj.transform.localPosition = new Vector3(textObj.transform.localPosition.x,this.postions[isCallBack ? 0 : 1],0);
+		textObj.transform.localPosition = new Vector3(textObj.transform.localPosition.x,this.positions[isCallBack ? 0 : 1],0);
 
 		this.group.items[0] = textObj;
 

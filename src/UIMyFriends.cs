@@ -295,12 +295,12 @@ public class UIMyFriends : MonoBehaviour
 /// a match (-1) sorts before any match.
 /// </summary>
 public class SortNick{
-	private string nick;
+	private string search;
 	private int index1;
 	private int index2;
 
-	public SortNick(string nick){
-		this.nick = nick;
+	public SortNick(string search){
+		this.search = search;
 	}
 	
 	public int Sort(MyFriendData data1, MyFriendData data2){
@@ -313,8 +313,8 @@ public class SortNick{
 	
 	private int Sort(string nick1, string nick2){
 		// Only the nick is lower-cased, so the search text must already be lower case to match.
-		index1 = nick1.ToLower().IndexOf(nick);
-		index2 = nick2.ToLower().IndexOf(nick);
+		index1 = nick1.ToLower().IndexOf(search);
+		index2 = nick2.ToLower().IndexOf(search);
 		if(index1 > index2){
 			return 1;
 		}else if(index1 < index2){

@@ -26,10 +26,10 @@ public class UIMyFriendsFootDespose : MonoBehaviour
 	}
 	
 	public void OnDisposeAllSpinsClick(){
-		StartCoroutine(DisposAllSpins());
+		StartCoroutine(DisposeAllSpins());
 	}
 	
-	private IEnumerator DisposAllSpins(){
+	private IEnumerator DisposeAllSpins(){
 		Global.loadingActive = true;
 		yield return MyFriendsModule.mInstance.DisposeAll();
 		Global.loadingActive = false;

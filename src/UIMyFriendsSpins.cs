@@ -168,13 +168,13 @@ public class UIMyFriendsSpins : MonoBehaviour {
 		if (MyFriendsModule.mInstance.relations == null) {
 			return;
 		}
-		int num = MyFriendsModule.mInstance.relationNotManaged;
-		addNotice.SetActive(num > 0);
+		int pending = MyFriendsModule.mInstance.relationNotManaged;
+		addNotice.SetActive(pending > 0);
 		// Badge text caps at "99+"; e.g. 150 pending shows "99+", 7 shows "7".
-		if (num > 99) {
+		if (pending > 99) {
 			addNotice.GetComponentInChildren<Text>(true).text = "99+";
 		} else {
-			addNotice.GetComponentInChildren<Text>(true).text = num.ToString();
+			addNotice.GetComponentInChildren<Text>(true).text = pending.ToString();
 		}
 	}
 
