@@ -17,7 +17,7 @@ public class RecallActivityReward : MonoBehaviour
 		{
 			request = GameAssets.LoadAsync<GameObject>("Recall/UI_RecallReward");
 			yield return request;
-			mInstance = (Instantiate(request.asset as GameObject) as GameObject).GetComponent<RecallActivityReward>();
+			mInstance = Instantiate(request.asset as GameObject).GetComponent<RecallActivityReward>();
 		}
 		mInstance.transform.SetParent(parent, false);
 		mInstance.content.text = PropertyUtils.GetText(reward.items);

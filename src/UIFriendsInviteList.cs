@@ -96,7 +96,7 @@ public class UIFriendsInviteList : MonoBehaviour
 			FriendsController.GetInstance().GetFriendsData(GetFBFriendsCallback);
 		}
 		
-		GameObject loadingObject = (GameObject)GameObject.Instantiate (Global.assets.loadingPrefab);
+		GameObject loadingObject = GameObject.Instantiate (Global.assets.loadingPrefab);
 		loadingObject.transform.SetParent(_mask.transform, false);
 	}
 
@@ -179,7 +179,7 @@ public class UIFriendsInviteList : MonoBehaviour
 		{
 			requestMain = GameAssets.LoadAsync<GameObject>("InviteFriend/UI_Friends_InviteList");
 			yield return requestMain;
-			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject) as GameObject;
+			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject);
 			go.name = "UI_Friends_InviteList";
 			mInstance = go.GetComponent<UIFriendsInviteList>();
 		}

@@ -80,7 +80,7 @@ public class UIFriendsTencent : MonoBehaviour
 		{
 			for(int i = 0; i < 3 ;i ++)
 			{			
-				item = (GameObject)GameObject.Instantiate(this.itemPrefab);
+				item = GameObject.Instantiate(this.itemPrefab);
 
 				item.name = i.ToString();
 
@@ -104,7 +104,7 @@ public class UIFriendsTencent : MonoBehaviour
 		{
 			for(int i = 0; i < 2 ;i ++)
 			{			
-				item = (GameObject)GameObject.Instantiate(this.itemPrefab);
+				item = GameObject.Instantiate(this.itemPrefab);
 
 				item.name = i.ToString();
 
@@ -233,7 +233,7 @@ public class UIFriendsTencent : MonoBehaviour
 		{
 			requestMain = GameAssets.LoadAsync<GameObject>("InviteFriendTencent/UI_Friends_InviteTencent");
 			yield return requestMain;
-			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject) as GameObject;
+			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject);
 			go.name = "UI_Friends_InviteTencent";
 			UIFriendsTencent.mInstance = go.GetComponent<UIFriendsTencent>();
 		}

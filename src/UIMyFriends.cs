@@ -147,13 +147,13 @@ public class UIMyFriends : MonoBehaviour
 		if(mInstance == null){
 			request = GameAssets.LoadAsync<GameObject>("MyFriends/UI_MyFriends");
 			yield return request;
-			mInstance = (Instantiate(request.asset as GameObject) as GameObject).GetComponent<UIMyFriends>();
+			mInstance = Instantiate(request.asset as GameObject).GetComponent<UIMyFriends>();
 
 			string key = string.Format("{0}SpeakerTip", Global.userData.uid);
 			if(!PlayerPrefs.HasKey(key) || PlayerPrefs.GetInt(key) < 3){
 				requestUI_MyFriendsTip = GameAssets.LoadAsync<GameObject>("MyFriends/UI_MyFriendsTip");
 				yield return requestUI_MyFriendsTip;
-				mInstance.tip = (Instantiate(requestUI_MyFriendsTip.asset as GameObject) as GameObject).GetComponent<UIMyFriendsTip>();
+				mInstance.tip = Instantiate(requestUI_MyFriendsTip.asset as GameObject).GetComponent<UIMyFriendsTip>();
 			}
 
 			GameObject.Instantiate(mInstance.prefabDelete);

@@ -35,7 +35,7 @@ public class UINoFriendsToInvite : MonoBehaviour
 		{
 			requestMain = GameAssets.LoadAsync<GameObject>("NoFriends/UI_friends_NoFriendsToInvite");
 			yield return requestMain;
-			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject) as GameObject;
+			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject);
 			go.name = "UI_friends_NoFriendsToInvite";
 			UINoFriendsToInvite.mInstance = go.GetComponent<UINoFriendsToInvite>();
 		}

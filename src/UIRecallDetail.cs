@@ -26,7 +26,7 @@ public class UIRecallDetail : MonoBehaviour {
 		item = request.asset as GameObject;
 		request = GameAssets.LoadAsync<GameObject>("Recall/UI_RecallDetail");
 		yield return request;
-		mInstance = (Instantiate(request.asset as GameObject) as GameObject).GetComponent<UIRecallDetail>();
+		mInstance = Instantiate(request.asset as GameObject).GetComponent<UIRecallDetail>();
 	}
 
 	public static IEnumerator Show(UnityEngine.Events.UnityAction<bool> ShowGiftEffect) {

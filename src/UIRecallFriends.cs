@@ -274,7 +274,7 @@ public class UIRecallFriends : MonoBehaviour {
 		if (_root == null) {
 			request = GameAssets.LoadAsync<GameObject> ("Recall/UI_RecallFriends");
 			yield return request;
-			_root = (Instantiate (request.asset as GameObject) as GameObject).GetComponent<UIRecallFriends>();
+			_root = Instantiate (request.asset as GameObject).GetComponent<UIRecallFriends>();
 			_root.name = "UI_RecallFriends";
 		}
 	}
