@@ -409,46 +409,46 @@ public class UIRecallFriends : MonoBehaviour {
 	}
 
 	public void Recall_Btn() { //召回好友
-		string msg = string.Empty;
+		string uids = string.Empty;
 		System.Collections.Generic.Queue<string> uidQue = new System.Collections.Generic.Queue<string>();
 		string friendUid = string.Empty;
-		string src = string.Empty;
+		string siteUids = string.Empty;
 		System.Collections.Generic.Queue<string> fUidQue = new System.Collections.Generic.Queue<string>();
 		string fUid = string.Empty;
 		int fDialogCount = 0;
-		// Only as many rows as exist in both lists are read. msg holds the game uids and src holds
+		// Only as many rows as exist in both lists are read. uids holds the game uids and siteUids holds
 		// the platform ids, kept in the same order.
 		for (int i = 0, j = Mathf.Min(friendsSelectedList.Count, currentFriends.Count); i < j; ++i) {
 			if ((bool)friendsSelectedList[i]) {
 				fDialogCount++;
 				friendUid = (string)(currentFriends[i] as System.Collections.Hashtable)["uid"];
-				if (msg.Length == 0) {
-					msg = msg + (friendUid);
+				if (uids.Length == 0) {
+					uids = uids + (friendUid);
 				} else {
-					msg = msg + "," + (friendUid);
+					uids = uids + "," + (friendUid);
 				}
 
 				fUid = (string)(currentFriends[i] as System.Collections.Hashtable)["siteuid"];
-				if (src.Length == 0) {
-					src = src + (fUid);
+				if (siteUids.Length == 0) {
+					siteUids = siteUids + (fUid);
 				} else {
-					src = src + "," + (fUid);
+					siteUids = siteUids + "," + (fUid);
 				}
 				// A full batch is closed so each dialog gets at most facebookDialogCount ids.
 				if (fDialogCount >= facebookDialogCount) {
-					uidQue.Enqueue(msg);
-					msg = string.Empty;
-					fUidQue.Enqueue(src);
-					src = string.Empty;
+					uidQue.Enqueue(uids);
+					uids = string.Empty;
+					fUidQue.Enqueue(siteUids);
+					siteUids = string.Empty;
 					fDialogCount = 0;
 				}
 			}
 		}
 
 		// Queues the last partial batch.
-		if (msg.Length > 0) {
-			uidQue.Enqueue(msg);
-			fUidQue.Enqueue(src);
+		if (uids.Length > 0) {
+			uidQue.Enqueue(uids);
+			fUidQue.Enqueue(siteUids);
 		}
 
 		if (uidQue.Count > 0) {
