@@ -625,7 +625,7 @@ public class UIRecallFriends : MonoBehaviour {
 			int i = 0;
 			// 好友ID
 			string str = string.Empty;
-			System.Collections.ArrayList temp = new System.Collections.ArrayList();
+			System.Collections.ArrayList recalled = new System.Collections.ArrayList();
 			for (int j = 0; j < strArray_uid.Length; j++) {
 				if (str.Length == 0)
 					str = str + strArray_uid[j];
@@ -635,10 +635,10 @@ public class UIRecallFriends : MonoBehaviour {
 			}
 			if (i > 0) {
 				for(int k = 0, h = strArray_uid.Length; k < h; k++) {
-					temp.Add (strArray_uid[k]);
+					recalled.Add (strArray_uid[k]);
 				}
 				CoroutineProxy.Start (friendsData.ReCall (str, selectAllOn ? 1 : 0, RecallBack));
-				UpdateFriendsList (temp);
+				UpdateFriendsList (recalled);
 				Route ();
 			}
 			totalRecallNum += i;
@@ -675,7 +675,7 @@ public class UIRecallFriends : MonoBehaviour {
 			// batch stops the rest of the queue.
 			if (r != null && resultTo != null) {
 				string str = string.Empty;
-				System.Collections.ArrayList temp = new System.Collections.ArrayList();
+				System.Collections.ArrayList recalled = new System.Collections.ArrayList();
 				for (int j = 0; j < strArray_uid.Length; j++)
 				{
 					if (str.Length == 0)
@@ -686,10 +686,10 @@ public class UIRecallFriends : MonoBehaviour {
 				}
 				if (i > 0) {
 					for(int k = 0, h = strArray_uid.Length; k < h; k++) {
-						temp.Add (strArray_uid[k]);
+						recalled.Add (strArray_uid[k]);
 					}
 					CoroutineProxy.Start (friendsData.ReCall (str, selectAllOn ? 1 : 0, RecallBack));
-					UpdateFriendsList (temp);
+					UpdateFriendsList (recalled);
 					Route ();
 				}
 				totalRecallNum += i;
