@@ -24,7 +24,7 @@ public class UIFriendsTencent : MonoBehaviour
 
 	private UIGroupAppear group;
 
-	private float[] postions = new float[]{-140f, -166f};
+	private float[] positions = new float[]{-140f, -166f};
 
 	public static bool active
 	{
@@ -70,7 +70,7 @@ public class UIFriendsTencent : MonoBehaviour
 
 		GameObject textObj = this.transform.FindChild("Content/Text").gameObject;
 
-		textObj.transform.localPosition = new Vector3(textObj.transform.localPosition.x,this.postions[isCallBack ? 0 : 1],0);
+		textObj.transform.localPosition = new Vector3(textObj.transform.localPosition.x,this.positions[isCallBack ? 0 : 1],0);
 
 		this.group.items[0] = textObj;
 
@@ -80,7 +80,7 @@ public class UIFriendsTencent : MonoBehaviour
 		{
 			for(int i = 0; i < 3 ;i ++)
 			{			
-				item = (GameObject)GameObject.Instantiate(this.itemPrefab);
+				item = GameObject.Instantiate(this.itemPrefab);
 
 				item.name = i.ToString();
 
@@ -104,7 +104,7 @@ public class UIFriendsTencent : MonoBehaviour
 		{
 			for(int i = 0; i < 2 ;i ++)
 			{			
-				item = (GameObject)GameObject.Instantiate(this.itemPrefab);
+				item = GameObject.Instantiate(this.itemPrefab);
 
 				item.name = i.ToString();
 
@@ -233,7 +233,7 @@ public class UIFriendsTencent : MonoBehaviour
 		{
 			requestMain = GameAssets.LoadAsync<GameObject>("InviteFriendTencent/UI_Friends_InviteTencent");
 			yield return requestMain;
-			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject) as GameObject;
+			GameObject go = GameObject.Instantiate(requestMain.asset as GameObject);
 			go.name = "UI_Friends_InviteTencent";
 			UIFriendsTencent.mInstance = go.GetComponent<UIFriendsTencent>();
 		}

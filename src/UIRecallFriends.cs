@@ -191,15 +191,15 @@ public class UIRecallFriends : MonoBehaviour {
 						if(!check) {
 							selectAllOn = false;
 						} else {
-							bool flag = true;
+							bool allChecked = true;
 							// Select-all turns back on only when every row is checked.
 							for (int i = 0, j = friendsSelectedList.Count; i < j; i++) {
 								if(!(bool)friendsSelectedList[i]) {
-									flag = false;
+									allChecked = false;
 									break;
 								}
 							}
-							selectAllOn = flag;
+							selectAllOn = allChecked;
 						}
 						
 						target.BroadcastMessage("updateData",param);
@@ -274,7 +274,7 @@ public class UIRecallFriends : MonoBehaviour {
 		if (_root == null) {
 			request = GameAssets.LoadAsync<GameObject> ("Recall/UI_RecallFriends");
 			yield return request;
-			_root = (Instantiate (request.asset as GameObject) as GameObject).GetComponent<UIRecallFriends>();
+			_root = Instantiate (request.asset as GameObject).GetComponent<UIRecallFriends>();
 			_root.name = "UI_RecallFriends";
 		}
 	}
@@ -354,11 +354,11 @@ public class UIRecallFriends : MonoBehaviour {
 		}
 
 		currentFriends = data.friendsList;
-		string date = Read ();
+		string recalledUids = Read ();
 		// Friends whose uid appears in today's stored list are dropped.
 		for (int i = 0; i < currentFriends.Count; i++) {
 			string uid = (string)((System.Collections.Hashtable)currentFriends[i])["uid"];
-			if(System.Array.IndexOf(date.Split(','), uid) >= 0){
+			if(System.Array.IndexOf(recalledUids.Split(','), uid) >= 0){
 				currentFriends.RemoveAt(i);
 				i--;
 			}
@@ -409,46 +409,46 @@ public class UIRecallFriends : MonoBehaviour {
 	}
 
 	public void Recall_Btn() { //召回好友
-		string msg = string.Empty;
+		string uids = string.Empty;
 		System.Collections.Generic.Queue<string> uidQue = new System.Collections.Generic.Queue<string>();
 		string friendUid = string.Empty;
-		string src = string.Empty;
+		string siteUids = string.Empty;
 		System.Collections.Generic.Queue<string> fUidQue = new System.Collections.Generic.Queue<string>();
 		string fUid = string.Empty;
 		int fDialogCount = 0;
-		// Only as many rows as exist in both lists are read. msg holds the game uids and src holds
+		// Only as many rows as exist in both lists are read. uids holds the game uids and siteUids holds
 		// the platform ids, kept in the same order.
 		for (int i = 0, j = Mathf.Min(friendsSelectedList.Count, currentFriends.Count); i < j; ++i) {
 			if ((bool)friendsSelectedList[i]) {
 				fDialogCount++;
 				friendUid = (string)(currentFriends[i] as System.Collections.Hashtable)["uid"];
-				if (msg.Length == 0) {
-					msg = msg + (friendUid);
+				if (uids.Length == 0) {
+					uids = uids + (friendUid);
 				} else {
-					msg = msg + "," + (friendUid);
+					uids = uids + "," + (friendUid);
 				}
 
 				fUid = (string)(currentFriends[i] as System.Collections.Hashtable)["siteuid"];
-				if (src.Length == 0) {
-					src = src + (fUid);
+				if (siteUids.Length == 0) {
+					siteUids = siteUids + (fUid);
 				} else {
-					src = src + "," + (fUid);
+					siteUids = siteUids + "," + (fUid);
 				}
 				// A full batch is closed so each dialog gets at most facebookDialogCount ids.
 				if (fDialogCount >= facebookDialogCount) {
-					uidQue.Enqueue(msg);
-					msg = string.Empty;
-					fUidQue.Enqueue(src);
-					src = string.Empty;
+					uidQue.Enqueue(uids);
+					uids = string.Empty;
+					fUidQue.Enqueue(siteUids);
+					siteUids = string.Empty;
 					fDialogCount = 0;
 				}
 			}
 		}
 
 		// Queues the last partial batch.
-		if (msg.Length > 0) {
-			uidQue.Enqueue(msg);
-			fUidQue.Enqueue(src);
+		if (uids.Length > 0) {
+			uidQue.Enqueue(uids);
+			fUidQue.Enqueue(siteUids);
 		}
 
 		if (uidQue.Count > 0) {
@@ -490,13 +490,12 @@ public class UIRecallFriends : MonoBehaviour {
 	/// <param name="to_uid">edit date, param from netWork side, is uids.</param>
 	void EditorRecall(Queue<string> to_uid, Queue<string> to_fuid) {
 		string[] uidArray = to_uid.Dequeue().Split(',');
-		string[] a = uidArray;
 		string str = string.Empty;
-		for(int i = 0, j = a.Length; i < j; i++) {
+		for(int i = 0, j = uidArray.Length; i < j; i++) {
 			if(i == 0)
-				str = a[i];
+				str = uidArray[i];
 			else
-				str = str + "," + a[i];
+				str = str + "," + uidArray[i];
 		}
 		// The selectAll flag is sent as 1 or 0 and comes back in RecallBack as isSelectedOn.
 		CoroutineProxy.Start(friendsData.ReCall(str, selectAllOn ? 1 : 0, RecallBack));
@@ -626,7 +625,7 @@ public class UIRecallFriends : MonoBehaviour {
 			int i = 0;
 			// 好友ID
 			string str = string.Empty;
-			System.Collections.ArrayList temp = new System.Collections.ArrayList();
+			System.Collections.ArrayList recalled = new System.Collections.ArrayList();
 			for (int j = 0; j < strArray_uid.Length; j++) {
 				if (str.Length == 0)
 					str = str + strArray_uid[j];
@@ -636,10 +635,10 @@ public class UIRecallFriends : MonoBehaviour {
 			}
 			if (i > 0) {
 				for(int k = 0, h = strArray_uid.Length; k < h; k++) {
-					temp.Add (strArray_uid[k]);
+					recalled.Add (strArray_uid[k]);
 				}
 				CoroutineProxy.Start (friendsData.ReCall (str, selectAllOn ? 1 : 0, RecallBack));
-				UpdateFriendsList (temp);
+				UpdateFriendsList (recalled);
 				Route ();
 			}
 			totalRecallNum += i;
@@ -676,7 +675,7 @@ public class UIRecallFriends : MonoBehaviour {
 			// batch stops the rest of the queue.
 			if (r != null && resultTo != null) {
 				string str = string.Empty;
-				System.Collections.ArrayList temp = new System.Collections.ArrayList();
+				System.Collections.ArrayList recalled = new System.Collections.ArrayList();
 				for (int j = 0; j < strArray_uid.Length; j++)
 				{
 					if (str.Length == 0)
@@ -687,10 +686,10 @@ public class UIRecallFriends : MonoBehaviour {
 				}
 				if (i > 0) {
 					for(int k = 0, h = strArray_uid.Length; k < h; k++) {
-						temp.Add (strArray_uid[k]);
+						recalled.Add (strArray_uid[k]);
 					}
 					CoroutineProxy.Start (friendsData.ReCall (str, selectAllOn ? 1 : 0, RecallBack));
-					UpdateFriendsList (temp);
+					UpdateFriendsList (recalled);
 					Route ();
 				}
 				totalRecallNum += i;
@@ -728,10 +727,10 @@ public class UIRecallFriends : MonoBehaviour {
 			SetBtnColorAndEffectActive(false);
 		}
 
-		string[] arry = GetStringArray (str_uids);
+		string[] uidArray = GetStringArray (str_uids);
 		System.Collections.ArrayList sids = new System.Collections.ArrayList ();
-		for (int i = 0, j = arry.Length; i < j; i++) {
-			sids.Add (arry[i]);
+		for (int i = 0, j = uidArray.Length; i < j; i++) {
+			sids.Add (uidArray[i]);
 		}
 		UpdateFriendsList (sids);
 		Route ();
@@ -751,11 +750,11 @@ public class UIRecallFriends : MonoBehaviour {
 		// appended; on a new day, the list is replaced.
 		if (date_str.Contains (Global.userData.uid + date)) {
 			string uid_str = PlayerPrefs.GetString(Global.userData.uid + "RecallFriendsUIDs");
-			string[] strArry = GetStringArray(str_uids);
-			for (int i = 0; i < strArry.Length; i++) {
-				if(System.Array.IndexOf(uid_str.Split(','), strArry[i]) < 0){
+			string[] uidArray = GetStringArray(str_uids);
+			for (int i = 0; i < uidArray.Length; i++) {
+				if(System.Array.IndexOf(uid_str.Split(','), uidArray[i]) < 0){
 					uid_str += ",";
-					uid_str += strArry[i];
+					uid_str += uidArray[i];
 				}
 			}
 			PlayerPrefs.SetString (Global.userData.uid + "RecallFriendsUIDs", uid_str);

@@ -147,13 +147,13 @@ public class UIMyFriends : MonoBehaviour
 		if(mInstance == null){
 			request = GameAssets.LoadAsync<GameObject>("MyFriends/UI_MyFriends");
 			yield return request;
-			mInstance = (Instantiate(request.asset as GameObject) as GameObject).GetComponent<UIMyFriends>();
+			mInstance = Instantiate(request.asset as GameObject).GetComponent<UIMyFriends>();
 
 			string key = string.Format("{0}SpeakerTip", Global.userData.uid);
 			if(!PlayerPrefs.HasKey(key) || PlayerPrefs.GetInt(key) < 3){
 				requestUI_MyFriendsTip = GameAssets.LoadAsync<GameObject>("MyFriends/UI_MyFriendsTip");
 				yield return requestUI_MyFriendsTip;
-				mInstance.tip = (Instantiate(requestUI_MyFriendsTip.asset as GameObject) as GameObject).GetComponent<UIMyFriendsTip>();
+				mInstance.tip = Instantiate(requestUI_MyFriendsTip.asset as GameObject).GetComponent<UIMyFriendsTip>();
 			}
 
 			GameObject.Instantiate(mInstance.prefabDelete);
@@ -295,12 +295,12 @@ public class UIMyFriends : MonoBehaviour
 /// a match (-1) sorts before any match.
 /// </summary>
 public class SortNick{
-	private string nick;
+	private string search;
 	private int index1;
 	private int index2;
 
-	public SortNick(string nick){
-		this.nick = nick;
+	public SortNick(string search){
+		this.search = search;
 	}
 	
 	public int Sort(MyFriendData data1, MyFriendData data2){
@@ -313,8 +313,8 @@ public class SortNick{
 	
 	private int Sort(string nick1, string nick2){
 		// Only the nick is lower-cased, so the search text must already be lower case to match.
-		index1 = nick1.ToLower().IndexOf(nick);
-		index2 = nick2.ToLower().IndexOf(nick);
+		index1 = nick1.ToLower().IndexOf(search);
+		index2 = nick2.ToLower().IndexOf(search);
 		if(index1 > index2){
 			return 1;
 		}else if(index1 < index2){
