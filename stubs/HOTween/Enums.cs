@@ -35,8 +35,7 @@ namespace Holoville.HOTween
 
         public static float Evaluate(EaseType ease, float t, float amplitude, float period)
         {
-            double x = t;
-            return (float)Eval(ease, x, amplitude, period);
+            return (float)Eval(ease, t, amplitude, period);
         }
 
         static double Eval(EaseType ease, double t, double amplitude, double period)
