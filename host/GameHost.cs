@@ -341,12 +341,12 @@ public class GameHost
 			return "no type " + name;
 		type = typeof(GameBoot).Assembly.GetType(name.Substring(0, dot));
 		object target = null;
-		int dot2 = name.LastIndexOf('.', dot - 1);
-		if (type == null && dot2 > 0)
+		int memberDot = name.LastIndexOf('.', dot - 1);
+		if (type == null && memberDot > 0)
 		{
 			// TYPE.MEMBER.METHOD: a method of the object a public static field or property holds.
-			System.Type owner = typeof(GameBoot).Assembly.GetType(name.Substring(0, dot2));
-			MemberInfo holder = owner == null ? null : owner.GetMember(name.Substring(dot2 + 1, dot - dot2 - 1), BindingFlags.Public | BindingFlags.Static).FirstOrDefault();
+			System.Type owner = typeof(GameBoot).Assembly.GetType(name.Substring(0, memberDot));
+			MemberInfo holder = owner == null ? null : owner.GetMember(name.Substring(memberDot + 1, dot - memberDot - 1), BindingFlags.Public | BindingFlags.Static).FirstOrDefault();
 			target = holder is FieldInfo ? ((FieldInfo)holder).GetValue(null) : holder is PropertyInfo ? ((PropertyInfo)holder).GetValue(null) : null;
 			type = target == null ? null : target.GetType();
 		}
