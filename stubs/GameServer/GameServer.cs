@@ -66,7 +66,7 @@ public partial class GameServer
     static byte[] blankPng;
 
     // Reads the seed, then deep-merges every "<seed name>.*.json" beside it (e.g. seed.map.json), so each
-    // area can bring its own seed data in a file of its own.
+    // part of the game (map, shop, friends ...) can bring its own seed data in a file of its own.
     // The key that signs the login form is the server's own: the seed's config.userDataKey unless one is given.
     public GameServer(string seedPath, string userDataKey = null)
     {
@@ -268,7 +268,7 @@ public partial class GameServer
         }
     }
 
-    // ---- helpers for the area files ----
+    // ---- helpers for the path handlers (GameServer.*.cs) ----
 
     public static JsonObject Ok() { return new JsonObject { ["ret"] = 0 }; }
 
