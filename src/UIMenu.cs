@@ -195,8 +195,6 @@ public class UIMenu : MonoBehaviour
 
     void UpdateNoticeNum (object o = null)
     {
-        var canShowNotice = new Hashtable ();
-
         var menuNoticeVisible = false;
 
         // Negative build counts are clamped to zero, so the badge never shows a minus sign.
@@ -207,15 +205,15 @@ public class UIMenu : MonoBehaviour
 
         if (MapModel.Instance != null)
         {
-            var mapNoticeVisible = 0;
+            var mapNoticeNum = 0;
             // Only islands with an id above 1 can show the ship-upgrade badge.
             if (MapModel.Instance.IslandId > 1)
             {
-                mapNoticeVisible = MapModel.Instance.CanLevelUpShips();
+                mapNoticeNum = MapModel.Instance.CanLevelUpShips();
             }
-            mapNotice.SetActive (mapNoticeVisible > 0);
-            mapNoticeText.text = mapNoticeVisible.ToString ();
-            menuNoticeVisible = menuNoticeVisible || mapNoticeVisible > 0;
+            mapNotice.SetActive (mapNoticeNum > 0);
+            mapNoticeText.text = mapNoticeNum.ToString ();
+            menuNoticeVisible = menuNoticeVisible || mapNoticeNum > 0;
         }
         if (CollectFishController.instance != null)
         {
@@ -228,14 +226,14 @@ public class UIMenu : MonoBehaviour
 
         if (Config.FriendEnabled)
         {
-            bool canClaimMoneyToday = true;
+            bool inviteOpenedToday = true;
             // The InviteData pref holds a date number. The badge shows while the stored value is
             // missing or older than Utils.GetDate().
             if (!UserPrefs.HasKey("InviteData") || UserPrefs.GetInt("InviteData", 0) < Convert.ToInt32(Utils.GetDate()))
             {
-                canClaimMoneyToday = false;
+                inviteOpenedToday = false;
             }
-            bool inviteNoticeVisible = !canClaimMoneyToday
+            bool inviteNoticeVisible = !inviteOpenedToday
                 || (FriendsController.GetInstance().IsNoTiliTrigger
                 && !FriendsController.GetInstance().HasOpenedOnTrigger
                 && (Global.isGuest || FriendsController.GetInstance().canInviteFriendsNotice));
@@ -318,11 +316,11 @@ public class UIMenu : MonoBehaviour
 
     void UpdateMapCollect (object o)
     {
-        var menuNoticeVisible = (bool)o;
-        mapCollect.SetActive (menuNoticeVisible);
+        var canCollect = (bool)o;
+        mapCollect.SetActive (canCollect);
         // OR-ed with the current state, so a false value never hides a badge set by
         // UpdateNoticeNum.
-        menuNotice.SetActive (menuNoticeVisible || menuNotice.activeSelf);
+        menuNotice.SetActive (canCollect || menuNotice.activeSelf);
     }
 
     void OnFingerSwipe (LeanFinger finger)
@@ -559,10 +557,10 @@ public class UIMenu : MonoBehaviour
 
         // The button shows only in play or island view, outside the tutorial, and when enabled by
         // the UIMenuButtonToggle event.
-        var _buttonVisible = Global.menuButtonVisible && Global.camera != null && Global.camera.isPlayOrIsland && Global.userData.guide == 0;
-        if (_buttonVisible != buttonVisible) 
+        var shouldShowButton = Global.menuButtonVisible && Global.camera != null && Global.camera.isPlayOrIsland && Global.userData.guide == 0;
+        if (shouldShowButton != buttonVisible) 
         {
-            buttonVisible = _buttonVisible;
+            buttonVisible = shouldShowButton;
             var to = btnMenu.anchoredPosition;
             to.x = buttonVisible ? 0 : -115;
 
