@@ -107,8 +107,8 @@ public class VirtualList : MonoBehaviour {
     }
 
     static void OnItemRecycle(GameObject item) {
-        VirtualListItem VirtualListItem = item.GetComponent<VirtualListItem>();
-        VirtualListItem.child = null;
+        VirtualListItem listItem = item.GetComponent<VirtualListItem>();
+        listItem.child = null;
     }
 
     /// <summary>
@@ -136,9 +136,9 @@ public class VirtualList : MonoBehaviour {
 
             if (isVisible) {
                 if (items[index].child == null) {
-                    Transform transform = requestItem(index);
-                    if (transform != null) {
-                        items[index].child = transform as RectTransform;
+                    Transform content = requestItem(index);
+                    if (content != null) {
+                        items[index].child = content as RectTransform;
                         // Spreads row creation over time; gap is in seconds between newly
                         // requested rows.
                         if (gap > 0) {
@@ -200,14 +200,14 @@ public class VirtualList : MonoBehaviour {
 				GameObject go = mObjectPool.Retrive();
                 go.name = i.ToString();
                 
-                VirtualListItem VirtualListItem = go.GetComponent<VirtualListItem>();
-                VirtualListItem.transform.localPosition = Vector2.zero;
-                VirtualListItem.layoutElement.preferredWidth = itemMaxWidth;
-                VirtualListItem.layoutElement.preferredHeight = itemMaxHeight;
+                VirtualListItem listItem = go.GetComponent<VirtualListItem>();
+                listItem.transform.localPosition = Vector2.zero;
+                listItem.layoutElement.preferredWidth = itemMaxWidth;
+                listItem.layoutElement.preferredHeight = itemMaxHeight;
                 
-                VirtualListItem.transform.SetParent(scrollRect.content, false);
+                listItem.transform.SetParent(scrollRect.content, false);
 
-                items.Add(VirtualListItem);
+                items.Add(listItem);
             }
 
             // Appends without touching existing rows; the next check refills visibility.
@@ -228,14 +228,14 @@ public class VirtualList : MonoBehaviour {
             GameObject go = mObjectPool.Retrive();
             go.name = (oldItemCount + i).ToString();
 
-            VirtualListItem VirtualListItem = go.GetComponent<VirtualListItem>();
-            VirtualListItem.transform.localPosition = Vector2.zero;
-            VirtualListItem.layoutElement.preferredWidth = itemMaxWidth;
-            VirtualListItem.layoutElement.preferredHeight = itemMaxHeight;
+            VirtualListItem listItem = go.GetComponent<VirtualListItem>();
+            listItem.transform.localPosition = Vector2.zero;
+            listItem.layoutElement.preferredWidth = itemMaxWidth;
+            listItem.layoutElement.preferredHeight = itemMaxHeight;
                 
-            VirtualListItem.transform.SetParent(scrollRect.content, false);
+            listItem.transform.SetParent(scrollRect.content, false);
 
-            items.Add(VirtualListItem);
+            items.Add(listItem);
         }
 
         previousValue = ItemChanged;
