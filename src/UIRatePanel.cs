@@ -149,14 +149,14 @@ public class UIRatePanel : MonoBehaviour
                 box2.SetActive(true);
                 box3.SetActive(false);
 
-                RectTransform trans1 = transform.FindChild("Container/BackGround/Box2/Text").GetComponent<RectTransform>();
-                trans1.gameObject.SetActive(true);
-                HOTween.To(trans1, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
+                RectTransform thankTrans = transform.FindChild("Container/BackGround/Box2/Text").GetComponent<RectTransform>();
+                thankTrans.gameObject.SetActive(true);
+                HOTween.To(thankTrans, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
 
-                Text text1 = trans1.GetComponent<Text>();
-                Color color1 = text1.color;
-                color1.a = 1;
-                HOTween.To(text1, 0.5f, new TweenParms().Prop("color", color1).Delay(1));
+                Text thankText = thankTrans.GetComponent<Text>();
+                Color thankColor = thankText.color;
+                thankColor.a = 1;
+                HOTween.To(thankText, 0.5f, new TweenParms().Prop("color", thankColor).Delay(1));
                 break;
             case RateType.Reward:
                 box1.SetActive(false);
