@@ -71,7 +71,7 @@ public class SettingsPanel : MonoBehaviour {
         closeButton.onClick.AddListener(Hide);
         musicOffButton.onClick.AddListener(OnMusicOff);
         soundOffButton.onClick.AddListener(OnSoundOff);
-        disconnetButton.onClick.AddListener(OnDisconnet);
+        disconnetButton.onClick.AddListener(OnDisconnect);
         connectFBButton.onClick.AddListener(OnConnectFB);
         weixinButton.onClick.AddListener(OnInviteTencent);
         qqButton.onClick.AddListener(OnInviteTencent);
@@ -217,8 +217,8 @@ public class SettingsPanel : MonoBehaviour {
         if (popup.visible == false) {
             yield break;
         }
-        BackInfo temp = new BackInfo(mInstance.name);
-        EventCenter.Invoke(NoticeListenerDefine.CloseWindow, temp);
+        BackInfo backInfo = new BackInfo(mInstance.name);
+        EventCenter.Invoke(NoticeListenerDefine.CloseWindow, backInfo);
         yield return popup.Hide(false);
     }
 
@@ -269,7 +269,7 @@ public class SettingsPanel : MonoBehaviour {
     void OnInviteTencent() {
     }
 
-    void OnDisconnet() {
+    void OnDisconnect() {
         if (Global.loginType == LoginType.Facebook) {
             FacebookDelegate.Logout();
         }
