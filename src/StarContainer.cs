@@ -7,9 +7,9 @@ public class StarContainer : MonoBehaviour
     /// Hovering counts as choosing. Every child star gets UpdateState, but only while the container
     /// is active.
     /// </summary>
-    public void OnStarClick(int num)
+    public void OnStarClick(int count)
     {
         if (gameObject.activeInHierarchy)
-            BroadcastMessage("UpdateState", num);
+            BroadcastMessage("UpdateState", count);
     }
 }

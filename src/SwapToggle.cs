@@ -59,8 +59,8 @@ public class SwapToggle : MonoBehaviour {
             }
             image.sprite = mIsOn ? onSprite : notOnSprite;
 
-            string str = mIsOn ? onLanguageKey : notOnLanguageKey;
-            if (!string.IsNullOrEmpty(textKey) && !string.IsNullOrEmpty(str)) {
+            string languageKey = mIsOn ? onLanguageKey : notOnLanguageKey;
+            if (!string.IsNullOrEmpty(textKey) && !string.IsNullOrEmpty(languageKey)) {
             }
         }
     }

@@ -23,13 +23,13 @@ public class UIImageManager : MonoBehaviour
 
         if (data.ContainsKey(attr))
         {
-            Sprite sp = (Sprite)data[attr];
-            gameObject.GetComponent<Image>().sprite = sp;
+            Sprite sprite = (Sprite)data[attr];
+            gameObject.GetComponent<Image>().sprite = sprite;
             // Resizes to the sprite's native size unless scale is set; a null sprite keeps the
             // current size.
-            if (sp != null && scale == false)
+            if (sprite != null && scale == false)
             {
-                gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(sp.rect.width, sp.rect.height);
+                gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
             }
         }
     }

@@ -36,20 +36,20 @@ public class UITextManager : MonoBehaviour
             // Without a UI Text, missing TextMesh or MeshRenderer components are skipped silently.
             if (data.ContainsKey(attr))
             {
-                TextMesh nTextMesh = gameObject.GetComponent<TextMesh>();
-                if (nTextMesh != null)
+                TextMesh textMesh = gameObject.GetComponent<TextMesh>();
+                if (textMesh != null)
                 {
                     // Uses string.Format here, unlike Utils.Format on the UI Text path.
-                    nTextMesh.text = string.IsNullOrEmpty(languageAttr) ? data[attr].ToString() : string.Format(Language.GetText(languageAttr), data[attr]);
+                    textMesh.text = string.IsNullOrEmpty(languageAttr) ? data[attr].ToString() : string.Format(Language.GetText(languageAttr), data[attr]);
                 }
             }
 
             if (data.ContainsKey(attr + "_display"))
             {
-                MeshRenderer nMR =  gameObject.GetComponent<MeshRenderer>();
-                if (nMR != null)
+                MeshRenderer meshRenderer =  gameObject.GetComponent<MeshRenderer>();
+                if (meshRenderer != null)
                 {
-                    nMR.enabled = (bool)data[attr + "_display"];
+                    meshRenderer.enabled = (bool)data[attr + "_display"];
                 }
             }
         }
