@@ -22,15 +22,15 @@ public class TextColorGradient : BaseMeshEffect {
         }
         UIVertex vert = new UIVertex();
 
-        int verticeSize = vh.currentVertCount;
-        for (int index = 0; index < verticeSize; index++) {
+        int vertexCount = vh.currentVertCount;
+        for (int index = 0; index < vertexCount; index++) {
             vh.PopulateUIVertex(ref vert, index);
 
             switch (direction) {
                 case ColorDirection.horizontal:
                     // Colour follows vertex order, not x position; with 40 vertices, vertex 20
                     // gets the midpoint colour.
-                    vert.color = Color.Lerp(color0, color1, index * 1.0f / verticeSize);
+                    vert.color = Color.Lerp(color0, color1, index * 1.0f / vertexCount);
                     break;
                 case ColorDirection.vertical:
                     // Assumes four vertices per glyph: the first two of each quad take color0, the
@@ -55,45 +55,45 @@ public class TextColorGradient : BaseMeshEffect {
         // negative bend gives a negative radius and curves the other way.
         float radius = text.preferredWidth / Mathf.PI * (1f / bend);
         // Arc angle scales with |bend|, so bend 1 spans half a circle.
-        float deg = Mathf.Lerp(0, Mathf.PI, Mathf.Abs(bend));
+        float arcAngle = Mathf.Lerp(0, Mathf.PI, Mathf.Abs(bend));
         Vector3 offset = new Vector3(0f, -radius, 0f);
         
-        int verticeSize = vh.currentVertCount;
+        int vertexCount = vh.currentVertCount;
         UIVertex vert = new UIVertex();
 
-        Vector3 _position0 = Vector3.zero, _position1 = Vector3.zero, _position2 = Vector3.zero;
+        Vector3 corner3 = Vector3.zero, corner2 = Vector3.zero, normal = Vector3.zero;
         float offsetY = 0;
         // Walks backwards so vertices 3 and 2 of each quad are placed before 1 and 0, which are
         // offset from them.
-        for (int index = verticeSize - 1; index >= 0; index--) {
+        for (int index = vertexCount - 1; index >= 0; index--) {
             vh.PopulateUIVertex(ref vert, index);
 
             switch (index %  4) {
                 case 3:
                     offsetY = vert.position.y;
 
-                    float _deg = vert.position.x / text.preferredWidth * deg;
-                    vert.position = new Vector3(Mathf.Sin(_deg), Mathf.Cos(_deg), 0) * (radius + vert.position.y) + offset;
+                    float angle = vert.position.x / text.preferredWidth * arcAngle;
+                    vert.position = new Vector3(Mathf.Sin(angle), Mathf.Cos(angle), 0) * (radius + vert.position.y) + offset;
                     
-                    _position0 = vert.position;
+                    corner3 = vert.position;
                     break;
                 case 2:
-                    _deg = vert.position.x / text.preferredWidth * deg;
-                    vert.position = new Vector3(Mathf.Sin(_deg), Mathf.Cos(_deg), 0) * (radius + vert.position.y) + offset;
+                    angle = vert.position.x / text.preferredWidth * arcAngle;
+                    vert.position = new Vector3(Mathf.Sin(angle), Mathf.Cos(angle), 0) * (radius + vert.position.y) + offset;
 
-                    _position1 = vert.position;
+                    corner2 = vert.position;
                     // Unit normal to the bent top edge; the lower corners are pushed along it by
                     // the glyph height.
-                    _position2 = Vector3.Cross(Vector3.back, _position0 - _position1).normalized;
+                    normal = Vector3.Cross(Vector3.back, corner3 - corner2).normalized;
                     break;
                 case 1:
                     // Turns the stored y of vertex 3 into the height difference between vertices 1
                     // and 3.
                     offsetY = vert.position.y - offsetY;
-                    vert.position = _position1 + _position2 * offsetY;
+                    vert.position = corner2 + normal * offsetY;
                     break;
                 case 0:
-                    vert.position = _position0 + _position2 * offsetY;
+                    vert.position = corner3 + normal * offsetY;
                     break;
             }
 
