@@ -10,7 +10,7 @@ public class SurroundUI : MonoBehaviour
 {
     public Sprite target;
     public GameObject particle;
-    RectTransform[] start, dest, obj;
+    RectTransform[] start, dest, movers;
     public initPos initStatus;
     bool inited;
     int[] mAnchor;
@@ -44,7 +44,7 @@ public class SurroundUI : MonoBehaviour
         mPos = new Vector3[5];
         start = new RectTransform[InitNum];
         dest = new RectTransform[InitNum];
-        obj = new RectTransform[InitNum];
+        movers = new RectTransform[InitNum];
     }
     void Start()
     {
@@ -64,28 +64,28 @@ public class SurroundUI : MonoBehaviour
             start[i].SetParent(transform, false);
             dest[i] = new GameObject().AddComponent<RectTransform>().GetComponent<RectTransform>();
             dest[i].SetParent(transform, false);
-            obj[i] = new GameObject().AddComponent<RectTransform>().GetComponent<RectTransform>();
-            obj[i].SetParent(transform);
+            movers[i] = new GameObject().AddComponent<RectTransform>().GetComponent<RectTransform>();
+            movers[i].SetParent(transform);
             // Only the first object spins.
             if (i == 0)
             {
-                obj[i].gameObject.AddComponent<Rotation>().axelChoose = Rotation.axel.z;
-                obj[i].gameObject.GetComponent<Rotation>().Rate = 5;
+                movers[i].gameObject.AddComponent<Rotation>().axelChoose = Rotation.axel.z;
+                movers[i].gameObject.GetComponent<Rotation>().Rate = 5;
             }
             if (particle != null)
             {
                 GameObject clone = Instantiate(particle);
-                clone.transform.SetParent(obj[i].transform);
+                clone.transform.SetParent(movers[i].transform);
                 clone.transform.localPosition -= 8 * Vector3.forward;
             }
-            obj[i].gameObject.AddComponent<Image>().sprite = target;
-            obj[i].GetComponent<Image>().SetNativeSize();
+            movers[i].gameObject.AddComponent<Image>().sprite = target;
+            movers[i].GetComponent<Image>().SetNativeSize();
             // Each later object is scaled down by scaleSub, e.g. 1, 0.85, 0.7.
-            obj[i].transform.localScale = Vector3.one * (startScale - i * scaleSub);
+            movers[i].transform.localScale = Vector3.one * (startScale - i * scaleSub);
             setAnchor(i, (int)initStatus);
-            int frame = 0;
+            int waited = 0;
             // Objects spawn InitInternal frames apart so they trail each other.
-            while ((frame++) < InitInternal)
+            while ((waited++) < InitInternal)
             {
                 yield return null;
             }
@@ -96,18 +96,18 @@ public class SurroundUI : MonoBehaviour
         return mAnchor[index];
     }
 
-    void setAnchor(int index, int setAnchor)
+    void setAnchor(int index, int anchor)
     {
-        mAnchor[index] = setAnchor;
-        ChangeAnchr(index, setAnchor);
+        mAnchor[index] = anchor;
+        ChangeAnchor(index, anchor);
         // Progress resets to 0 once a leg is complete; totalFrame is still 0 on the first call,
         // and 0/0 is NaN so frame stays 0.
         frame[index] = frame[index] / totalFrame[index] >= 1 ? 0 : frame[index];
         // Even anchors use verticleFrame, odd ones horizontalFrame.
-        totalFrame[index] = setAnchor % 2 == 0 ? verticleFrame : horizontalFrame;
+        totalFrame[index] = anchor % 2 == 0 ? verticleFrame : horizontalFrame;
     }
 
-    void ChangeAnchr(int index, int value)
+    void ChangeAnchor(int index, int value)
     {
         // Anchors cycle 0 to 3 clockwise: bottom-left to top-left, then top-right, bottom-right
         // and back.
@@ -147,7 +147,7 @@ public class SurroundUI : MonoBehaviour
 
     void schedule(int index, float percent)
     {
-        obj[index].position = Vector3.Lerp(start[index].position, dest[index].position, percent);
+        movers[index].position = Vector3.Lerp(start[index].position, dest[index].position, percent);
     }
 
     void Update()
@@ -155,7 +155,7 @@ public class SurroundUI : MonoBehaviour
         for (int i = 0; i < InitNum; i++)
         {
 
-            if (obj[i] != null)
+            if (movers[i] != null)
             {
                 frame[i]++;
                 schedule(i, frame[i] / totalFrame[i]);
@@ -163,7 +163,7 @@ public class SurroundUI : MonoBehaviour
                 setAnchor(i, getAnchor(i) + (frame[i] / totalFrame[i] >= 1 ? 1 : 0));
                 // Assumes at least three children; hides the object while that child has moved more
                 // than SpeedRange since the last frame.
-                obj[i].gameObject.SetActive(!(Vector3.Distance(mPos[i], transform.GetChild(2).position) > SpeedRange));//补偿机制
+                movers[i].gameObject.SetActive(!(Vector3.Distance(mPos[i], transform.GetChild(2).position) > SpeedRange));//补偿机制
                 mPos[i] = transform.GetChild(2).position;
             }
 
