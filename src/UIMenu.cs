@@ -84,7 +84,7 @@ public class UIMenu : MonoBehaviour
     public static void Initialize()
     {
         OnLogout();
-        root = Instantiate(Global.assets.uiMenuPrefab) as GameObject;
+        root = Instantiate(Global.assets.uiMenuPrefab);
         root.name = "UI_Menu";
 
 
@@ -580,8 +580,8 @@ public class UIMenu : MonoBehaviour
     {
         nick.text = Global.userData.nick;
         level.text = Global.userData.stars.ToString();
-        money.text = Utils.FormatNum(Global.userData.money).ToString();
-        diamond.text = Utils.FormatNum(Global.userData.diamond).ToString();
+        money.text = Utils.FormatNum(Global.userData.money);
+        diamond.text = Utils.FormatNum(Global.userData.diamond);
         tili.text = Global.wheelData.energy.ToString();
         head.SetHead(Global.userData.head, Global.userData.headUrl);
 

@@ -42,7 +42,7 @@ public class UIQuit : MonoBehaviour
 
         // The panel reparents itself to the shared canvas, keeping its local layout
         // (worldPositionStays false).
-        rect = transform.transform as RectTransform;
+        rect = transform as RectTransform;
 
         quit.onClick.AddListener(OnQuitClick);
         logout.onClick.AddListener(OnLogoutClick);
