@@ -90,8 +90,7 @@ public class SettingsPanel : MonoBehaviour {
             bigAboutButton.gameObject.SetActive(true);
             aboutButton.gameObject.SetActive(false);
             fansPageButton.gameObject.SetActive(false);
-            RectTransform rt = buttons;
-            rt.localPosition = rt.localPosition + Vector3.down * 16f;
+            buttons.localPosition = buttons.localPosition + Vector3.down * 16f;
         }
         else if (Utils.IsWebGL()) {
             feedbackButton.gameObject.SetActive(true);
@@ -100,8 +99,7 @@ public class SettingsPanel : MonoBehaviour {
             aboutButton.gameObject.SetActive(true);
             fansPageButton.gameObject.SetActive(true);
 
-            RectTransform rt = buttons;
-            rt.localPosition = rt.localPosition + Vector3.down * 16f;
+            buttons.localPosition = buttons.localPosition + Vector3.down * 16f;
         }
         else {
             thumbUpButton.gameObject.SetActive(true);
