@@ -133,16 +133,16 @@ public class UIRatePanel : MonoBehaviour
                 // The Rate view always opens with three stars preselected.
                 score = 3;
 
-                RectTransform trans = transform.FindChild("Container/BackGround/Box1/Text").GetComponent<RectTransform>();
-                trans.gameObject.SetActive(true);
+                RectTransform rateTrans = transform.FindChild("Container/BackGround/Box1/Text").GetComponent<RectTransform>();
+                rateTrans.gameObject.SetActive(true);
                 // The text pops in with an EaseOutBack scale after 0.5 s. Its alpha then fades up
                 // to 1 between 1 s and 1.5 s.
-                HOTween.To(trans, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
+                HOTween.To(rateTrans, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
 
-                Text text = trans.GetComponent<Text>();
-                Color color = text.color;
-                color.a = 1;
-                HOTween.To(text, 0.5f, new TweenParms().Prop("color", color).Delay(1));
+                Text rateText = rateTrans.GetComponent<Text>();
+                Color rateColor = rateText.color;
+                rateColor.a = 1;
+                HOTween.To(rateText, 0.5f, new TweenParms().Prop("color", rateColor).Delay(1));
                 break;
             case RateType.Thank:
                 box1.SetActive(false);
