@@ -71,7 +71,7 @@ public class SettingsPanel : MonoBehaviour {
         closeButton.onClick.AddListener(Hide);
         musicOffButton.onClick.AddListener(OnMusicOff);
         soundOffButton.onClick.AddListener(OnSoundOff);
-        disconnetButton.onClick.AddListener(OnDisconnet);
+        disconnetButton.onClick.AddListener(OnDisconnect);
         connectFBButton.onClick.AddListener(OnConnectFB);
         weixinButton.onClick.AddListener(OnInviteTencent);
         qqButton.onClick.AddListener(OnInviteTencent);
@@ -90,8 +90,7 @@ public class SettingsPanel : MonoBehaviour {
             bigAboutButton.gameObject.SetActive(true);
             aboutButton.gameObject.SetActive(false);
             fansPageButton.gameObject.SetActive(false);
-            RectTransform rt = buttons;
-            rt.localPosition = rt.localPosition + Vector3.down * 16f;
+            buttons.localPosition = buttons.localPosition + Vector3.down * 16f;
         }
         else if (Utils.IsWebGL()) {
             feedbackButton.gameObject.SetActive(true);
@@ -100,8 +99,7 @@ public class SettingsPanel : MonoBehaviour {
             aboutButton.gameObject.SetActive(true);
             fansPageButton.gameObject.SetActive(true);
 
-            RectTransform rt = buttons;
-            rt.localPosition = rt.localPosition + Vector3.down * 16f;
+            buttons.localPosition = buttons.localPosition + Vector3.down * 16f;
         }
         else {
             thumbUpButton.gameObject.SetActive(true);
@@ -217,8 +215,8 @@ public class SettingsPanel : MonoBehaviour {
         if (popup.visible == false) {
             yield break;
         }
-        BackInfo temp = new BackInfo(mInstance.name);
-        EventCenter.Invoke(NoticeListenerDefine.CloseWindow, temp);
+        BackInfo backInfo = new BackInfo(mInstance.name);
+        EventCenter.Invoke(NoticeListenerDefine.CloseWindow, backInfo);
         yield return popup.Hide(false);
     }
 
@@ -269,7 +267,7 @@ public class SettingsPanel : MonoBehaviour {
     void OnInviteTencent() {
     }
 
-    void OnDisconnet() {
+    void OnDisconnect() {
         if (Global.loginType == LoginType.Facebook) {
             FacebookDelegate.Logout();
         }

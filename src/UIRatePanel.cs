@@ -133,30 +133,30 @@ public class UIRatePanel : MonoBehaviour
                 // The Rate view always opens with three stars preselected.
                 score = 3;
 
-                RectTransform trans = transform.FindChild("Container/BackGround/Box1/Text").GetComponent<RectTransform>();
-                trans.gameObject.SetActive(true);
+                RectTransform rateTrans = transform.FindChild("Container/BackGround/Box1/Text").GetComponent<RectTransform>();
+                rateTrans.gameObject.SetActive(true);
                 // The text pops in with an EaseOutBack scale after 0.5 s. Its alpha then fades up
                 // to 1 between 1 s and 1.5 s.
-                HOTween.To(trans, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
+                HOTween.To(rateTrans, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
 
-                Text text = trans.GetComponent<Text>();
-                Color color = text.color;
-                color.a = 1;
-                HOTween.To(text, 0.5f, new TweenParms().Prop("color", color).Delay(1));
+                Text rateText = rateTrans.GetComponent<Text>();
+                Color rateColor = rateText.color;
+                rateColor.a = 1;
+                HOTween.To(rateText, 0.5f, new TweenParms().Prop("color", rateColor).Delay(1));
                 break;
             case RateType.Thank:
                 box1.SetActive(false);
                 box2.SetActive(true);
                 box3.SetActive(false);
 
-                RectTransform trans1 = transform.FindChild("Container/BackGround/Box2/Text").GetComponent<RectTransform>();
-                trans1.gameObject.SetActive(true);
-                HOTween.To(trans1, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
+                RectTransform thankTrans = transform.FindChild("Container/BackGround/Box2/Text").GetComponent<RectTransform>();
+                thankTrans.gameObject.SetActive(true);
+                HOTween.To(thankTrans, 0.5f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseOutBack).Delay(0.5f));
 
-                Text text1 = trans1.GetComponent<Text>();
-                Color color1 = text1.color;
-                color1.a = 1;
-                HOTween.To(text1, 0.5f, new TweenParms().Prop("color", color1).Delay(1));
+                Text thankText = thankTrans.GetComponent<Text>();
+                Color thankColor = thankText.color;
+                thankColor.a = 1;
+                HOTween.To(thankText, 0.5f, new TweenParms().Prop("color", thankColor).Delay(1));
                 break;
             case RateType.Reward:
                 box1.SetActive(false);
