@@ -26,13 +26,9 @@ public class MapOperate : MonoBehaviour
 	private float currentSpeed;
 
 	//模拟值(mouse系列拖动距离值）
-	private float minSlideDistance = 10;
-	/// <summary>
-	/// minSlideDistance and maxSlideDistance are speed limits on the smoothed drag speed, not
-	/// distances.
-	/// </summary>
+	private float minSlideSpeed = 10;
 	private float minSpeed = 0f;
-	private float maxSlideDistance = 350;
+	private float maxSlideSpeed = 350;
 
 	Coroutine MapSlideCoroutine = null;
 	public bool IsSliding = false;
@@ -101,14 +97,14 @@ public class MapOperate : MonoBehaviour
             currentSpeed = Mathf.Lerp(currentSpeed,
                                       Input.GetAxis("Mouse Y") / Time.deltaTime, 0.5f) * 0.5f;
 
-            if (Mathf.Abs(currentSpeed) <= minSlideDistance)
+            if (Mathf.Abs(currentSpeed) <= minSlideSpeed)
             {
                 currentSpeed = 0f;
             }
 
-            if (Mathf.Abs(currentSpeed) > maxSlideDistance)
+            if (Mathf.Abs(currentSpeed) > maxSlideSpeed)
             {
-                currentSpeed = currentSpeed > 0 ? maxSlideDistance : -maxSlideDistance;
+                currentSpeed = currentSpeed > 0 ? maxSlideSpeed : -maxSlideSpeed;
             }
 
             if (MapSlideCoroutine != null)
@@ -150,7 +146,7 @@ public class MapOperate : MonoBehaviour
                 MapSlideCoroutine = CoroutineProxy.Start(MoveToIsLandQuikly(MapModel.Instance.CurrentIslandNum + (currentSpeed < 0 ? 2 : -2)));
                 currentSpeed = 0f;
             }
-            else if (Mathf.Abs(currentSpeed) >= minSlideDistance)
+            else if (Mathf.Abs(currentSpeed) >= minSlideSpeed)
             {
                 MapSlideCoroutine = CoroutineProxy.Start(MoveToIsLandQuikly(MapModel.Instance.CurrentIslandNum + (currentSpeed < 0 ? 1 : -1)));
                 currentSpeed = 0f;
@@ -178,14 +174,14 @@ public class MapOperate : MonoBehaviour
 				currentSpeed = Mathf.Lerp(currentSpeed,
 									(Input.GetAxis("Mouse Y") / Time.deltaTime), 0.5f) * 0.3f;
 
-				if (Mathf.Abs(currentSpeed) <= minSlideDistance)
+				if (Mathf.Abs(currentSpeed) <= minSlideSpeed)
 				{
 					currentSpeed = 0f;
 				}
 
-				if (Mathf.Abs(currentSpeed) > maxSlideDistance)
+				if (Mathf.Abs(currentSpeed) > maxSlideSpeed)
 				{
-					currentSpeed = currentSpeed > 0 ? maxSlideDistance : -maxSlideDistance;
+					currentSpeed = currentSpeed > 0 ? maxSlideSpeed : -maxSlideSpeed;
 				}
 
 				if (MapSlideCoroutine != null)
@@ -201,14 +197,14 @@ public class MapOperate : MonoBehaviour
 				currentSpeed = Mathf.Lerp(currentSpeed,
 								(Input.GetAxis("Mouse Y") / Time.deltaTime), 0.5f) * 0.3f;
 
-				if (Mathf.Abs(currentSpeed) <= minSlideDistance)
+				if (Mathf.Abs(currentSpeed) <= minSlideSpeed)
 				{
 					currentSpeed = 0f;
 				}
 
-				if (Mathf.Abs(currentSpeed) > maxSlideDistance)
+				if (Mathf.Abs(currentSpeed) > maxSlideSpeed)
 				{
-					currentSpeed = currentSpeed > 0 ? maxSlideDistance : -maxSlideDistance;
+					currentSpeed = currentSpeed > 0 ? maxSlideSpeed : -maxSlideSpeed;
 				}
 
 				if (MapSlideCoroutine != null)
@@ -247,7 +243,7 @@ public class MapOperate : MonoBehaviour
 				currentSpeed = 0f;
 
 			}
-			else if (Mathf.Abs(currentSpeed) >= minSlideDistance)
+			else if (Mathf.Abs(currentSpeed) >= minSlideSpeed)
 			{
 				MapSlideCoroutine = CoroutineProxy.Start(MoveToIsLandQuikly(MapModel.Instance.CurrentIslandNum + (currentSpeed < 0 ? 1 : -1)));
 				currentSpeed = 0f;
@@ -347,10 +343,10 @@ public class MapOperate : MonoBehaviour
 		{
 			if (!Mathf.Approximately(MapModel.Instance.Rotation, Destination))
 			{
-				float LenthBetweenTwoIslands = MapScene.Instance.islandPosition[1] - MapScene.Instance.islandPosition[0];
+				float lengthBetweenTwoIslands = MapScene.Instance.islandPosition[1] - MapScene.Instance.islandPosition[0];
 
 				Global.locked = true;
-				time = 0.5f * Mathf.Abs(Destination - MapModel.Instance.Rotation) / LenthBetweenTwoIslands;
+				time = 0.5f * Mathf.Abs(Destination - MapModel.Instance.Rotation) / lengthBetweenTwoIslands;
 				HOTween.To(MapModel.Instance, time, new TweenParms().Prop("Rotation", Destination).Ease(EaseType.Linear));
 
 				yield return new WaitForSeconds(time);
