@@ -72,19 +72,19 @@ public class MapScene : MonoBehaviour
     /// <returns>null 标识得到的是错误的岛屿编号</returns>
     public Transform GetShipPositonByNO(int islandNo)
     {
-        Transform mShipPosition = null;
+        Transform shipPosition = null;
         // Islands are numbered from 1 and stored from index 0, and only unlocked numbers up to
         // MapModel.Instance.IslandId count; an unloaded slot also yields null.
         if (islandNo <= MapModel.Instance.IslandId && islandNo > 0 && isLands[islandNo - 1] != null)
         {
-            mShipPosition = isLands[islandNo - 1].transform.FindChild("ShipPosition");
+            shipPosition = isLands[islandNo - 1].transform.FindChild("ShipPosition");
         }
         else
         {
-            mShipPosition = null;
+            shipPosition = null;
         }
 
-        return mShipPosition;
+        return shipPosition;
     }
 
 
@@ -343,13 +343,13 @@ public class MapScene : MonoBehaviour
             // load and update scene
             AssetBundleRequest request = assetBundle.LoadAssetAsync<GameObject>("Scene");
             yield return request;
-            GameObject MapScenePrefab = request.asset as GameObject;
-            GameObject MapScene = GameObject.Instantiate(MapScenePrefab) as GameObject;
-            MapScene.transform.SetParent(Instance.Scene.transform, false);
-            Instance.mMapSceneParts[SceneNO].Scene = MapScene;
+            GameObject scenePrefab = request.asset as GameObject;
+            GameObject scene = GameObject.Instantiate(scenePrefab) as GameObject;
+            scene.transform.SetParent(Instance.Scene.transform, false);
+            Instance.mMapSceneParts[SceneNO].Scene = scene;
             // Follows the part's stored state, since SetSceneStatus may have hidden the part
             // before its objects existed.
-            MapScene.SetActive(Instance.mMapSceneParts[SceneNO].active);
+            scene.SetActive(Instance.mMapSceneParts[SceneNO].active);
 
             // load sky texture
             request = assetBundle.LoadAssetAsync<Texture>("Sky");
@@ -360,37 +360,37 @@ public class MapScene : MonoBehaviour
             // load and update background
             request = assetBundle.LoadAssetAsync<GameObject>("Background");
             yield return request;
-            GameObject BackgroundPrefab = request.asset as GameObject;
-            GameObject Background = GameObject.Instantiate(BackgroundPrefab) as GameObject;
-            Background.transform.SetParent(Instance.background.transform, false);
-            Instance.mMapSceneParts[SceneNO].background = Background;
-            Background.SetActive(Instance.mMapSceneParts[SceneNO].active);
+            GameObject backgroundPrefab = request.asset as GameObject;
+            GameObject sceneBackground = GameObject.Instantiate(backgroundPrefab) as GameObject;
+            sceneBackground.transform.SetParent(Instance.background.transform, false);
+            Instance.mMapSceneParts[SceneNO].background = sceneBackground;
+            sceneBackground.SetActive(Instance.mMapSceneParts[SceneNO].active);
 
             // load and update road
             request = assetBundle.LoadAssetAsync<GameObject>("Road");
             yield return request;
-            GameObject RoadPrefab = request.asset as GameObject;
-            GameObject Road = GameObject.Instantiate(RoadPrefab) as GameObject;
-            Road.transform.SetParent(Instance.RoadSAndSceneSRoot.transform, false);
-            Instance.mMapSceneParts[SceneNO].Roads = Road;
-            Road.SetActive(Instance.mMapSceneParts[SceneNO].active);
+            GameObject roadPrefab = request.asset as GameObject;
+            GameObject road = GameObject.Instantiate(roadPrefab) as GameObject;
+            road.transform.SetParent(Instance.RoadSAndSceneSRoot.transform, false);
+            Instance.mMapSceneParts[SceneNO].Roads = road;
+            road.SetActive(Instance.mMapSceneParts[SceneNO].active);
 
-            RoadsRootChildren rrc = Road.transform.GetComponent<RoadsRootChildren>();
+            RoadsRootChildren roadGroup = road.transform.GetComponent<RoadsRootChildren>();
 
             if (Instance.RoadSAndSceneSRoot.RoadS == null)
                 Instance.RoadSAndSceneSRoot.RoadS = new GameObject[MapModel.Instance.totalMap + 4];
 
-            for (int i = 0; i < rrc.Roads.Length; ++i)
+            for (int i = 0; i < roadGroup.Roads.Length; ++i)
             {
-                Instance.RoadSAndSceneSRoot.RoadS[rrc.StartIslandNO + i] = rrc.Roads[i];
+                Instance.RoadSAndSceneSRoot.RoadS[roadGroup.StartIslandNO + i] = roadGroup.Roads[i];
                 // Roads past the last unlocked island stay hidden.
-                if (rrc.StartIslandNO + i > MapModel.Instance.IslandId - 1)
+                if (roadGroup.StartIslandNO + i > MapModel.Instance.IslandId - 1)
                 {
-                    rrc.Roads[i].SetActive(false);
+                    roadGroup.Roads[i].SetActive(false);
                 }
                 else
                 {
-                    rrc.Roads[i].SetActive(true);
+                    roadGroup.Roads[i].SetActive(true);
                 }
             }
         }
@@ -411,23 +411,23 @@ public class MapScene : MonoBehaviour
                 }
                 // Marker i goes on island islandNO + i; islands out of range or not yet loaded
                 // give null.
-                Transform tmpShipPosition = GetShipPositonByNO(islandNO + i);
+                Transform shipPosition = GetShipPositonByNO(islandNO + i);
 
-                if (tmpShipPosition != null)
+                if (shipPosition != null)
                 {
-                    if (gangkou[i].transform.parent == tmpShipPosition
+                    if (gangkou[i].transform.parent == shipPosition
                         && gangkou[i].transform.localPosition == Vector3.zero)
                     {
                         continue;
                     }
                     else
                     {
-                        if (tmpShipPosition.childCount > 0)
+                        if (shipPosition.childCount > 0)
                         {
                             // Detaching clears whatever another marker left on this anchor.
-                            tmpShipPosition.DetachChildren();
+                            shipPosition.DetachChildren();
                         }
-                        gangkou[i].transform.SetParent(tmpShipPosition, false);
+                        gangkou[i].transform.SetParent(shipPosition, false);
                         gangkou[i].transform.localPosition = Vector3.zero;
                         gangkou[i].transform.localScale = Vector3.one;
                         gangkou[i].transform.localEulerAngles = Vector3.zero;
@@ -570,8 +570,7 @@ public class MapScene : MonoBehaviour
     {
         // Maps rotation to a 1-based island value with a 0.015 offset; e.g. rotation 0.0417 gives
         // (0.0267/0.0267)+1 = 2.
-        float c = (MapModel.Instance.Rotation - 0.015f) / distance4Islands + 1;
-        return c;
+        return (MapModel.Instance.Rotation - 0.015f) / distance4Islands + 1;
     }
 
     
@@ -600,7 +599,6 @@ public class MapScene : MonoBehaviour
     {
         skyMaterial = Utils.GetSharedMaterial(sky.GetComponent<MeshRenderer>());
         skyTextures = new Texture[MapModel.GetSceneNumFromIslandNum(Global.userData.maxIslandId)];
-        int count = skyTextures.Length;
         for (bool isInitSkyTexture = true; isInitSkyTexture; )
         {
             int currentIslandNO = MapModel.GetSceneNumFromIslandNum(
