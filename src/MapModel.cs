@@ -229,10 +229,9 @@ public class MapModel
 	public float GetRotation4IslandNO(int islandNO)
 	{
 		//第n个岛屿位置离固定建筑位置
-		float number = (float) islandNO;
 		// Island n sits n * 0.026700433 along the rotation range; for example island 10 gives
 		// about 0.267.
-		return 0.026700433f * number;
+		return 0.026700433f * islandNO;
 	}
 
 	/// <summary>
@@ -397,7 +396,6 @@ public class MapModel
 					// ignored.
 					for (int j = 0; j < json_island.Count; j++)
 					{
-						JsonData json_friend = json_island[j];
 						if (json_island[j] != null)
 						{
 							friendCount += 1;
@@ -545,9 +543,7 @@ public class MapModel
 			//收到结果才去记录鱼类型统计数据
 			EventCenter.Invoke("DailyTaskRecord", Utils.Hash("id", "collectFish", "record", fishCollectCount));
 
-			int fishSubCount = JsonUtils.GetInt(json, "totalfish");
-
-			Global.userData.fishCount = fishSubCount;
+			Global.userData.fishCount = JsonUtils.GetInt(json, "totalfish");
 
 			//播放收回鱼的总数的动画
 			if (UI_Map.Instance != null)
