@@ -35,7 +35,7 @@ public class ShipLevelUp : MonoBehaviour
     /// </summary>
     public static bool isHiding;
     // 控制渐入渐出的变量
-    private CanvasGroup cg;
+    private CanvasGroup canvasGroup;
 
     public Transform LevelZero
     {
@@ -52,9 +52,9 @@ public class ShipLevelUp : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        cg = GetComponent<CanvasGroup>();
+        canvasGroup = GetComponent<CanvasGroup>();
         // 设置为隐藏状态
-        cg.alpha = 0;
+        canvasGroup.alpha = 0;
     }
 
     void OnDestroy()
@@ -74,8 +74,8 @@ public class ShipLevelUp : MonoBehaviour
         GameObject.Destroy(shipLevels);
         shipLevels = null;
 
-        GameObject.Destroy(cg);
-        cg = null;
+        GameObject.Destroy(canvasGroup);
+        canvasGroup = null;
 
         instance = null;
     }
@@ -247,7 +247,7 @@ public class ShipLevelUp : MonoBehaviour
             {
                 Status(false);//隐藏UI
 
-                int getFeed = JsonUtils.GetInt(json, "collectFish", 0);
+                int fishCollect = JsonUtils.GetInt(json, "collectFish", 0);
                 int money = JsonUtils.GetInt(json, "money", 0);
                 int planet = JsonUtils.GetInt(json, "planet", 0);
                 int level = JsonUtils.GetInt(json, "level", 0);
@@ -259,7 +259,7 @@ public class ShipLevelUp : MonoBehaviour
                 // Money is taken from the server reply rather than computed locally.
                 Global.userData.money = money;
 
-                CollectFishController.instance.fishCollect = getFeed;
+                CollectFishController.instance.fishCollect = fishCollect;
                 CollectFishController.instance.recoverTime = recoverTime;
                 CollectFishController.instance.indicatorTime = indicatorTime;
                 CollectFishController.instance.Working = false;
@@ -279,7 +279,7 @@ public class ShipLevelUp : MonoBehaviour
 
                 yield return animation_UIShips;
                 // Levels are redrawn from the level the server returned.
-                setLevel((Level)(0 + level));
+                setLevel((Level)level);
 
                 yield return new WaitForSeconds(0.5f);
                 GoBackToMapByBuy();
@@ -369,7 +369,7 @@ public class ShipLevelUp : MonoBehaviour
             return;
         }
         // Level buttons are refreshed from the current island on both show and hide.
-        setLevel((Level)(0 + MapModel.Instance.IslandInfos[MapModel.Instance.CurrentIslandNum - 1].CurrentlLevel));
+        setLevel((Level)MapModel.Instance.IslandInfos[MapModel.Instance.CurrentIslandNum - 1].CurrentlLevel);
 
         HOTween.Kill(this.transform);
         if (show)
@@ -379,7 +379,7 @@ public class ShipLevelUp : MonoBehaviour
             shipLevels.SetActive(show);
 
             //渐入动画，100%透明度
-            HOTween.To(cg, 0.2f, new TweenParms()
+            HOTween.To(canvasGroup, 0.2f, new TweenParms()
                 .Prop("alpha", 1).OnComplete(() => { ShipClick.instance.OperateUIFinish = true; }));
         }
         else
@@ -387,7 +387,7 @@ public class ShipLevelUp : MonoBehaviour
             // isHiding blocks taps until the fade out ends and the parts are deactivated.
             isHiding = true;
             //渐出动画，0%透明度
-            HOTween.To(cg, 0.2f, new TweenParms()
+            HOTween.To(canvasGroup, 0.2f, new TweenParms()
                 .Prop("alpha", 0).OnComplete(() =>
                 {
                     background.SetActive(show);
