@@ -19,7 +19,7 @@ public class ShipClick : MonoBehaviour
     private Vector3 clickPosition;
     private int islandNO;
     //点击的最大误差值
-    private float maxClickwucha = 0f;
+    private float maxClickOffset = 0f;
 
     public GameObject FishUI
     {
@@ -43,7 +43,7 @@ public class ShipClick : MonoBehaviour
     void Start()
     {
         //初始设置最大误差值（按照现在布局动态调整）
-        maxClickwucha = ((ScreenAdaptive.GetResolution().x > ScreenAdaptive.GetResolution().y) ? ScreenAdaptive.GetResolution().x : ScreenAdaptive.GetResolution().y) / 200f;
+        maxClickOffset = ((ScreenAdaptive.GetResolution().x > ScreenAdaptive.GetResolution().y) ? ScreenAdaptive.GetResolution().x : ScreenAdaptive.GetResolution().y) / 200f;
     }
 
 
@@ -78,13 +78,13 @@ public class ShipClick : MonoBehaviour
         {
             Ray ray = Global.camera.cameraComponent.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            bool b = Physics.Raycast(ray, out hit, this.distance, LayerMask.GetMask("Map Raycast"));
-            if (b)
+            bool hasHit = Physics.Raycast(ray, out hit, this.distance, LayerMask.GetMask("Map Raycast"));
+            if (hasHit)
             {
                 MapModel.Instance.IsSliding = false;
                 // clickPosition is set on press further down; a longer drag is a slide of the map,
                 // not a tap.
-                if (Vector3.Distance(clickPosition, Input.mousePosition) > maxClickwucha
+                if (Vector3.Distance(clickPosition, Input.mousePosition) > maxClickOffset
                     || ShipLevelUp.isHiding
                     || Global.locked)//没有点击到
                 {
@@ -200,11 +200,11 @@ public class ShipClick : MonoBehaviour
 
         if (mCurrentFishUI == null)
         {
-            yield return InitFishiUI();
+            yield return InitFishUI();
         }
 
         // Panel faces the other way when the ship lies left of the map centre line.
-        yield return FishUI.transform.GetComponent<ShipLevelUp>().initData(MapModel.Instance.IslandInfos[islandNO - 1], islandNO, MapScene.Instance.GetShipPositonByNO(islandNO).position.x < MapModel.CentreLine_X ? true : false);
+        yield return FishUI.transform.GetComponent<ShipLevelUp>().initData(MapModel.Instance.IslandInfos[islandNO - 1], islandNO, MapScene.Instance.GetShipPositonByNO(islandNO).position.x < MapModel.CentreLine_X);
         // Level 3 is the top, so the panel is hidden again and map movement is restored.
         if (MapModel.Instance.IslandInfos[islandNO - 1].CurrentlLevel == 3)
         {
@@ -231,7 +231,7 @@ public class ShipClick : MonoBehaviour
         }
         HOTween.To(target, 0.2f, new TweenParms().Prop("localScale", Vector3.one * 1.2f));
         yield return new WaitForSeconds(0.2f);
-        HOTween.To(target, 0.2f, new TweenParms().Prop("localScale", Vector3.one * 1f));
+        HOTween.To(target, 0.2f, new TweenParms().Prop("localScale", Vector3.one));
     }
 
     private IEnumerator MoveToLockIsland(int islandNO)
@@ -247,7 +247,7 @@ public class ShipClick : MonoBehaviour
     /// <summary>
     /// Loads the panel prefab once; the request is kept so OnDestroy can unload it.
     /// </summary>
-    private IEnumerator InitFishiUI()
+    private IEnumerator InitFishUI()
     {
         request = GameAssets.LoadAsync<GameObject>("Map/ShipLevelUp");
         yield return request;
