@@ -148,10 +148,10 @@ public class UIShipElement: MonoBehaviour {
 	{
 		// Keeps the text from the first '/' to the end, slash included. For example, "{0}/day"
 		// becomes "/day". A string without '/' makes IndexOf return -1, and Substring throws.
-		string s = Language.GetText("Map.DailyMoneyForm");
-		string r = s.Substring(s.IndexOf('/'));
+		string dailyMoneyForm = Language.GetText("Map.DailyMoneyForm");
+		string perDay = dailyMoneyForm.Substring(dailyMoneyForm.IndexOf('/'));
 		for(int i = days.Length - 1; i >= 0; i--){
-			days[i].GetComponent<Text>().text = r;
+			days[i].GetComponent<Text>().text = perDay;
 		}
 	}
 	void OnDestroy()

@@ -103,9 +103,9 @@ public class UI_Map : MonoBehaviour {
 
 	void Start()
 	{
-		string diliver = Language.GetText("Map.DailyMoneyForm");
-		string text = diliver.Substring(diliver.IndexOf('/'));
-		totalFishUI.transform.GetChild(0).GetChild(1).GetChild(2).GetComponent<Text>().text = text;
+		string dailyMoneyForm = Language.GetText("Map.DailyMoneyForm");
+		string perDay = dailyMoneyForm.Substring(dailyMoneyForm.IndexOf('/'));
+		totalFishUI.transform.GetChild(0).GetChild(1).GetChild(2).GetComponent<Text>().text = perDay;
 	}
 	void Update()
 	{
@@ -149,17 +149,17 @@ public class UI_Map : MonoBehaviour {
 		// Starting off-screen positions. These must equal the hidden values in UIMapToggle (right
 		// 300, left -300, back -55, total fish 350), or the first slide-in starts from the wrong
 		// place.
-		Vector2 vector = right.anchoredPosition;
-		vector.x = 300;
-		right.anchoredPosition = vector;
-		vector.x = -300;
-		left.anchoredPosition = vector;
-		vector = back_FromMapToIsland.anchoredPosition;
-		vector.x = -55;
-		back_FromMapToIsland.anchoredPosition = vector;
-		vector = totalFishUI.anchoredPosition;
-		vector.x = 350;
-		totalFishUI.anchoredPosition = vector;
+		Vector2 pos = right.anchoredPosition;
+		pos.x = 300;
+		right.anchoredPosition = pos;
+		pos.x = -300;
+		left.anchoredPosition = pos;
+		pos = back_FromMapToIsland.anchoredPosition;
+		pos.x = -55;
+		back_FromMapToIsland.anchoredPosition = pos;
+		pos = totalFishUI.anchoredPosition;
+		pos.x = 350;
+		totalFishUI.anchoredPosition = pos;
 	}
 	
 	public void Show()
@@ -395,7 +395,7 @@ public class UI_Map : MonoBehaviour {
 		{
 			// While this animation runs, StopFishLoading is false and returning to the island is
 			// refused until StopFishLoadingAniamtion is called.
-			CoroutineProxy.Start(StartFishLoadingAniamtion());
+			CoroutineProxy.Start(StartFishLoadingAnimation());
 			if(MapShipGuide.isGuiding){
 				MapShipGuide.Instance.CurrentMapShipGuideStatus = MapShipGuideStatus.Hide;
 				MapShipGuide.Instance.CurrentMapShipGuideStatus = MapShipGuideStatus.Destroy;
@@ -404,7 +404,7 @@ public class UI_Map : MonoBehaviour {
 			CoroutineProxy.Start(MapModel.Instance.PostFishCollect(CollectFishController.instance.fishCollect));
 		}
 	}
-	private IEnumerator StartFishLoadingAniamtion(){
+	private IEnumerator StartFishLoadingAnimation(){
 		StopFishLoading = false;
 		fishUIshaker.enabled = false;
 		// The fill wraps from 1 to 0 while waiting. Once stopped, it keeps filling until full and
@@ -436,14 +436,13 @@ public class UI_Map : MonoBehaviour {
 		// Six fish fly out 0.15 s apart, about 0.9 s in total, which matches the 0.9 s count-down
 		// tween. Each one is destroyed at 1.5 s, after its 1 s flight.
 		int times = 6;
-		int numTemp = CollectFishController.instance.fishCollect / times;
 		for(int i = 0; i < times; i ++){
 			GameObject fish = Instantiate(FishPrototype) as GameObject;
 			fish.transform.SetParent(FishCollect.transform.parent, false);
 			RectTransform rect =fish.GetComponent<RectTransform>();
 			rect.position = FishPrototype.GetComponent<RectTransform>().position;
-			Vector3 repP = rectEndPosition.position;
-			HOTween.To(rect, 1f, new TweenParms().Prop("position", repP).
+			Vector3 endPosition = rectEndPosition.position;
+			HOTween.To(rect, 1f, new TweenParms().Prop("position", endPosition).
 			                              OnComplete(()=>{AudioPlayer.Play("MapCollectFish.mp3");})
 			                              );
 			Destroy(fish, 1.5f);
