@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 
 /// <summary>
-/// Adds one fish per indicatorTime seconds, ticking every `time` seconds, and updates the map
+/// Adds one fish per indicatorTime seconds, ticking every `tickInterval` seconds, and updates the map
 /// counter.
 /// </summary>
 public class CollectFishController : MonoBehaviour
@@ -22,7 +22,7 @@ public class CollectFishController : MonoBehaviour
 	public int MinCollectCount = 1;
 	private int MinCollectCount4UI = 1;
 
-	private float time = 1;
+	private float tickInterval = 1;
 
     private bool mWorking = false;
 
@@ -153,34 +153,34 @@ public class CollectFishController : MonoBehaviour
 
             Calculation();
 
-			yield return new WaitForSeconds(time);
+			yield return new WaitForSeconds(tickInterval);
         }
     }
 
 
     /// <summary>
-    /// Takes one tick off recoverTime and carries any overshoot into the next interval. With time 1
+    /// Takes one tick off recoverTime and carries any overshoot into the next interval. With tickInterval 1
     /// and indicator 10: a recoverTime of 0.5 becomes 9.5 with +1 fish; a recoverTime of -25 gives
     /// +3 fish and 4 left.
     /// </summary>
     private void Calculation()
     {
-		float temp = mRecoverTime-time;
-		if(temp > 0)
+		float remainingTime = mRecoverTime-tickInterval;
+		if(remainingTime > 0)
 		{
-			mRecoverTime-=time;
+			mRecoverTime-=tickInterval;
 		}
-		else if(temp <=0 )
+		else if(remainingTime <=0 )
 		{
-			if(temp > -time)
+			if(remainingTime > -tickInterval)
 			{
-				mRecoverTime = mIndicatorTime + temp;
+				mRecoverTime = mIndicatorTime + remainingTime;
 			}
-			else if(temp <= -time)
+			else if(remainingTime <= -tickInterval)
 			{
-				int overTimes = (int)(-temp/mIndicatorTime);
+				int overTimes = (int)(-remainingTime/mIndicatorTime);
 				fishCollect += overTimes;
-				mRecoverTime = temp + (overTimes + 1) * mIndicatorTime;
+				mRecoverTime = remainingTime + (overTimes + 1) * mIndicatorTime;
 			}
 			fishCollect++;
 		}
