@@ -41,50 +41,50 @@ public class RoadsRoot : MonoBehaviour
     /// </summary>
     public IEnumerator BuidRoad(int islandId)
     {
-        int buidRoadAudio = AudioPlayer.Play(new AudioParms("NewIslandBuildRoad.mp3").Loop());
+        int buildRoadAudio = AudioPlayer.Play(new AudioParms("NewIslandBuildRoad.mp3").Loop());
 
         float speed = 0.05f;
         // Acceleration is scaled by 60 / target frame rate, so at 30 fps both steps are doubled to
         // keep the pace of a 60 fps run.
-        float a = 0.0001f * (60f / Config.TargetFrameRate);
-        float mA = 0.001f * (60f / Config.TargetFrameRate);
-        Material mats_1 = RoadS[islandId - 1].GetComponent<MeshRenderer>().material;
-        RoadsRootChildren RoadsRootChildren = MapScene.Instance.RoadSAndSceneSRoot.RoadS[islandId - 1].transform.parent.GetComponent<RoadsRootChildren>();
+        float jerk = 0.0001f * (60f / Config.TargetFrameRate);
+        float acceleration = 0.001f * (60f / Config.TargetFrameRate);
+        Material material = RoadS[islandId - 1].GetComponent<MeshRenderer>().material;
+        RoadsRootChildren roadGroup = MapScene.Instance.RoadSAndSceneSRoot.RoadS[islandId - 1].transform.parent.GetComponent<RoadsRootChildren>();
         // RoadsProperty is indexed from this group's first island: with StartIslandNO 4, island 6
         // reads entry 1. x is start, y is end, z is direction.
-        float startValue = RoadsRootChildren.RoadsProperty[islandId - 1 - RoadsRootChildren.StartIslandNO].x;
-        float endValue = RoadsRootChildren.RoadsProperty[islandId - 1 - RoadsRootChildren.StartIslandNO].y;
-        int Direction = (int)RoadsRootChildren.RoadsProperty[islandId - 1 - RoadsRootChildren.StartIslandNO].z;
+        float startValue = roadGroup.RoadsProperty[islandId - 1 - roadGroup.StartIslandNO].x;
+        float endValue = roadGroup.RoadsProperty[islandId - 1 - roadGroup.StartIslandNO].y;
+        int direction = (int)roadGroup.RoadsProperty[islandId - 1 - roadGroup.StartIslandNO].z;
 
-        mats_1.SetFloat("_Range", startValue);
-        mats_1.SetFloat("_Direction", Direction);
+        material.SetFloat("_Range", startValue);
+        material.SetFloat("_Direction", direction);
         // Direction 1 shrinks the range down to the end value and 0 grows it; any other direction
         // skips the animation and stops the sound at once.
-        switch (Direction)
+        switch (direction)
         {
             case 1:
-                while (mats_1.GetFloat("_Range") > endValue)
+                while (material.GetFloat("_Range") > endValue)
                 {
-                    speed += mA;
-                    mA += a;
-                    float Range = mats_1.GetFloat("_Range") - Time.deltaTime * speed;
-                    mats_1.SetFloat("_Range", Range);
+                    speed += acceleration;
+                    acceleration += jerk;
+                    float range = material.GetFloat("_Range") - Time.deltaTime * speed;
+                    material.SetFloat("_Range", range);
                     yield return 0;
                 }
                 break;
             case 0:
-                while (mats_1.GetFloat("_Range") < endValue)
+                while (material.GetFloat("_Range") < endValue)
                 {
-                    speed += mA;
-                    mA += a;
-                    float Range = mats_1.GetFloat("_Range") + Time.deltaTime * speed;
-                    mats_1.SetFloat("_Range", Range);
+                    speed += acceleration;
+                    acceleration += jerk;
+                    float range = material.GetFloat("_Range") + Time.deltaTime * speed;
+                    material.SetFloat("_Range", range);
                     yield return 0;
                 }
                 break;
         }
 
-        AudioPlayer.Stop(buidRoadAudio);
+        AudioPlayer.Stop(buildRoadAudio);
     }
 
     private void OnDestroy()
