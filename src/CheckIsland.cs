@@ -37,10 +37,10 @@ public class CheckIsland : MonoBehaviour
         // an increment.
         islandData.islandId++;
         level = 0;
-        StartCoroutine(CreatIsland());
+        StartCoroutine(CreateIsland());
     }
 
-    IEnumerator CreatIsland()
+    IEnumerator CreateIsland()
     {
         AssetBundleOperation operation = AssetBundleManager.Load("island_" + islandData.islandId);
         yield return operation;

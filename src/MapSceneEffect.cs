@@ -9,21 +9,21 @@ public class MapSceneEffect : MonoBehaviour
     [SerializeField]
     private PropertyFog fog;
 
-    private Color[] colorF;
+    private Color[] fogColors;
 
     private void Start()
     {
         // One fog colour per scene; only the first is applied here.
-        colorF = new Color[5];
-        colorF[0] = new Color(185f / 255f, 156f / 255f, 1f);
-        colorF[1] = new Color(29f / 255f, 193f / 255f, 227f / 255f);
-        colorF[2] = new Color(35f / 255f, 158f / 255f, 225f / 255f);
-        colorF[3] = new Color(220f / 255f, 105f / 255f, 163f / 255f);
-        colorF[4] = new Color(253f / 255f, 196f / 255f, 103f / 255f);
+        fogColors = new Color[5];
+        fogColors[0] = new Color(185f / 255f, 156f / 255f, 1f);
+        fogColors[1] = new Color(29f / 255f, 193f / 255f, 227f / 255f);
+        fogColors[2] = new Color(35f / 255f, 158f / 255f, 225f / 255f);
+        fogColors[3] = new Color(220f / 255f, 105f / 255f, 163f / 255f);
+        fogColors[4] = new Color(253f / 255f, 196f / 255f, 103f / 255f);
 
         if (fog != null)
         {
-            fog.FogColor = colorF[0];
+            fog.FogColor = fogColors[0];
             fog.FogDensity = 1f;
             fog.FogMode = FogMode.Exponential;
             fog.Open = true;

@@ -33,7 +33,7 @@ public class MapShipGuide : MonoBehaviour
 
     // UIMenu_Map 的UI切换标记
     private bool mUIStatus = false;
-    private GuideClickTarget gct;
+    private GuideClickTarget clickTarget;
 
 
     //-------------------------------------------------------
@@ -200,8 +200,8 @@ public class MapShipGuide : MonoBehaviour
         // 在第一次 点击击按钮开始，地图开始引导 
 
         // clickfinger有可能随着开关操作丢失，不定义field
-        gct = new GuideClickTarget(UIMenu_Map, 1f, Vector3.right * -50f);
-        clickfinger.GetComponent<GuideClick>().Show(gct, delayForShowGuide);
+        clickTarget = new GuideClickTarget(UIMenu_Map, 1f, Vector3.right * -50f);
+        clickfinger.GetComponent<GuideClick>().Show(clickTarget, delayForShowGuide);
     }
 
     private void changeStatus(object o)
@@ -342,8 +342,8 @@ public class MapShipGuide : MonoBehaviour
         }
 
 
-        gct = new GuideClickTarget(MapScene.Instance.SeaAreaForNewbieGuide, 1, Vector3.zero);
-        clickfinger.GetComponent<GuideClick>().Show(gct, 0f);
+        clickTarget = new GuideClickTarget(MapScene.Instance.SeaAreaForNewbieGuide, 1, Vector3.zero);
+        clickfinger.GetComponent<GuideClick>().Show(clickTarget, 0f);
 
         seaAreaRequest = GameAssets.LoadAsync<GameObject>("Map/SeaAreaUIForNewbieGuide");
         yield return seaAreaRequest;
@@ -396,8 +396,8 @@ public class MapShipGuide : MonoBehaviour
 
         if (MapModel.Instance.CurrentIslandNum == 1)
         {
-            gct = new GuideClickTarget(ShipLevelUp.instance.LevelZero, 1f, Vector3.up * 20f);
-            clickfinger.GetComponent<GuideClick>().Show(gct, delayForShowGuide);
+            clickTarget = new GuideClickTarget(ShipLevelUp.instance.LevelZero, 1f, Vector3.up * 20f);
+            clickfinger.GetComponent<GuideClick>().Show(clickTarget, delayForShowGuide);
 
             mask.Show();
             mask.target = new GuideMaskTarget(ShipLevelUp.instance.LevelZero.GetComponent<RectTransform>(), Vector2.one * 2.5f, Vector2.up * 20f);
@@ -453,9 +453,9 @@ public class MapShipGuide : MonoBehaviour
         WelComeText.text = Language.GetText("MapGuide.CollectFish");
 
         // This depends on UI_Map.Instance being alive at this point.
-        gct = new GuideClickTarget(UI_Map.Instance.MapShipGuide_FishCollect, 1, Vector3.zero);
+        clickTarget = new GuideClickTarget(UI_Map.Instance.MapShipGuide_FishCollect, 1, Vector3.zero);
         
-        clickfinger.GetComponent<GuideClick>().Show(gct, 0f);
+        clickfinger.GetComponent<GuideClick>().Show(clickTarget, 0f);
 
         mask.Show();
         // x1.7f y2.2f x5 y -5 
