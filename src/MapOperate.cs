@@ -290,7 +290,6 @@ public class MapOperate : MonoBehaviour
 		float Destination = MapScene.Instance.islandPosition[index - 1] + 0.015f;
 
 		float distance = 0.000047f;
-		int Symbol = Destination - MapModel.Instance.Rotation > 0 ? 1 : -1;
 		float damping = 0.05f;
 		while (IsSliding)
 		{
