@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using LitJson;
 
-using FBGraph;
 
 using Holoville.HOTween;
 using UMeng;

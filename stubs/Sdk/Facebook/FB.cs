@@ -3,13 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace FBGraph
-{
-	public static class Graph
-	{
-	}
-}
-
 namespace Facebook.Unity
 {
 	public static class FB
